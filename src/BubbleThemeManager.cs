@@ -1,0 +1,54 @@
+using System;
+using Welrinor;
+using CodeStage.AntiCheat.ObscuredTypes;
+using UnityEngine;
+using Google2u;
+
+public class BubbleThemeManager : WelrinorSingleton<BubbleThemeManager> {
+    private const string    PP_KEY_CHARACTER_THEME = "CharacterTheme";
+
+    private const string    PP_KEY_DRAGON_THEME = "DragonTheme";
+
+    public static Action    ThemeChanged = () => { };
+
+    public CharacterTheme charTheme;
+
+    public EnemyTheme dragTheme;
+
+    /// <summary>
+    /// Only the character theme is restored here; the enemy theme starts from its field value.
+    /// </summary>
+    public void Initialize() {
+        SetTheme((CharacterTheme)ObscuredPrefs.GetInt(PP_KEY_CHARACTER_THEME, (int)CharacterTheme.None));
+    }
+
+    public void SetTheme(CharacterTheme charTheme) {
+        this.charTheme = charTheme;
+        CheckTheme();
+
+        ObscuredPrefs.SetInt(PP_KEY_CHARACTER_THEME, (int)this.charTheme);
+        ThemeChanged();
+    }
+
+    public void SetTheme(EnemyTheme dragTheme) {
+        this.dragTheme = dragTheme;
+        CheckTheme();
+
+        ObscuredPrefs.SetInt(PP_KEY_DRAGON_THEME, (int)this.dragTheme);
+        ThemeChanged();
+    }
+
+    /// <summary>
+    /// None is never stored; both setters turn it into Random before saving, so the saved character
+    /// theme is never None.
+    /// </summary>
+    private void CheckTheme() {
+        if(charTheme == Google2u.CharacterTheme.None) {
+            charTheme = CharacterTheme.Random;
+        }
+
+        if(dragTheme == Google2u.EnemyTheme.None) {
+            dragTheme = EnemyTheme.Random;
+        }
+    }
+}

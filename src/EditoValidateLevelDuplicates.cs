@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEditor;
+
+/// <summary>
+/// Empty component.
+/// </summary>
+public class EditoValidateLevelDuplicates : MonoBehaviour
+{
+}

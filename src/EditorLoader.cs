@@ -1,0 +1,11 @@
+using System.Collections;
+using BubbleShooterLibrary;
+using UnityEditor;
+using Hashtable = ExitGames.Client.Photon.Hashtable;
+using UnityEngine;
+using Welrinor;
+
+
+public class EditorLoader : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+using Welrinor;
+
+/// <summary>
+/// All behaviour comes from WelrinorButtonInteractable.
+/// </summary>
+public class LifePurchasedButton : WelrinorButtonInteractable
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Welrinor
+{
+    public class AndroidOnly : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Welrinor
+{
+    public class NonIosOnly : MonoBehaviour
+    {
+
+    }
+}
