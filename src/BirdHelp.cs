@@ -1,4 +1,4 @@
-using Google2u.Localization;
+using rowIds = Google2u.Localization.rowIds;
 using Welrinor;
 using UnityEngine;
 

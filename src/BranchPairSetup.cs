@@ -6,7 +6,6 @@
  * clears the LevelSelectController flags for a fresh level start.
  */
 using Fabric.Answers;
-using Welrinor.Analytic;
 using System;
 using System.Collections;
 using System.Collections.Generic;

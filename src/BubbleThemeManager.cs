@@ -43,11 +43,11 @@ public class BubbleThemeManager : WelrinorSingleton<BubbleThemeManager> {
     /// theme is never None.
     /// </summary>
     private void CheckTheme() {
-        if(charTheme == Google2u.CharacterTheme.None) {
+        if(charTheme == CharacterTheme.None) {
             charTheme = CharacterTheme.Random;
         }
 
-        if(dragTheme == Google2u.EnemyTheme.None) {
+        if(dragTheme == EnemyTheme.None) {
             dragTheme = EnemyTheme.Random;
         }
     }

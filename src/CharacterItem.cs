@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Google2u.Gameplay;
 using Welrinor;
 using Spine;
 using Spine.Unity;

@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Google2u.Localization;
+using rowIds = Google2u.Localization.rowIds;
 using Welrinor;
 
 public class ComingSoonButton : WelrinorButtonInteractable

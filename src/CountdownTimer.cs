@@ -1,4 +1,5 @@
 using UnityEngine;
+using Welrinor;
 using UnityEngine.UI;
 using TMPro;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using BubbleShooterLibrary;
 using UnityEngine.UI;
 using Google2u;
 using Welrinor;

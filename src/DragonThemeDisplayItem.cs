@@ -1,6 +1,6 @@
 using UnityEngine;
 using Welrinor;
-using Google2u.Localization;
+using rowIds = Google2u.Localization.rowIds;
 using Spine.Unity;
 
 public class DragonThemeDisplayItem : MonoBehaviour {

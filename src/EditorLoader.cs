@@ -1,5 +1,4 @@
 using System.Collections;
-using BubbleShooterLibrary;
 using UnityEditor;
 using Hashtable = ExitGames.Client.Photon.Hashtable;
 using UnityEngine;

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Facebook.Unity;
-using Google2u.Localization;
+using rowIds = Google2u.Localization.rowIds;
 
 #endregion
 

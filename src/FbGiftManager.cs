@@ -3,7 +3,7 @@
 using SA.Common.Pattern;
 using System;
 using UnityEngine.UI;
-using Google2u.Localization;
+using rowIds = Google2u.Localization.rowIds;
 
 #endregion
 

@@ -8,15 +8,12 @@
  */
 using UnityEngine;
 using Welrinor;
-using Welrinor.Analytic;
-using TAppTools;
 using Google2u;
 using System;
 using TMPro;
 using UnityEngine.UI;
 using Facebook.MiniJSON;
 using Fabric.Answers;
-using GameToAWS;
 
 public class GameSceneController : WelrinorSingletonScene<GameSceneController>
 {

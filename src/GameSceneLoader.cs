@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Welrinor.Constants;
+using Levels = Welrinor.Constants.Levels;
 
 public class GameSceneLoader : MonoBehaviour
 {

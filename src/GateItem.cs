@@ -1,5 +1,5 @@
 using UnityEngine;
-using Google2u.Localization;
+using rowIds = Google2u.Localization.rowIds;
 using System;
 using System.Collections;
 

@@ -11,7 +11,7 @@ public class LTTest : MonoBehaviour
         MoveMe[] list = GetComponentsInChildren<MoveMe>();
         foreach (MoveMe child in list)
         {
-            child.Show();
+            child.Show(1);
         }
         
 

@@ -9,6 +9,11 @@ public class LevelPlayMonitor : WelrinorSingleton<LevelPlayMonitor>
     int myLevelNum = 0;
     const int BOOST_BALLS_ADDITION = 3;
 
+    /// <summary>
+    /// Boosts that count as balls played; each adds BOOST_BALLS_ADDITION to the level's ball count.
+    /// </summary>
+    public enum BoostTypes { magic, fireBall, bomb, Peek }
+
     public LevelPlayMonitor()
     {
     }
@@ -85,5 +90,10 @@ public class LevelPlayMonitor : WelrinorSingleton<LevelPlayMonitor>
     public void BoostUsed(int balls)
     {
         myBallCount += balls;
+    }
+
+    public void BoostUsed(BoostTypes boost)
+    {
+        BoostUsed(BOOST_BALLS_ADDITION);
     }
 }

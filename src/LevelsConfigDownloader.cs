@@ -14,7 +14,6 @@ using System.Xml.Serialization;
  
 using CodeStage.AntiCheat.ObscuredTypes;
 
-using AdsManager;
 
 using UnityEngine.Analytics;
 

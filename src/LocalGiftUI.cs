@@ -127,7 +127,7 @@ public class LocalGiftUI : WelrinorUpdater
             var message = TextStrings.GetFmt(Google2u.Localization.rowIds.ID_NEXT_GIFT_IN, string.Format("<size=60><color=#E52C2CFF>$</color></size>".ValidateRTL().Replace("$", PlayGiftManager.Instance.GetRemainingTimeString())));
             var header = TextStrings.Get(Google2u.Localization.rowIds.ID_TREASURE);
             var img = SpriteLoader.Instance.others.giftBox;
-            myDialog.Show(message, header, null, true, img, TweenMe.ShowEffect.Scale0to1, tag: "cross promo");
+            myDialog.Show(message, header, null, true, img, TweenMe.ShowEffect.Scale0to1);
         }
     }
 

@@ -89,7 +89,7 @@ public class LoginManager : Welrinor.WelrinorSingleton<LoginManager>
         // it just hangs without any callback using the api: GetPlaersList, GetFriendList
         // These apis only work after user manually logs in. 
 
-        if (Welrinor.WelrinorSingleton<WelrinorEventManager>.Instance.IsReady(EVENT_LOAD_NATIVE_FRIENDS, manualTrigger: true))
+        if (Welrinor.WelrinorSingleton<WelrinorEventManager>.Instance.IsReady(EVENT_LOAD_NATIVE_FRIENDS, defaultVal: true))
         {
             LeanTween.delayedCall(7f, () =>
             {

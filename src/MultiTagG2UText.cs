@@ -50,6 +50,7 @@ public class MultiTagG2UText : WelrinorText
     {
         if (Application.isPlaying && TextStrings.HasInstance)
         {
+            SetLanguageFont(TextStrings.Instance.IsUnicode);
         }
 
         if (autoSetText)

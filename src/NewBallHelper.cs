@@ -1,6 +1,5 @@
 using System;
-using BubbleShooter;
-using Google2u.Localization;
+using rowIds = Google2u.Localization.rowIds;
 using Welrinor;
 using UnityEngine;
 using UnityEngine.UI;

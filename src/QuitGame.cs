@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Google2u;
 using Welrinor;
-using TweenMe;
+using ShowEffect = TweenMe.ShowEffect;
 
 public class QuitGame : MonoBehaviour, IEscape
 {

@@ -33,12 +33,12 @@ public class ResolutionLayout : MonoBehaviour
     {
         if(isGridLayout)
         {
-            ((GridLayoutGroup)layoutGroup).spacing = Vector2.Lerp(minSpacing, maxSpacing, WelrinorUILib.GetMyLerpResolution(testMode: false)); 
+            ((GridLayoutGroup)layoutGroup).spacing = Vector2.Lerp(minSpacing, maxSpacing, WelrinorUILib.GetMyLerpResolution(forceRefresh: false)); 
         }
         else
         {
-            ((HorizontalOrVerticalLayoutGroup)layoutGroup).spacing = Mathf.Lerp(minSpacing.x, maxSpacing.x, WelrinorUILib.GetMyLerpResolution(testMode: false)); 
+            ((HorizontalOrVerticalLayoutGroup)layoutGroup).spacing = Mathf.Lerp(minSpacing.x, maxSpacing.x, WelrinorUILib.GetMyLerpResolution(forceRefresh: false)); 
         }
-        layoutGroup.GetComponent<RectTransform>().anchoredPosition = Vector2.Lerp(minPosition, maxPosition, WelrinorUILib.GetMyLerpResolution(testMode: false));
+        layoutGroup.GetComponent<RectTransform>().anchoredPosition = Vector2.Lerp(minPosition, maxPosition, WelrinorUILib.GetMyLerpResolution(forceRefresh: false));
     }
 }

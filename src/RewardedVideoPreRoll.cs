@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Welrinor;
 
 public class RewardedVideoPreRoll : MonoBehaviour {
 	private const string RewardedVideoPreRollContent = "RewardedVideoPreRoll";

@@ -179,36 +179,36 @@ public class ShowAdPopup : WelrinorSingletonScene<ShowAdPopup>
 
         // All five lookups run up front, but only the first non-empty result in the order below is
         // shown per visit.
-        Animals toUnlockAnimal = UnlockManager.Instance.ToUnlockAnimal(LevelSelectController.NewUnlockedLevel, isNewlyUnlocked: true);
-        BoostType toUnlockBoost = UnlockManager.Instance.ToUnlockBoost(LevelSelectController.NewUnlockedLevel, isNewlyUnlocked: true);
-        RescueBirdTheme toUnlockBabyBirdTheme = UnlockManager.Instance.ToUnlockBabyBirdTheme(LevelSelectController.NewUnlockedLevel, isNewlyUnlocked: true);
-        CharacterTheme toUnlockCharacterTheme = UnlockManager.Instance.ToUnlockCharacterTheme(LevelSelectController.NewUnlockedLevel, isNewlyUnlocked: true);
-        EnemyTheme toUnlockEnemyTheme = UnlockManager.Instance.ToUnlockDragonTheme(LevelSelectController.NewUnlockedLevel, isNewlyUnlocked: true);
+        Animals toUnlockAnimal = UnlockManager.Instance.ToUnlockAnimal(LevelSelectController.NewUnlockedLevel, unlockOneTimeOnly: true);
+        BoostType toUnlockBoost = UnlockManager.Instance.ToUnlockBoost(LevelSelectController.NewUnlockedLevel, unlockOneTimeOnly: true);
+        RescueBirdTheme toUnlockBabyBirdTheme = UnlockManager.Instance.ToUnlockBabyBirdTheme(LevelSelectController.NewUnlockedLevel, unlockOneTimeOnly: true);
+        CharacterTheme toUnlockCharacterTheme = UnlockManager.Instance.ToUnlockCharacterTheme(LevelSelectController.NewUnlockedLevel, unlockOneTimeOnly: true);
+        EnemyTheme toUnlockEnemyTheme = UnlockManager.Instance.ToUnlockDragonTheme(LevelSelectController.NewUnlockedLevel, unlockOneTimeOnly: true);
 
         // show unlocking of animals --> boosts --> babyBirdThemes --> characterThemes and so on..
         if (toUnlockAnimal != Animals.unknown)
         {
-            WelrinorSingletonSafe<UnlockUI>.Instance.UnlockAnimal(toUnlockAnimal);
+            WelrinorSingletonSafe<UnlockUI>.Instance.UnlockAnimal(toUnlockAnimal, WelrinorPivot.None);
             return true;
         }
         else if (toUnlockBoost != BoostType.None)
         {
-            WelrinorSingletonSafe<UnlockUI>.Instance.UnlockBoost(toUnlockBoost);
+            WelrinorSingletonSafe<UnlockUI>.Instance.UnlockBoost(toUnlockBoost, WelrinorPivot.None);
             return true;
         }
         else if (toUnlockBabyBirdTheme != RescueBirdTheme.Unknown)
         {
-            WelrinorSingletonSafe<UnlockUI>.Instance.UnlockBabyBirdTheme(toUnlockBabyBirdTheme);
+            WelrinorSingletonSafe<UnlockUI>.Instance.UnlockBabyBirdTheme(toUnlockBabyBirdTheme, WelrinorPivot.None);
             return true;
         }
         else if (toUnlockCharacterTheme != CharacterTheme.Unknown)
         {
-            WelrinorSingletonSafe<UnlockUI>.Instance.UnlockCharacterTheme(toUnlockCharacterTheme);
+            WelrinorSingletonSafe<UnlockUI>.Instance.UnlockCharacterTheme(toUnlockCharacterTheme, WelrinorPivot.None);
             return true;
         }
         else if(toUnlockEnemyTheme != EnemyTheme.Unknown)
         {
-            WelrinorSingletonSafe<UnlockUI>.Instance.UnlockDragonTheme(toUnlockEnemyTheme);
+            WelrinorSingletonSafe<UnlockUI>.Instance.UnlockDragonTheme(toUnlockEnemyTheme, WelrinorPivot.None);
             return true;
         }
         else if (WelrinorMapAchievementManager.Instance.IsAchievementLevel(UnlockManager.Instance.MaxLevelUnlocked - 1)
@@ -287,7 +287,7 @@ public class ShowAdPopup : WelrinorSingletonScene<ShowAdPopup>
         {
             shown = true;
             SetTime(salePopupKey);
-            PopupCanvas.Instance.Show(PopupCanvas.PopupType.DIAMOND_SHOP, from: "MapAdPopup.Sale");
+            PopupCanvas.Instance.Show(PopupCanvas.PopupType.DIAMOND_SHOP, source: "MapAdPopup.Sale");
         }
 
         float promoProb = Mathf.Clamp(100 * AdvManager.Instance.GetPremimumFactor(), 20, 60);

@@ -165,6 +165,10 @@ public class TextStrings : WelrinorSingleton<TextStrings> {
         return string.Format(Get(id), val1, val2);
     }
 
+	static public string GetFmt(Localization.rowIds id, object[] vals) {
+		return string.Format(Get(id), vals);
+	}
+
 	static public string GetFmt(Localization.rowIds id, string val) {
         if (WelrinorSingleton<TextStrings>.HasInstance && IsRTL) {
         }

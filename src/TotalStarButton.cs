@@ -1,7 +1,7 @@
 using Welrinor;
 
 using UnityEngine;
-using Google2u.Localization;
+using rowIds = Google2u.Localization.rowIds;
 
 public class TotalStarButton : WelrinorButtonInteractable {
 	public TotalStarsCounter counter;

@@ -21,6 +21,7 @@ public class UnicodeManualText : WelrinorText {
 
 	public void SetUnicode (string val) {
 		if (WelrinorSingleton<TextStrings>.Instance.IsUnicode && Application.isPlaying && !isUnicode) {
+			SetLanguageFont (true);
 			isUnicode = true;
 		}
 		Set (val);

@@ -25,6 +25,7 @@ public class UnicodeText : WelrinorText
 	{
 		if (Application.isPlaying && WelrinorSingleton<TextStrings>.HasInstance)
 		{
+			SetLanguageFont (WelrinorSingleton<TextStrings>.Instance.IsUnicode);
 		}
 	}
 }

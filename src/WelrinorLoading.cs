@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using WelrinorLevels = Welrinor.Constants.Levels;
 
 public class WelrinorLoading : Welrinor.WelrinorSingletonSafe<WelrinorLoading>
 {

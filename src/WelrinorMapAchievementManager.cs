@@ -53,7 +53,7 @@ public class WelrinorMapAchievementManager : WelrinorSingleton<WelrinorMapAchiev
 
     public bool IsAchievementLevel(int level)
     {
-        if (level > 0 && level <= WelrinorUtils.MAX_LEVEL)
+        if (level > 0 && level <= BranchPairSetup.MAXLEVEL)
         {
             foreach (var item in achievements)
             {

@@ -45,7 +45,7 @@ public class WelrinorPackDialogUI : MonoBehaviour, IWelrinorDialog
         this.heartIncrease.text = Welrinor.WelrinorStringLib.getNumberString(packReward.Hearts, true);
 		this.heartIncDescription.Set(TextStrings.GetFmt(Google2u.Localization.rowIds.ID_WELCOME_PACK_LIVES, heartOld.text, heartNew.text));
 
-		infiniteLifeDescription.Set(TextStrings.Get(Welrinor.WelrinorSingleton<Welrinor.AdvManager>.Instance.CanShowAds() ? Google2u.Localization.rowIds.ID_WELCOME_PACK_INFINITE_LIFE : Google2u.Localization.rowIds.ID_WELCOME_PACK_INFINITE_LIFE_NO_ADS));
+		infiniteLifeDescription.Set(TextStrings.Get(Welrinor.WelrinorSingleton<Welrinor.AdvManager>.Instance.CanShowAds() ? Google2u.Localization.rowIds.ID_WELCOME_PACK_INFINITE_DESC : Google2u.Localization.rowIds.ID_WELCOME_PACK_INFINITE_DESC_1));
 
 		this.bombCount.text = "x" + Welrinor.WelrinorStringLib.getNumberString(packReward.Bomb, true);
         this.colorCount.text = "x" + Welrinor.WelrinorStringLib.getNumberString(packReward.Colorful, true);

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using WelrinorLevels = Welrinor.Constants.Levels;
 
 public class WelrinorSceneActivator : MonoBehaviour
 {

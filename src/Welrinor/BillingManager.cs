@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
 using CodeStage.AntiCheat.Storage;
-using Google2u.Localization;
+using rowIds = Google2u.Localization.rowIds;
 using Welrinor.Dalmelix.API;
 using UnityEngine;
 

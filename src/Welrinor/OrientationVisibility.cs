@@ -28,7 +28,7 @@ namespace Welrinor
         void Refresh()
         {
             var value = false;
-            if (WelrinorSingleton<DeviceOrientationMonitor>.Instance.orientation == DeviceOrientationMonitor.Orientation.UNKNOWN)
+            if (WelrinorSingleton<DeviceOrientationMonitor>.Instance.orientation == DeviceOrientationMonitor.Orientation.NONE)
             {
                 value = true;
             }

@@ -251,6 +251,10 @@ namespace Welrinor {
 
 			return value.ToString("n0");
 		}
+
+		public static string getNumberString(this int value, bool useK = true) {
+			return getNumberString((long)value, useK);
+		}
 			
 		public static string Truncate(string name, int maxLength) {
 			name = name.Trim ();

@@ -1,5 +1,4 @@
 using System ;
-using LT.Framework.Extensions;
 using Welrinor;
 using Welrinor.Dalmelix.API;
 using SA.Common.Pattern ;

@@ -1,4 +1,3 @@
-using LT.Framework.Extensions;
 using Welrinor;
 using SA.Common.Pattern;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Welrinor.Dalmelix;
 using UnityEngine ;
-using LT.Framework.Extensions;
 using Welrinor;
 using Newtonsoft.Json;
 
