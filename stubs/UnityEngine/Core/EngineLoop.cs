@@ -303,7 +303,7 @@ namespace UnityEngine
             foreach (var c in go.components.ToArray()) DestroyComponent(c, messages);
             foreach (var child in go.transform.children.ToArray()) DestroyTree(child.gameObject, messages);
             var parent = go.transform.parent;
-            if (parent != null) parent.children.Remove(go.transform);
+            if (parent != null) parent.children.RemoveAll(t => ReferenceEquals(t, go.transform));
             go.destroyed = true;
             go.transform.destroyed = true;
             objects.Remove(go);

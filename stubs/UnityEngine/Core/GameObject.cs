@@ -79,6 +79,7 @@ namespace UnityEngine
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             if (componentType.IsInstanceOfType(transform)) return transform;
             var c = (Component)Activator.CreateInstance(componentType, true);
+            Cloner.FillDefaults(c, 0);
             Attach(c);
             if (!(c is Transform)) EngineLoop.RegisterComponent(c);
             EngineLoop.Refresh(c);

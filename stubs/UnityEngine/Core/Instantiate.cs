@@ -94,6 +94,29 @@ namespace UnityEngine
             rt.anchorMax = rf.anchorMax;
         }
 
+        // Unity's serializer leaves no serialized field of a new component null: strings are empty, arrays and
+        // lists empty, [Serializable] classes (UnityEvent, AnimationCurve, the game's own) new instances.
+        internal static void FillDefaults(object obj, int depth)
+        {
+            for (var t = obj.GetType(); t != null && t.Assembly != engine && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!Serialized(f, false) || f.GetValue(obj) != null) continue;
+                    var ft = f.FieldType;
+                    object value = null;
+                    if (ft == typeof(string)) value = "";
+                    else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
+                    else if (depth < 7 && ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                        && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        value = Activator.CreateInstance(ft);
+                        FillDefaults(value, depth + 1);
+                    }
+                    if (value != null) f.SetValue(obj, value);
+                }
+        }
+
         static bool Serialized(FieldInfo f, bool whole)
         {
             if (f.IsStatic || f.IsNotSerialized || f.IsLiteral) return false;
