@@ -96,7 +96,7 @@ public class AppInstallChecker : WelrinorSingleton<AppInstallChecker> {
 
 	private void UpdateStatusAndroid (string packageName, bool isInstalled) {
 		foreach (var item in toPromote) {
-			if (item.package == packageName) {
+			if (GetPackage(item) == packageName) {
 				item.status = isInstalled ? PromoApp.Status.INSTALLED : PromoApp.Status.NOT_INSTALLED;
 				return;
 			}
@@ -181,7 +181,7 @@ public class AppInstallChecker : WelrinorSingleton<AppInstallChecker> {
 		int random = UnityEngine.Random.Range(0, totalWeightage);
 		foreach (var item in canPromote) {
 			random -= item.weightage;
-			if (random <= 0) {
+			if (random < 0) {
 				return CacheApp(item);
 			}
 		}

@@ -187,9 +187,7 @@ public class BabyBirdController : MonoBehaviour, IGameplayAnim {
                 OnAttack();
                 break;
             case RescuedBirdState.Happy:
-                // currentState already equals newState at this point, so prevState is always Idle
-                // after a Happy.
-                prevState = currentState == newState ? RescuedBirdState.Idle : currentState;
+                prevState = prevState == newState ? RescuedBirdState.Idle : prevState;
                 OnHappy();
                 break;
             case RescuedBirdState.Continue:
@@ -268,7 +266,7 @@ public class BabyBirdController : MonoBehaviour, IGameplayAnim {
             transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, transform.localPosition.y);
             audioSource.Play(BaseManager.Instance.sfxRescueBirds.landed, 1f, false);
             Welrinor.WelrinorSingletonScene<GameplayAnimReporter>.Instance.BirdLanded();
-            ChangeState(RescuedBirdState.Idle);
+            PlayAnim("Transition");
         } else if (babybirdType == BabyBirdType.Fly_Away_Bird) {
             Destroy(gameObject, 1f);
         } else if (babybirdType == BabyBirdType.Attacking_Bird) {

@@ -16,9 +16,10 @@ public class BubbleThemeManager : WelrinorSingleton<BubbleThemeManager> {
     public EnemyTheme dragTheme;
 
     /// <summary>
-    /// Only the character theme is restored here; the enemy theme starts from its field value.
+    /// Both themes are restored; the dragon's is read first so CheckTheme keeps it.
     /// </summary>
     public void Initialize() {
+        dragTheme = (EnemyTheme)ObscuredPrefs.GetInt(PP_KEY_DRAGON_THEME, (int)EnemyTheme.None);
         SetTheme((CharacterTheme)ObscuredPrefs.GetInt(PP_KEY_CHARACTER_THEME, (int)CharacterTheme.None));
     }
 

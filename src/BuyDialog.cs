@@ -61,7 +61,7 @@ public class BuyDialog : WelrinorSingleton<BuyDialog>
             string title = TextStrings.Get(Google2u.Localization.rowIds.ID_ENABLE_IAP);
             string message = TextStrings.Get(Google2u.Localization.rowIds.ID_ENABLE_BILLING);
 
-            WelrinorDialog.Instance.Show(title, message, null, true, null, TweenMe.ShowEffect.Scale0to1).Closed += (string buttonText) =>
+            WelrinorDialog.Instance.Show(message, title, null, true, null, TweenMe.ShowEffect.Scale0to1).Closed += (string buttonText) =>
             {
                 if(stopTime)
                     TimeScalor.Instance.StartTime();

@@ -123,6 +123,7 @@ public class CharacterItem : MonoBehaviour, IGameplayAnim
     void IGameplayAnim.Throw()
     {
         throwTime = 0f;
+        isThrow = true;
     }
 
     void IGameplayAnim.BirdLanded(bool final)

@@ -11,7 +11,7 @@ public class CharacterItemSpawner : MonoBehaviour
 
 		var go = Object.Instantiate (Welrinor.WelrinorSingleton<ResourceLoader>.Instance.GetObj (GetPath())) as GameObject;
         go.transform.SetParent(transform, false);
-		item = go.GetComponentInChildren<CharacterItem> ();
+		item = go.GetComponentInChildren<CharacterItem> (true);
 		if (item == null) {
 			item = go.AddComponent<CharacterItem> ();
 		}

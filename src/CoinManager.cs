@@ -69,11 +69,12 @@ public class CoinManager : BaseCoinManager
 			_instance = this;
 		}
 		DontDestroyOnLoad(gameObject);
+		Initialize();
 	}
 
 	public void OnDestroy()
 	{
-		if (!applicationIsQuitting)
+		if (!applicationIsQuitting && _instance == this)
 		{
 			AppIsQuiting();
 			applicationIsQuitting = true;

@@ -69,7 +69,7 @@ public class FbAppRequestManager : Welrinor.WelrinorSingleton<FbAppRequestManage
         UniPasteBoard.SetClipBoardString(desc);
 
         FB.ShareLink(new Uri("http://beachpop.example"),
-            desc, title,
+            title, desc,
             GetPicUri(), (res) =>
         {
             // The callback is skipped if this manager was destroyed before the dialog returned.

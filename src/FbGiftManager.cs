@@ -18,8 +18,8 @@ public class FbGiftManager : Welrinor.WelrinorSingleton<FbGiftManager>
         LIFE,
         GEMS,
     }
-    public const string LIFE_FB_ID = "YOUR_LIFE_FB_OBJECT_ID";
-    public const string GEMS_FB_ID = "YOUR_GEMS_FB_OBJECT_ID";
+    public const string LIFE_FB_ID = "FB_OBJECT_ID_LIFE";
+    public const string GEMS_FB_ID = "FB_OBJECT_ID_GOLD";
 
 	public void Initialize()
     {

@@ -83,6 +83,7 @@ public class LevelPlayerPrefs : MonoBehaviour {
 	public static bool SetUnlock(int level) {
 		if(level > GetMaxUnlockedLevel()) {
 			SetMaxUnlockedLevel(level);
+			ScoreManager.Instance.SubmitScore(level);
 			return true;
 		}
 		return false;

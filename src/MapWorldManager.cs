@@ -26,6 +26,16 @@ public class MapWorldManager : WelrinorSingletonScene<MapWorldManager>
 
     #region Coroutine
 
+    private void Start()
+    {
+        // The map opens on the furthest level; a level just unlocked at a world's start also brings
+        // the world below, whose gate opens (see MapWorld.IsWorth). WelrinorLoading waits for both.
+        int level = UnlockManager.Instance.MaxLevelUnlocked, below = LevelSelectController.NewUnlockedLevel - 1;
+        LevelSelectController.HasAnyExtraWorldToLoad = below > 0 && GetWorldIdFromLevel(below) != GetWorldIdFromLevel(level);
+        if (LevelSelectController.HasAnyExtraWorldToLoad) GetLevelAsync(below);
+        GetLevelAsync(level);
+    }
+
     private void OnDisable()
     {
         // Loads run as coroutines on this object, so disabling it halts them and their pending

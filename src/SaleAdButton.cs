@@ -70,14 +70,14 @@ public class SaleAdButton : CancelAutoPlayButton
         footer.SetActive(!isLocked);
         button.enabled = !isLocked;
         sale.gameObject.SetActive(state);
-        // Only once the backup is active does the sale button hide itself and drop out of the
-        // layout.
-        if(!state && backupButton.activeSelf)
+        // Once the backup is active the sale button hides itself and drops out of the layout; it
+        // comes back when the sale shows.
+        if(state || backupButton.activeSelf)
         {
             content.SetActive(state);
             GetComponent<Image>().enabled = state;
             GetComponent<LayoutElement>().ignoreLayout = !state;
-            backupButton.SetActive(true);
+            backupButton.SetActive(!state);
         }       
     }
 

@@ -27,7 +27,7 @@ public class ScoreManager : WelrinorSingleton<ScoreManager>
     {
         UM_GameServiceManager.OnPlayerConnected -= GameServiceDataLoaded;
 
-        if (WelrinorSingleton<WelrinorEventManager>.Instance.IsReady(EVENT_HIGH_SCORE, false))
+        if (WelrinorSingleton<WelrinorEventManager>.Instance.IsReady(EVENT_HIGH_SCORE, true))
         {
             var score = UM_GameServiceManager.Instance.GetCurrentPlayerScore("LevelScore", UM_TimeSpan.ALL_TIME, UM_CollectionType.FRIENDS);
 

@@ -7,8 +7,8 @@ public class SettingCloseButton : WelrinorEscapeButton {
 	protected override void OnClick()
 	{
 		base.OnClick();
-		// Unpauses only in a game scene before closing the panel.
-		if (WelrinorSingletonScene<GameSceneController>.HasInstance)
+		// Unpauses only in a game scene, and only the pause the settings panel made, before closing it.
+		if (WelrinorSingletonScene<GameSceneController>.HasInstance && myTweener.GetComponent<SettingToggle>().PausedGame)
 		{
 			WelrinorSingletonScene<GameSceneController>.Instance.PauseGame(false);
 		}

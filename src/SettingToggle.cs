@@ -29,6 +29,7 @@ public class SettingToggle : MonoBehaviour
 
 	PlaneTweener content;
 	RectTransform myRect;
+	public bool PausedGame { get; private set; }
 
 	void Awake(){
 		content = GetComponent<PlaneTweener>();
@@ -59,6 +60,7 @@ public class SettingToggle : MonoBehaviour
 		}
 
         // Pausing is skipped when gameplay is already paused so an existing pause is not stacked.
+        PausedGame = false;
         if (WelrinorSingletonScene<GameplayController>.HasInstance)
         {
             if (!WelrinorSingletonScene<GameplayController>.Instance.gamePaused)
@@ -66,6 +68,7 @@ public class SettingToggle : MonoBehaviour
                 if (WelrinorSingletonScene<GameSceneController>.HasInstance)
                 {
                     WelrinorSingletonScene<GameSceneController>.Instance.PauseGame(true);
+                    PausedGame = true;
                 }
             }
         }

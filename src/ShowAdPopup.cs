@@ -346,8 +346,7 @@ public class ShowAdPopup : WelrinorSingletonScene<ShowAdPopup>
             shown = true;
         }
 
-        // saleOrIAPProb is already at least 10, so multiplied by 60 it is at least 600.
-        if (!shown && UnlockManager.Instance.MaxLevelUnlocked >= 11 && WelrinorRandom.getRandomWeightageBool(saleOrIAPProb * 60)
+        if (!shown && UnlockManager.Instance.MaxLevelUnlocked >= 11 && WelrinorRandom.getRandomWeightageBool(saleOrIAPProb)
             && CheckDeltaTime(iapPopupKey, MIN_SALE_OR_IAP_POPUP_GAP))
         {
             shown = true;

@@ -32,7 +32,7 @@ public class TimelyEventsManager {
             this.eventName = eventName;
             this.numCoins = numCoins;
             this.key = key;
-            this.nextTime = DateTime.Parse(ObscuredPrefs.GetString(key, UnbiasedTime.Instance.Now().ToString()));
+            this.nextTime = key == null ? UnbiasedTime.Instance.UtcNow() : DateTime.Parse(ObscuredPrefs.GetString(key, UnbiasedTime.Instance.UtcNow().ToString()));
             this.refreshDelayInSeconds = refreshDelayInSeconds;
         }
 
@@ -66,7 +66,7 @@ public class TimelyEventsManager {
     public static bool CheckVisibility(BonusEvents bonusEventValue) {
         BonusEventState bonusState = BonusEventInfo[(int)bonusEventValue];
 
-        if (bonusEventValue != BonusEvents.None && bonusState.nextTime > UnbiasedTime.Instance.Now())
+        if (bonusEventValue != BonusEvents.None && bonusState.nextTime > UnbiasedTime.Instance.UtcNow())
             return false;
 
         return true;
@@ -78,7 +78,7 @@ public class TimelyEventsManager {
     }
 
     public static void ResetTime(int index) {
-        bonusEventInfo[index].nextTime = UnbiasedTime.Instance.Now().AddSeconds(bonusEventInfo[index].refreshDelayInSeconds);
+        bonusEventInfo[index].nextTime = UnbiasedTime.Instance.UtcNow().AddSeconds(bonusEventInfo[index].refreshDelayInSeconds);
 
         if (bonusEventInfo[index].key != null)
             ObscuredPrefs.SetString(bonusEventInfo[index].key, bonusEventInfo[index].nextTime.ToString());

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -29,7 +30,7 @@ public class WelrinorToast : Welrinor.WelrinorSingletonSafe<WelrinorToast>, Welr
 
     private void ShowWelrinor(ToastMessage toastMessage)
     {
-        if (toastMessage != null && !string.IsNullOrEmpty(toastMessage.message) && !pendingToast.Contains(toastMessage))
+        if (toastMessage != null && !string.IsNullOrEmpty(toastMessage.message) && !pendingToast.Any(t => t.message == toastMessage.message))
         {
             pendingToast.Enqueue(toastMessage);
         }

@@ -165,6 +165,8 @@ namespace Welrinor
 			UM_InAppPurchaseManager.Client.OnServiceConnected += BillingFinished;
 			UM_InAppPurchaseManager.Client.OnPurchaseFinished -= PurchaseFinished;
 			UM_InAppPurchaseManager.Client.OnPurchaseFinished += PurchaseFinished;
+			UM_InAppPurchaseManager.Client.OnRestoreFinished -= RestoreFinished;
+			UM_InAppPurchaseManager.Client.OnRestoreFinished += RestoreFinished;
 			UM_InAppPurchaseManager.Client.Connect();
 			WelrinorSingleton<DalmelixPurchaseValidator>.Instance.Initialize();
 
@@ -572,6 +574,7 @@ namespace Welrinor
 				case BillingManager.Ids.LEVELUP_5:
 					return 5;
 				case BillingManager.Ids.INDEPENDENCE_PACK:
+				case BillingManager.Ids.CHRISTMAS_PACK:
 					return 10;
 				default:
 					return 0;

@@ -44,6 +44,8 @@ namespace Welrinor
 		{
 			// Delete all images if image is too old
 			string path_temp = Application.persistentDataPath + "/" + FOLDER_NAME;
+			if (!PlayerPrefs.HasKey("LastClean"))
+				WelrinorPlayerPrefs.SetDate("LastClean", DateTime.Now);
 			if (DateTime.Now.Subtract(WelrinorPlayerPrefs.GetDate("LastClean", DateTime.Now)).TotalDays > MAX_DAYS)
 				Clear();
 

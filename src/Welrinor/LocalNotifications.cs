@@ -62,6 +62,7 @@ namespace Welrinor
         public int[] SALE_HOUR_GAP = new int[] { 23, 72 };
 
         DateTime lastInitTime = DateTime.MinValue;
+        List<int> scheduledIds = new List<int>();
         public void Initialize()
         {
             CheckOpenNotificationId();
@@ -147,12 +148,12 @@ namespace Welrinor
 
         System.Collections.IEnumerator StartScheduling()
         {
-            // Waits before touching notifications, then cancels all of them, so every pending
-            // reminder is rebuilt from scratch on each run.
-            yield return new WaitForSeconds(10f);
+            // Waits before touching notifications, then cancels the miss-you and sale reminders it
+            // made before, so they are rebuilt on each run; ItemManager's life and spin reminders stay.
+            UnityEngine.Debug.Log("DBG start sched"); yield return new WaitForSeconds(10f); UnityEngine.Debug.Log("DBG after wait");
 
-            /// stop all scheduling
-            UM_NotificationController.Instance.CancelAllLocalNotifications();
+            scheduledIds.ForEach(UM_NotificationController.Instance.CancelLocalNotification);
+            scheduledIds.Clear();
 
             if (WelrinorSetting.Instance.userSetting.notificationOn)
             {
@@ -176,7 +177,7 @@ namespace Welrinor
                     // Seconds until the sale starts, counted from now after the delay, not from
                     // when the list was built.
                     int seconds = (int)sale.start.Subtract(DateTime.UtcNow).TotalSeconds;
-                    Schedule(new NotificationMessage(sale.NotificationTitle(), sale.NotificationMessage(), seconds, "currency"));
+                    scheduledIds.Add(Schedule(new NotificationMessage(sale.NotificationTitle(), sale.NotificationMessage(), seconds, "currency")));
                 }
             }
         }
@@ -193,7 +194,7 @@ namespace Welrinor
             for (int i = 0; i < Math.Min(pendingHours.Length, missNotifyArr.Length); ++i)
             {
                 yield return new WaitForSeconds(LocalNotifications.NOTIF_DELAY);
-                Schedule(new NotificationMessage("Beach Pop", missNotifyArr[i], pendingHours[i] * 3600));
+                scheduledIds.Add(Schedule(new NotificationMessage("Beach Pop", missNotifyArr[i], pendingHours[i] * 3600)));
             }
         }
 

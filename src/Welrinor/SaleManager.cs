@@ -241,7 +241,6 @@ public class SaleManager : WelrinorSingleton<SaleManager>
 
     public void Initialize()
     {
-        CreateNowSales();
         // Saved sales that are no longer active are dropped; only active ones go back into
         // DailySale and the local list.
         string now = ObscuredPrefs.GetString(PP_SALE_KEY, string.Empty);
@@ -263,6 +262,7 @@ public class SaleManager : WelrinorSingleton<SaleManager>
             }
             ActiveSalesUpdated();
         }
+        CreateNowSales();
     }
 
     protected override void RefreshPause()
@@ -292,7 +292,8 @@ public class SaleManager : WelrinorSingleton<SaleManager>
                                                 DateTime.UtcNow.AddMinutes(-1), 
                                                 DateTime.UtcNow.AddMinutes(WelrinorRandom.pickRandom(20, 30, 30, 60))                                               
             );
-            DailySale.AddActive(iapSale);
+            if (DailySale.AddActive(iapSale))
+                localActiveSales.Add(iapSale);
         }
     }
     #endregion

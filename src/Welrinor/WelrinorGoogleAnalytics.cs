@@ -65,7 +65,7 @@ namespace Welrinor {
 				
 			UserId = string.Empty;
 			UpdateGAVersionAndName();
-			StopCoroutine(WaitForAdvId());
+			StopAllCoroutines();
 			StartCoroutine(WaitForAdvId());
 		}
 		

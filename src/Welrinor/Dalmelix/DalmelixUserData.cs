@@ -20,7 +20,7 @@ namespace Welrinor.Dalmelix
             MaxLevel = WelrinorGoogleAnalytics.Instance.GetMaxLevel();
             if (LocalAnalytics.HasData)
             {
-                LocalAnalyticsData = LocalAnalytics.Instance.LocalData;
+                LocalAnalyticsData = WelrinorJsonConvert.Deserialize<LocalAnalytics.Data>(LocalAnalytics.Instance.LocalData.ToJson());
                 // The cast drops the fractional minutes, e.g. 12.8 becomes 12.
                 LocalAnalyticsData.TotalPlayTimeMin = (int)LocalAnalyticsData.TotalPlayTimeMin;
             }

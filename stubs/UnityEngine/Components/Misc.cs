@@ -1,7 +1,7 @@
 // Stand-in for Unity's AssetBundle, Physics2D/Collider2D and the immediate-mode GUI. A bundle is a
 // file under the given path: a missing file gives null, an existing one hands out blank assets named
-// after what is asked. Colliders are circles hit-tested for real. OnGUI is never called, so no GUI
-// button is ever pressed.
+// after what is asked. Colliders are circles hit-tested for real. A GUI button is pressed only when
+// GUI.Press names it.
 using System;
 using System.IO;
 
@@ -65,6 +65,17 @@ namespace UnityEngine
 
     public static class GUI
     {
-        public static bool Button(Rect position, string text) { return false; }
+        static string pressed;
+
+        // Stand-in API: a tap on the on-screen button labelled text; the next GUI.Button drawn with that label
+        // (in OnGUI, sent each frame after LateUpdate) returns true once.
+        public static void Press(string text) { pressed = text; }
+
+        public static bool Button(Rect position, string text)
+        {
+            if (pressed == null || pressed != text) return false;
+            pressed = null;
+            return true;
+        }
     }
 }

@@ -21,7 +21,7 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
 
         static readonly string defaultDataPath =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity3d", "Welrinor", "Game");
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity3d", "Welrinor", "Game");
 
         static string dataFolder = defaultDataPath;
 
@@ -35,12 +35,15 @@ namespace UnityEngine
         }
 
         // The output folder stands for the project's Assets folder; StreamingAssets lies beside Resources.
-        public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
+        // Stand-in API: the setter points the editor tools at another Assets folder (reset by EngineLoop.Reset).
+        static string assetsFolder;
+        public static string dataPath { get { return assetsFolder ?? AppContext.BaseDirectory.TrimEnd('/', '\\'); } set { assetsFolder = value; } }
         public static string streamingAssetsPath { get { return Path.Combine(dataPath, "StreamingAssets"); } }
 
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxEditor; } }
         public static bool isEditor { get { return true; } }
-        public static bool isPlaying { get { return true; } }
+        // Stand-in API: false runs the [ExecuteInEditMode] tools as in the editor's edit mode (reset by EngineLoop.Reset).
+        public static bool isPlaying { get; set; } = true;
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         // What the editor's PlayerSettings hold (bundleVersion, applicationIdentifier); Unity's defaults until set.
@@ -59,15 +62,23 @@ namespace UnityEngine
 
         internal static bool HasLogListeners { get { return logMessageReceived != null; } }
 
+        [ThreadStatic] static bool inLogHandler;
+
+        // A message logged by a handler does not reach the handlers again.
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
+            if (inLogHandler) return;
             if (stackTraceTypes[(int)type] == StackTraceLogType.None) stackTrace = "";
-            logMessageReceived?.Invoke(condition, stackTrace, type);
+            inLogHandler = true;
+            try { logMessageReceived?.Invoke(condition, stackTrace, type); }
+            finally { inLogHandler = false; }
         }
 
         internal static void Reset(string persistentPath)
         {
             dataFolder = persistentPath;
+            assetsFolder = null;
+            isPlaying = true;
             targetFrameRate = -1;
             for (int i = 0; i < stackTraceTypes.Length; i++) stackTraceTypes[i] = StackTraceLogType.ScriptOnly;
             logMessageReceived = null;

@@ -64,6 +64,7 @@ namespace UnityEngine
         // Invoke, coroutines, LateUpdate, end-of-frame coroutines and the destroys that were asked for.
         public static void Frame(float deltaTime = 1f / 30)
         {
+            if (quitting) { TearDown(); return; }   // after Quit no frame runs: the objects are destroyed
             var waitUntil = DateTime.UtcNow.AddSeconds(deltaTime);
             while (Volatile.Read(ref inFlight) > 0 && mainThread.IsEmpty && DateTime.UtcNow < waitUntil) Thread.Sleep(1);
             Time.Advance(deltaTime);
@@ -76,6 +77,7 @@ namespace UnityEngine
             RunInvokes();
             Coroutine.Tick(false);
             Broadcast("LateUpdate", true);
+            Broadcast("OnGUI", true);
             Coroutine.Tick(true);
             ProcessDestroys();
             if (quitting) TearDown();

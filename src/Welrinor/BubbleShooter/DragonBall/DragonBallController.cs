@@ -22,7 +22,7 @@ namespace Welrinor.BubbleShooter.DragonBall
 		}
 		public int SelectInterval()
 		{
-			interval = UnityEngine.Random.Range(Min_Interval, Max_Interval);
+			interval = UnityEngine.Random.Range(Min_Interval, Max_Interval + 1);
 			return interval;
 		}
 		public BallType GetBallType()

@@ -1,0 +1,406 @@
+// Jobs A2-A8: timed events and throttled updates, settings, language, back key, dialogs and toasts,
+// analytics, downloads and caches; and the rules they rest on. ServicesTest holds the scene-building
+// helpers that DeviceTests shares.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Welrinor;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+	public abstract class ServicesTest : GameTest
+	{
+		// The text or toggle a game component needs beside it on its object.
+		static readonly Dictionary<Type, Type> beside = new Dictionary<Type, Type> { { typeof(WelrinorText), typeof(Text) }, { typeof(WelrinorToggle), typeof(Toggle) } };
+
+		/// <summary>T on a new object whose reference fields are wired to new child objects, as a scene wires them;
+		/// set runs before the object wakes.</summary>
+		protected static T Make<T>(Action<T> set = null, bool active = true, params Type[] with) where T : Component
+		{
+			var go = new GameObject(typeof(T).Name);
+			go.SetActive(false);
+			foreach (var t in with.Concat(beside.Where(b => b.Key.IsAssignableFrom(typeof(T))).Select(b => b.Value))) go.AddComponent(t);
+			var c = go.AddComponent<T>();
+			if (set != null) set(c);
+			Fill(c);
+			go.SetActive(active);
+			return c;
+		}
+
+		protected static void Fill(Component c)
+		{
+			for (var t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					var ft = f.FieldType;
+					if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField))) || ft.IsAbstract || (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) || f.GetValue(c) as Object != null) continue;
+					var child = new GameObject(f.Name);
+					child.SetActive(false); // it wakes with its parent
+					child.transform.SetParent(c.transform, false);
+					foreach (var b in beside.Where(b => b.Key.IsAssignableFrom(ft))) child.AddComponent(b.Value);
+					f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.AddComponent(ft));
+					child.SetActive(true);
+				}
+		}
+
+		/// <summary>The settings and the sound manager with a click sound, as the first scene holds them.</summary>
+		protected static BaseManager Sound()
+		{
+			WelrinorSetting.Instance.Initialize();
+			return Make<BaseManager>(b => b.sfxUI.button = Resources.Load<AudioClip>("click"));
+		}
+
+		protected static bool Playing(Component c)
+		{
+			return c.GetComponentsInChildren<AudioSource>().Any(s => s.isPlaying);
+		}
+
+		/// <summary>The dialog maker with its prefabs, as the scene holds it.</summary>
+		protected static WelrinorDialog Dialogs()
+		{
+			var ui = Prefab<WelrinorDialogUI>("DialogUI");
+			ui.overlayBtnCtrl = null; // a plain dialog has no highlighted button
+			var exit = Prefab<WelrinorExitDialogUI>("ExitDialog");
+			foreach (var b in ui.GetComponentsInChildren<WelrinorDialogButton>(true).Concat(exit.GetComponentsInChildren<WelrinorDialogButton>(true))) Fill(b);
+			Make<SpriteLoader>();
+			return Make<WelrinorDialog>(d => { d.dialogUIPrefab = ui; d.dialogExitPrefab = exit; });
+		}
+
+		/// <summary>A prefab: a tweened panel with T, kept out of the scene (Instantiate wakes the clones).</summary>
+		protected static T Prefab<T>(string path, Action<T> set = null) where T : Component
+		{
+			var go = new GameObject(path);
+			EngineLoop.RegisterPrefab(path, go);
+			go.AddComponent<PlaneTweener>().showEffect = TweenMe.ShowEffect.Scale0to1;
+			var c = go.AddComponent<T>();
+			if (set != null) set(c);
+			Fill(c);
+			return c;
+		}
+
+		public override void Dispose()
+		{
+			UnbiasedTime.Instance.timeOffset = 0;
+			base.Dispose();
+		}
+	}
+
+	public class CoreTests : ServicesTest
+	{
+		class Ticks : IUpdate
+		{
+			public int count;
+			public void WelrinorUpdate() { count++; }
+		}
+
+		[Fact]
+		public void A2_Events_ReadyResetSavedAndThrottledUpdates()
+		{
+			WelrinorEventManager.Instance.Initialize();
+			WelrinorEventManager.Instance.RegisterEvent("Gift", 0, 60);
+			Assert.True(WelrinorEventManager.Instance.IsReady("Gift"));
+			WelrinorEventManager.Instance.ResetEvent("Gift");
+			Assert.False(WelrinorEventManager.Instance.IsReady("Gift"));
+			EngineLoop.Pause(true);
+			Object.Destroy(WelrinorEventManager.Instance.gameObject);
+			EngineLoop.Frame();
+			WelrinorEventManager.Instance.Initialize(); // the next run reads the events back
+			Assert.InRange(WelrinorEventManager.Instance.GetTimeRemaining("Gift").TotalSeconds, 58, 60);
+
+			WelrinorUpdateManager.Instance.Initialize();
+			var ticks = new Ticks();
+			int? id = WelrinorUpdateManager.Register(ticks, 0.5f);
+			EngineLoop.RunFor(2f);
+			Assert.InRange(ticks.count, 3, 4);
+			WelrinorUpdateManager.DeRegister(id);
+			EngineLoop.RunFor(1f);
+			Assert.InRange(ticks.count, 3, 4);
+
+			TimelyEventsManager.Initilize();
+			TimelyEventsManager.ResetTime(TimelyEventsManager.BonusEvents.Life);
+			Assert.False(TimelyEventsManager.CheckVisibility(TimelyEventsManager.BonusEvents.Life));
+			UnbiasedTime.Instance.timeOffset = 1001;
+			Assert.True(TimelyEventsManager.CheckVisibility(TimelyEventsManager.BonusEvents.Life));
+		}
+
+		[Fact]
+		public void A2_Rules_OverdueCountsResetsAndOneClock()
+		{
+			var events = WelrinorEventManager.Instance;
+			events.Initialize();
+			Assert.True(events.IsReady("none", true));
+			events.RegisterEventHours("Daily", 1, 1);
+			Assert.Equal(0, events.GetReadyCount("Daily"));
+			UnbiasedTime.Instance.timeOffset = (long)(3.5 * 3600);
+			Assert.Equal(3, events.GetReadyCount("Daily")); // due 2.5 h ago, once an hour
+			UnbiasedTime.Instance.timeOffset = -7200; // the clock went back: the wait is cut to one lifetime
+			Assert.InRange(events.GetTimeRemaining("Daily").TotalSeconds, 3590, 3600);
+			events.ResetRegisterEvent("New", 30);
+			Assert.False(events.IsReady("New"));
+
+			// The life bonus keeps one clock, whatever the device's time zone.
+			string zone = Environment.GetEnvironmentVariable("TZ");
+			try
+			{
+				Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+				TimeZoneInfo.ClearCachedData();
+				TimelyEventsManager.Initilize();
+				TimelyEventsManager.ResetTime(TimelyEventsManager.BonusEvents.Life);
+				TimelyEventsManager.Initilize(); // read back
+				double wait = (TimelyEventsManager.GetNextFireTime(TimelyEventsManager.BonusEvents.Life) - UnbiasedTime.Instance.UtcNow()).TotalSeconds;
+				Assert.InRange(wait, 998, 1000);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("TZ", zone);
+				TimeZoneInfo.ClearCachedData();
+			}
+		}
+
+		SettingToggle Settings()
+		{
+			var panel = Make<SettingToggle>(p => p.GetComponent<PlaneTweener>().showEffect = TweenMe.ShowEffect.Scale0to1, true, typeof(PlaneTweener), typeof(RectTransform));
+			panel.MusicToggle.myToggle.onValueChanged.AddListener(panel.SetMusicEnable);
+			panel.SoundToggle.myToggle.onValueChanged.AddListener(panel.SetSoundEnable);
+			Make<PopupCanvas>(p => p.settingUI = panel);
+			EngineLoop.Frame();
+			return panel;
+		}
+
+		[Fact]
+		public void A3_Settings_TogglesSavedAndApplied()
+		{
+			var sound = Sound();
+			var music = Make<BgMusicManager>(m => m.menuMusic = Resources.Load<AudioClip>("menu"));
+			music.s1.binding = music.s2.binding = WelrinorAudioSource.SettingBinding.MUSIC;
+			music.s1.loop = music.s2.loop = true;
+			music.PlayMenuClip();
+			var panel = Settings();
+			var close = Make<SettingCloseButton>(b => b.myTweener = panel.GetComponent<PlaneTweener>());
+			EngineLoop.RunFor(1f);
+			Assert.True(Playing(music));
+
+			PopupCanvas.Instance.Show(PopupCanvas.PopupType.SETTING);
+			EngineLoop.RunFor(0.5f);
+			Assert.True(panel.gameObject.activeSelf && panel.MusicToggle.myToggle.isOn);
+			panel.MusicToggle.myToggle.isOn = false;
+			panel.SoundToggle.myToggle.isOn = false;
+			Assert.False(Playing(music));
+			close.GetComponent<Button>().onClick.Invoke();
+			Assert.False(Playing(sound));
+			EngineLoop.RunFor(0.5f);
+			Assert.False(panel.gameObject.activeSelf);
+
+			EngineLoop.Pause(true);
+			Assert.Contains("\"musicOn\":false", PlayerPrefs.GetString("WelrinorSetting"));
+			PopupCanvas.Instance.Show(PopupCanvas.PopupType.SETTING);
+			Assert.False(panel.MusicToggle.myToggle.isOn || panel.SoundToggle.myToggle.isOn);
+		}
+
+		[Fact]
+		public void A3_Rules_SettingsReadBackAndCloseUnpausesOnlyItsOwnPause()
+		{
+			PlayerPrefs.SetString("WelrinorSetting", "{\"musicOn\":false,\"recordingOn\":true}");
+			WelrinorSetting.Instance.Initialize();
+			var user = WelrinorSetting.Instance.userSetting;
+			Assert.True(!user.musicOn && user.recordingOn && user.soundOn);
+			PlayerPrefs.SetString("WelrinorSetting", "{broken");
+			WelrinorSetting.Instance.Initialize();
+			Assert.True(WelrinorSetting.Instance.userSetting.musicOn);
+
+			// In a level the panel pauses the game and its close button unpauses it, but not a pause made before.
+			Sound();
+			var panel = Settings();
+			var play = new GameObject("Gameplay").AddComponent<GameplayController>();
+			play.enabled = false;
+			var cont = new GameObject("Continue");
+			cont.SetActive(false);
+			cont.AddComponent<ContinueUI>();
+			Make<GameSceneController>(g => g.ContinueMenu = cont);
+			var close = Make<SettingCloseButton>(b => b.myTweener = panel.GetComponent<PlaneTweener>()).GetComponent<Button>();
+			PopupCanvas.Instance.Show(PopupCanvas.PopupType.SETTING);
+			Assert.True(play.gamePaused);
+			close.onClick.Invoke();
+			Assert.False(play.gamePaused);
+			EngineLoop.RunFor(0.5f);
+			play.gamePaused = true; // a tutorial's help is up
+			PopupCanvas.Instance.Show(PopupCanvas.PopupType.SETTING);
+			close.onClick.Invoke();
+			Assert.True(play.gamePaused);
+		}
+
+		LanguageButton[] OpenLanguages()
+		{
+			Make<LanguageUIButton>().GetComponent<Button>().onClick.Invoke();
+			EngineLoop.RunFor(0.5f);
+			return LanguagePopup.Instance.GetComponentsInChildren<LanguageButton>();
+		}
+
+		[Fact]
+		public void A4_Language_PickerSwitchesLabelsFontsAndFlags()
+		{
+			Sound();
+			var wide = new Font();
+			Make<TextStrings>(t => t.unicodeFont = wide);
+			var name = Make<CurrentLanguage>();
+			var plain = new Font();
+			var label = Make<G2UText>(g => { g.rowId = "ID_PLAY"; g.GetComponent<Text>().font = plain; });
+			var english = Make<EnglishOnly>();
+			Make<LanguagePopup>();
+			Fill(Prefab<LanguageUIContent>("LanguageUIContent").buttonPrefab);
+			EngineLoop.Frame();
+			Assert.Equal("English", name.Get());
+
+			var buttons = OpenLanguages();
+			Assert.Equal(22, buttons.Length);
+			buttons.First(b => b.displayText.Get() == "日本語").GetComponent<Button>().onClick.Invoke();
+			EngineLoop.RunFor(0.5f);
+			Assert.Empty(LanguagePopup.Instance.GetComponentsInChildren<LanguageButton>()); // closed
+			Assert.Equal("日本語", name.Get());
+			Assert.Equal("Play", label.Get());
+			Assert.Same(wide, label.GetFont());
+			Assert.False(english.gameObject.activeSelf);
+			Assert.Equal("JA", PlayerPrefs.GetString("LanguageCode"));
+
+			OpenLanguages().First(b => b.displayText.Get() == "العربية").GetComponent<Button>().onClick.Invoke();
+			Assert.True(TextStrings.IsRTL);
+			OpenLanguages().First(b => b.displayText.Get() == "English").GetComponent<Button>().onClick.Invoke();
+			Assert.False(TextStrings.IsRTL);
+			Assert.Same(plain, label.GetFont());
+			Assert.True(english.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void A4_Rules_LanguageFallbacks()
+		{
+			var strings = Make<TextStrings>();
+			Assert.Equal("EN", PlayerPrefs.GetString("LanguageCode")); // first start: the device's language
+			strings.Initialize("zh-cn"); // not a code of the sheet: nothing changes
+			Assert.Equal("EN", strings.LanguageCode);
+			strings.Initialize("ZH-CN");
+			Assert.True(strings.IsUnicode && !TextStrings.IsRTL);
+			Assert.Equal("简体中文", strings.LanguageValue);
+			Object.Destroy(strings.gameObject);
+			EngineLoop.Frame();
+			PlayerPrefs.SetString("LanguageCode", "XX"); // an unknown saved code: English
+			Assert.Equal("EN", Make<TextStrings>().LanguageCode);
+		}
+
+		[Fact]
+		public void A5_BackKey_NewestHandlerThenQuitDialogYesQuits()
+		{
+			Sound();
+			Make<TextStrings>();
+			Dialogs();
+			var quit = new GameObject("Home").AddComponent<QuitGame>();
+			int backs = 0;
+			var back = Make<WelrinorEscapeButton>();
+			back.AddOnClick(() => backs++);
+			EngineLoop.RunFor(1f);
+			Input.SetKey(KeyCode.Escape, true);
+			EngineLoop.RunFor(0.1f);
+			Assert.Equal(1, backs); // the newest handler: the open panel's back button
+			back.gameObject.SetActive(false);
+			EngineLoop.RunFor(1f); // held: once per 0.6 s, now to the home screen's QuitGame
+			var dialog = Object.FindObjectOfType<WelrinorExitDialogUI>();
+			Assert.NotNull(dialog);
+			EngineLoop.RunFor(1f);
+			Assert.Single(Object.FindObjectsOfType<WelrinorExitDialogUI>()); // the dialog takes the key itself
+			Input.SetKey(KeyCode.Escape, false);
+			dialog.GetComponentsInChildren<WelrinorDialogButton>().First(b => b.myText.text == "Yes").GetComponent<Button>().onClick.Invoke();
+			EngineLoop.RunFor(0.5f);
+			Assert.True(EngineLoop.HasQuit);
+		}
+
+		[Fact]
+		public void A6_Dialogs_ButtonsReportTheirTextAndToastsQueue()
+		{
+			Sound();
+			var dialogs = Dialogs();
+			string heard = null, told = null;
+			Action<string, string> all = (text, button) => told = text + "/" + button;
+			WelrinorDialog.Closed += all;
+			try
+			{
+				var dialog = dialogs.Show("Buy it?", "Shop", new[] { "OK", "", "Later" });
+				dialog.Closed += b => heard = b;
+				var buttons = dialog.buttonParent.GetComponentsInChildren<WelrinorDialogButton>();
+				Assert.Equal(new[] { "OK", "Later" }, buttons.Select(b => b.myText.text));
+				Assert.Equal("Shop", dialog.titleText.Get());
+				buttons[1].GetComponent<Button>().onClick.Invoke();
+				EngineLoop.RunFor(0.5f);
+				Assert.Equal("Later", heard);
+				Assert.Equal("Buy it?/Later", told);
+				Assert.True(dialog == null); // closed and destroyed
+			}
+			finally { WelrinorDialog.Closed -= all; }
+
+			WelrinorUpdateManager.Instance.Initialize();
+			var toast = Make<WelrinorToast>();
+			toast.ShowWelrinor("Saved", 1f);
+			toast.ShowWelrinor("Saved", 1f); // already waiting: not queued again
+			toast.ShowWelrinor("Level up", 1f);
+			EngineLoop.RunFor(0.5f);
+			Assert.True(toast.IsVisible && toast.textUI.text == "Saved");
+			EngineLoop.RunFor(1.5f);
+			Assert.Equal("Level up", toast.textUI.text);
+			EngineLoop.RunFor(1.5f);
+			Assert.False(toast.IsVisible);
+		}
+
+		[Fact]
+		public void A6_Rules_BlockableCanvasStack()
+		{
+			var under = Make<WelrinorBlockableCanvas>(c => c.GetComponent<Canvas>().sortingOrder = 7);
+			var over = Make<WelrinorBlockableCanvas>();
+			under.Show();
+			over.Show();
+			Assert.True(!under.GetComponent<GraphicRaycaster>().enabled && over.GetComponent<GraphicRaycaster>().enabled);
+			Assert.True(over.GetComponent<Canvas>().sortingOrder > under.GetComponent<Canvas>().sortingOrder);
+			over.Hide();
+			Assert.True(under.GetComponent<GraphicRaycaster>().enabled);
+			under.Hide();
+			Assert.Equal(7, under.GetComponent<Canvas>().sortingOrder);
+		}
+
+		static List<string> Hits { get { return SA.Analytics.Google.Manager.Instance.SentHits; } }
+
+		[Fact]
+		public void A7_Analytics_CountersKeptAndHitsSent()
+		{
+			WelrinorEventManager.Instance.Initialize();
+			LocalAnalytics.Instance.Initialize();
+			WelrinorIdentifiers.Instance.Initialize();
+			WelrinorGoogleAnalytics.Instance.Initialize();
+			EngineLoop.RunFor(5f);
+			Assert.Contains(Hits, h => h.Contains("ec=SystemInfo"));
+			Assert.DoesNotContain(Hits, h => h.Contains("t=screenview")); // a new player's campaign data waits 10 s
+			EngineLoop.RunFor(15f);
+			Assert.Single(Hits, h => h.Contains("t=screenview"));
+			WelrinorGoogleAnalytics.Instance.SendTransactionHit("T1", "store", "USD", 4.99f);
+			Assert.Contains("ti=T1", Hits.Last());
+			LevelPlayMonitor.Instance.LevelStarted(120);
+			LevelPlayMonitor.Instance.BallShooted();
+			LevelPlayMonitor.Instance.BoostUsed(LevelPlayMonitor.BoostTypes.bomb);
+			LevelPlayMonitor.Instance.LevelFinished(true, false, 900); // every play above level 100 is reported
+			Assert.Contains("ea=Win", Hits.Last());
+			Assert.Contains("ev=4", Hits.Last());
+
+			EngineLoop.RunFor(40f);
+			EngineLoop.Pause(true);
+			Object.Destroy(LocalAnalytics.Instance.gameObject);
+			EngineLoop.Frame();
+			LocalAnalytics.Instance.Initialize(); // the next run
+			Assert.Equal(1, LocalAnalytics.Instance.GetAppSessionCount());
+			Assert.Equal(1, LocalAnalytics.Instance.GetNumTimesLevelPlayed());
+			Assert.InRange(LocalAnalytics.Instance.GetTotalTimePlayed(), 1, 1.1);
+			Assert.Equal(120, LocalAnalytics.Instance.LocalData.MaxLevelPlayed);
+		}
+	}
+}

@@ -1,0 +1,431 @@
+// Jobs C1-C3: the shop and buying (C1), restoring purchases (C2), timed sales (C3), and the billing and
+// sale rules they rest on. The billing stand-in answers unpaid; a test sets it to paid with TestPaid.
+using System;
+using System.Linq;
+using System.Reflection;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Welrinor;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class StoreTests : GameTest
+	{
+		// ---- C1: buy a product ----
+
+		[Fact]
+		public void C1_Shop_TapItem_UnpaidPurchaseTellsPlayerNotCharged()
+		{
+			PlaceScene();
+			var item = PlaceShop("GemLarge");
+			EngineLoop.Frame();
+			ShopUI.Instance.Show("Map");
+			EngineLoop.RunFor(1f);
+			Assert.Equal("$0.99", item.price.text);
+			Assert.Equal("520", item.count.text);
+
+			item.FireClick();
+			EngineLoop.RunFor(2f);
+
+			var dialog = UnityEngine.Object.FindObjectOfType<WelrinorDialogUI>();
+			Assert.Equal("Purchase failed", dialog.titleText.Get());
+			Assert.Equal("You have not been charged.", dialog.mainText.Get());
+			Assert.Equal(0, ItemManager.Gems);
+			Assert.False(WelrinorLoading.Instance.content.activeSelf);
+		}
+
+		[Fact]
+		public void Buying_BeforeBillingConnects_AsksToEnableBillingAndCreditsNothing()
+		{
+			PlaceScene(initBilling: false);
+			var adButton = PlaceAdButton("GemSmall");
+			EngineLoop.Frame();
+			adButton.FireClick();
+			EngineLoop.RunFor(1f);
+
+			var dialog = UnityEngine.Object.FindObjectOfType<WelrinorDialogUI>();
+			Assert.Equal("Purchases unavailable", dialog.titleText.Get());
+			Assert.StartsWith("In-app purchases are not available.", dialog.mainText.Get());
+			Assert.Null(UnityEngine.Object.FindObjectOfType<WelrinorBuyDialogUI>());
+			Assert.Equal(0, ItemManager.Gems);
+		}
+
+		[Fact]
+		public void PaidPurchase_CreditedOnce_SentForValidation_RefusalWithholdsTheNextAward()
+		{
+			var server = StartServer();
+			PlaceScene();
+			DalmelixAPI().Initialize();
+			UM_InAppPurchaseManager.TestPaid = true;
+			UM_PurchaseResult paid = null;
+			UM_InAppPurchaseManager.Client.OnPurchaseFinished += r => paid = r;
+			var adButton = PlaceAdButton("GemMedium");
+			EngineLoop.RunFor(0.5f);
+
+			adButton.FireClick();
+			var buy = UnityEngine.Object.FindObjectOfType<WelrinorBuyDialogUI>();
+			Assert.Equal("$0.99", buy.buyButton.myText.text);
+			buy.buyButton.FireClick();
+			var billing = BillingManager.Instance;
+			Assert.True(EngineLoop.RunUntil(() => billing.lastVerificationStatus == BillingManager.VerificationStatus.FAILED, 10f));
+
+			Assert.Equal(250, ItemManager.Gems);
+			Assert.True(billing.Purchased.Contains(paid.TransactionId) && billing.Awarded.Contains(paid.TransactionId));
+			var sent = server.Requests.Single(r => r.Path == "/prod/purchase/google");
+			Assert.Contains(paid.TransactionId, sent.Body);
+			Assert.Contains("\\\"productId\\\":\\\"GemMedium\\\"", sent.Body);
+			billing.Award(paid);
+			Assert.Equal(250, ItemManager.Gems);
+
+			// The server refused the receipt: the next purchase waits for a verification, which is refused too.
+			billing.Purchase("GemMedium", "Test");
+			EngineLoop.RunUntil(() => server.Requests.Count(r => r.Path == "/prod/purchase/google") == 2, 10f);
+			EngineLoop.RunFor(1f);
+			Assert.Equal(250, ItemManager.Gems);
+			Assert.True(billing.Purchased.Contains(paid.TransactionId) && !billing.Awarded.Contains(paid.TransactionId));
+			Assert.Null(UnityEngine.Object.FindObjectOfType<WelrinorDialogUI>());
+		}
+
+		[Theory]
+		[InlineData("GemSmall", 50, 1, 0, 55, 10)]
+		[InlineData("GemMedium", 250, 5, 0, 275, 10)]
+		[InlineData("GemLarge", 520, 10, 4, 572, 14)]
+		[InlineData("GemExtraLarge", 1060, 20, 6, 1166, 17)]
+		[InlineData("GemExtraExtraLarge", 2800, 50, 12, 3080, 23)]
+		[InlineData("WelcomePack", 0, 5, 0, 0, 0)]
+		[InlineData("PremiumPack", 0, 25, 0, 0, 0)]
+		[InlineData("IndependencePack", 0, 10, 0, 0, 0)]
+		[InlineData("ChristmasPack", 0, 10, 0, 0, 0)]
+		[InlineData("LevelUp2", 0, 2, 0, 0, 0)]
+		public void Products_RewardTierAndDiscount_WithAndWithoutASale(string id, int gems, int tier, int discount, int saleGems, int saleDiscount)
+		{
+			var billing = BillingManager.Instance;
+			Assert.Equal(tier, BillingManager.GetTier(id));
+			Assert.Equal(gems, billing.GetRewardNumber(id).Gold);
+			Assert.Equal(discount, billing.GetDiscountPercentage(id));
+
+			DailySale.Add(new DailySale.SaleInfo(10, DailySale.SaleInfo.Type.IN_APP_BONUS, DateTime.UtcNow.AddMinutes(-1), 1));
+			Assert.Equal(saleGems, billing.GetRewardNumber(id).Gold);
+			Assert.Equal(gems, billing.GetRewardNumber(id, true).Gold);
+			Assert.Equal(saleDiscount, billing.GetDiscountPercentage(id));
+		}
+
+		[Theory]
+		[InlineData("IndependencePack", SeasonalPackManager.PackType.INDEPENDENCE)]
+		[InlineData("ChristmasPack", SeasonalPackManager.PackType.CHRISTMAS)]
+		public void PaidPack_MarksPackBought_RaisesLifeCapAndFillsLives(string id, SeasonalPackManager.PackType pack)
+		{
+			PlaceScene();
+			UM_InAppPurchaseManager.TestPaid = true;
+			ItemManager.Lifes = 1;
+			EngineLoop.Frame();
+			BillingManager.Instance.Purchase(id);
+			EngineLoop.RunFor(1f);
+
+			Assert.True(SeasonalPackManager.Instance.IsPackPurchased(pack));
+			Assert.Equal(8, ItemManager.CapOfLife);
+			Assert.Equal(8, ItemManager.Lifes);
+		}
+
+		// ---- C2: restore purchases ----
+
+		[Fact]
+		public void C2_RestoreButton_PaidRestoreTellsPlayerPurchasesRestored()
+		{
+			var toast = PlaceScene();
+			UM_InAppPurchaseManager.TestPaid = true;
+			var restore = PlaceButton<RestoreButtonIos>("RestoreButton");
+			// Off iOS the button removes itself at the end of its first frame: the tap comes before.
+			restore.FireClick();
+			EngineLoop.RunFor(2f);
+
+			Assert.True(restore == null);
+			Assert.Equal("Your purchases have been restored.", toast.textUI.text);
+		}
+
+		// ---- C3: sales ----
+
+		[Fact]
+		public void C3_Sale_NowSaleShowsInShopFooterAndItemBonus()
+		{
+			PlaceScene();
+			AppConfig.TEST = true; // the game's own test mode: a sale now, every start
+			SaleManager.Instance.Initialize();
+			AppConfig.TEST = false;
+			var item = PlaceShop("GemLarge");
+			EngineLoop.Frame();
+			ShopUI.Instance.Show("Map");
+			EngineLoop.RunFor(4f);
+
+			int sale = SaleManager.Instance.GetIAPSale();
+			Assert.Contains(sale, new[] { 5, 7, 9, 11 });
+			var footer = ShopUI.Instance.saleFooter.GetComponentInChildren<WelrinorText>();
+			Assert.Matches(@"^\+" + sale + @"% bonus, ends in \d\d:\d\d", footer.Get());
+			Assert.Equal(BillingManager.Instance.GetRewardNumber("GemLarge").Gold.ToString(), item.count.text);
+			Assert.Equal("520", item.preSaleCount.text);
+			Assert.Equal(BillingManager.Instance.GetDiscountPercentage("GemLarge") + "%", item.hangerDiscount.GetComponentInChildren<WelrinorText>().Get());
+		}
+
+		[Fact]
+		public void Sales_OnlyActiveInAppBonusCounts_FutureSalesStartLaterAndGrow()
+		{
+			var now = DateTime.UtcNow;
+			DailySale.Add(new DailySale.SaleInfo(30, DailySale.SaleInfo.Type.IN_APP_BONUS, now.AddHours(-3), 1));
+			DailySale.Add(new DailySale.SaleInfo(40, DailySale.SaleInfo.Type.IN_APP_BONUS, now.AddHours(1), 1));
+			DailySale.Add(new DailySale.SaleInfo(50, DailySale.SaleInfo.Type.BONUS_MULTIPLIER, now.AddMinutes(-1), 1));
+			DailySale.Add(new DailySale.SaleInfo(5, DailySale.SaleInfo.Type.IN_APP_BONUS, now.AddMinutes(-1), 1));
+			DailySale.Add(new DailySale.SaleInfo(9, DailySale.SaleInfo.Type.IN_APP_BONUS, now.AddMinutes(-1), 1));
+			Assert.Equal(9, SaleManager.Instance.GetIAPSale());
+			Assert.Equal(9f, SaleManager.Instance.GetIAPSaleInfo().sale);
+
+			var future = SaleManager.Instance.GetFutureSales(new[] { 23, 72 });
+			Assert.Equal(2, future.Count);
+			Assert.All(future, s => Assert.True(s.IsWaiting() && s.IsValid()));
+			Assert.Contains(future[0].sale, new[] { 5f, 10f });
+			Assert.Contains(future[1].sale, new[] { 7f, 15f });
+			Assert.Equal(6, (future[0].end - future[0].start).TotalHours, 3);
+			Assert.Equal(9, (future[1].end - future[1].start).TotalHours, 3);
+			Assert.Equal(72, (future[1].start - now).TotalHours, 1);
+		}
+
+		[Fact]
+		public void NowSale_IsSavedAndStillOnAfterARestart()
+		{
+			PlaceScene();
+			AppConfig.TEST = true;
+			SaleManager.Instance.Initialize();
+			AppConfig.TEST = false;
+			int sale = SaleManager.Instance.GetIAPSale();
+			SaleManager.Instance.SaleViewed();
+			SaleManager.Instance.GetFutureSales(new[] { 23, 72 });
+			PlayerPrefs.Save();
+
+			ClearSales();
+			EngineLoop.Reset(Application.persistentDataPath);
+			SaleManager.Instance.Initialize();
+			Assert.Equal(sale, SaleManager.Instance.GetIAPSale());
+		}
+
+		[Fact]
+		public void SaleAdButton_ShowsTheSaleAgainAfterTheBackupWasShown()
+		{
+			PlaceScene();
+			LevelPlayerPrefs.SetMaxUnlockedLevel(10);
+			var button = PlaceSaleAdButton(out var backup);
+			// No sale: the backup button takes the place.
+			Assert.True(backup.activeSelf);
+			Assert.False(button.content.activeSelf);
+
+			DailySale.Add(new DailySale.SaleInfo(7, DailySale.SaleInfo.Type.IN_APP_BONUS, DateTime.UtcNow.AddMinutes(-1), 1));
+			for (int i = 0; i < 100 && backup.activeSelf; i++)
+			{
+				button.gameObject.SetActive(false);
+				button.gameObject.SetActive(true);
+			}
+			Assert.False(backup.activeSelf);
+			Assert.True(button.content.activeSelf);
+			Assert.True(button.GetComponent<Image>().enabled);
+			Assert.Equal("7%", button.sale.Get());
+		}
+
+		// ---- what the scenes hold ----
+
+		public override void Dispose()
+		{
+			AppConfig.TEST = false;
+			ClearSales();
+			base.Dispose();
+		}
+
+		// Sales live in a static list, which Unity empties at each start.
+		static void ClearSales()
+		{
+			DailySale.SaleInfo sale;
+			DailySale.ClearExpired();
+			while ((sale = DailySale.GetLargestSale(DailySale.SaleInfo.Type.IN_APP_BONUS)) != null)
+				DailySale.Remove(sale);
+			while ((sale = DailySale.GetLargestSale(DailySale.SaleInfo.Type.BONUS_MULTIPLIER)) != null)
+				DailySale.Remove(sale);
+		}
+
+		static Welrinor.Dalmelix.API.DalmelixAPI DalmelixAPI()
+		{
+			return Welrinor.Dalmelix.API.DalmelixAPI.Instance;
+		}
+
+		// The first scene's objects these jobs use, as the Loader initializes them.
+		static WelrinorToast PlaceScene(bool initBilling = true)
+		{
+			WelrinorUpdateManager.Instance.Initialize();
+			Place<TextStrings>();
+			var sounds = Place<BaseManager>();
+			sounds.mySource = Child(sounds.gameObject, "Source").AddComponent<WelrinorAudioSource>();
+			Place<SpriteLoader>();
+
+			var loading = Inactive("WelrinorLoading");
+			var l = loading.AddComponent<WelrinorLoading>();
+			l.content = Child(loading, "Content");
+			Set(l, "animEventList", l.content.AddComponent<AnimationEventListener>());
+			loading.SetActive(true);
+
+			var dialogs = Place<WelrinorDialog>();
+			var ui = Prefab("DialogUI");
+			Tweener<PlaneTweener>(ui);
+			var d = ui.AddComponent<WelrinorDialogUI>();
+			d.titleText = Label(ui, "Title");
+			d.mainText = Label(ui, "Text");
+			d.closeButton = Child(ui, "Close").AddComponent<Button>();
+			d.buttonParent = Child(ui, "Buttons").transform;
+			d.icon = Child(ui, "Icon").AddComponent<Image>();
+			d.disableEscape = Child(ui, "Escape").AddComponent<DisableWelrinorEscape>();
+			d.buttonPrefab = DialogButton(Prefab("DialogButton"));
+			dialogs.dialogUIPrefab = d;
+			var buyUi = Prefab("BuyDialogUI");
+			Tweener<PlaneTweener>(buyUi);
+			var b = buyUi.AddComponent<WelrinorBuyDialogUI>();
+			b.titleText = Label(buyUi, "Title");
+			b.descriptionText = Label(buyUi, "Description");
+			b.price = Label(buyUi, "Price");
+			b.icon = Child(buyUi, "Icon").AddComponent<Image>();
+			b.buyButton = DialogButton(Child(buyUi, "BuyButton"));
+			Set(b, "bonusCoinTxt", Label(buyUi, "Bonus"));
+			Set(b, "ribbon", Child(buyUi, "Ribbon"));
+			dialogs.dialogBuyUIPrefab = b;
+
+			ItemManager.Instance.Initialize();
+			BoostManager.Instance.Initialize();
+			LocalAnalytics.Instance.Initialize();
+			if (initBilling)
+				BillingManager.Instance.Initialize();
+			return PlaceToast();
+		}
+
+		// The shop panel with one host holding the item of the product, and the sale footer.
+		static InAppItem PlaceShop(string productId)
+		{
+			var go = Inactive("ShopUI");
+			var shop = go.AddComponent<ShopUI>();
+			var panel = Child(go, "Panel");
+			shop.myTweener = Tweener<PlaneTweener>(panel);
+			shop.gemCounter = Tweener<TweenMe>(Child(go, "GemCounter"));
+			var host = Child(panel, "Host");
+			shop.hosts = new[] { host };
+			var footer = Child(panel, "SaleFooter");
+			shop.saleFooter = Tweener<TweenMe>(footer);
+			footer.AddComponent<SaleFooter>();
+			Label(footer, "Text");
+			shop.saleObjs = new[] { footer };
+
+			var itemGo = Child(host, productId);
+			var item = itemGo.AddComponent<InAppItem>();
+			item.productId = productId;
+			item.price = Child(itemGo, "Price").AddComponent<TextMeshProUGUI>();
+			item.count = Child(itemGo, "Count").AddComponent<TextMeshProUGUI>();
+			item.preSaleCount = Child(Child(itemGo, "PreSale"), "Count").AddComponent<TextMeshProUGUI>();
+			item.icon = Child(itemGo, "Icon").AddComponent<Image>();
+			var hanger = Child(itemGo, "Hanger");
+			item.hangerDiscount = hanger.AddComponent<SaleItem>();
+			Label(hanger, "Text");
+			go.SetActive(true);
+			return item;
+		}
+
+		static IAPProductAdButton PlaceAdButton(string productId)
+		{
+			LevelPlayerPrefs.SetMaxUnlockedLevel(12);
+			var go = Inactive("IAPProductAdButton");
+			go.AddComponent<Image>();
+			var button = go.AddComponent<IAPProductAdButton>();
+			button.productToShow = productId;
+			Set(button, "footer", Child(go, "Footer"));
+			go.SetActive(true);
+			return button;
+		}
+
+		static SaleAdButton PlaceSaleAdButton(out GameObject backup)
+		{
+			var bar = new GameObject("MapButtons");
+			var go = Child(bar, "SaleAdButton");
+			go.SetActive(false);
+			go.AddComponent<Image>();
+			go.AddComponent<LayoutElement>();
+			var button = go.AddComponent<SaleAdButton>();
+			button.content = Child(go, "Content");
+			button.sale = Label(button.content, "Sale");
+			button.backupButton = backup = Child(bar, "BackupButton");
+			Set(button, "footer", Child(go, "Footer"));
+			go.SetActive(true);
+			return button;
+		}
+
+		static T PlaceButton<T>(string name) where T : Component
+		{
+			var go = new GameObject(name);
+			go.AddComponent<Button>();
+			return go.AddComponent<T>();
+		}
+
+		static WelrinorToast PlaceToast()
+		{
+			var go = Inactive("Toast");
+			var toast = go.AddComponent<WelrinorToast>();
+			toast.canvasGroup = Child(go, "Group").AddComponent<CanvasGroup>();
+			toast.textUI = Child(toast.canvasGroup.gameObject, "Text").AddComponent<Text>();
+			go.SetActive(true);
+			return toast;
+		}
+
+		// A panel's show and close tween, as the scene sets it.
+		static T Tweener<T>(GameObject go) where T : TweenMe
+		{
+			var tweener = go.AddComponent<T>();
+			tweener.showEffect = TweenMeNonUI.ShowEffect.Scale0to1;
+			return tweener;
+		}
+
+		static WelrinorDialogButton DialogButton(GameObject go)
+		{
+			go.AddComponent<Button>();
+			var button = go.AddComponent<WelrinorDialogButton>();
+			button.myText = Child(go, "Text").AddComponent<TextMeshProUGUI>();
+			return button;
+		}
+
+		static WelrinorText Label(GameObject parent, string name)
+		{
+			var go = Child(parent, name);
+			go.AddComponent<TextMeshProUGUI>();
+			return go.AddComponent<WelrinorText>();
+		}
+
+		// A prefab: out of the scene; clones come out active.
+		static GameObject Prefab(string name)
+		{
+			var go = new GameObject(name);
+			EngineLoop.RegisterPrefab("StoreTests/" + name, go);
+			return go;
+		}
+
+		static GameObject Inactive(string name)
+		{
+			var go = new GameObject(name);
+			go.SetActive(false);
+			return go;
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
+		// A [SerializeField] private field, as the scene sets it.
+		static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+		}
+	}
+}
