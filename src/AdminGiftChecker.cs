@@ -124,7 +124,8 @@ public class AdminGiftChecker : WelrinorSingleton<AdminGiftChecker> {
             return false;
         }
 
-        return true;
+        // Only a gift with a message can be shown, and the dialog is what credits it.
+        return !string.IsNullOrEmpty(gift.Message);
     }
 
     private void SaveList() {

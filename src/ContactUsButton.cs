@@ -23,7 +23,7 @@ public class ContactUsButton : WelrinorButtonInteractable
         base.OnClick();
 
         //delete cache
-        if (WelrinorEventManager.Instance.IsReady(ContactUsButton.CONTACT_US_CLEAR_CACHE_EVENT))
+        if (WelrinorEventManager.Instance.IsReady(ContactUsButton.CONTACT_US_CLEAR_CACHE_EVENT, true))
         {
             WelrinorEventManager.Instance.ResetRegisterEvent(ContactUsButton.CONTACT_US_CLEAR_CACHE_EVENT, ContactUsButton.CONTACT_US_CLEAR_CACHE_TIME);
             WelrinorGoogleAnalytics.Instance.DeleteCache();

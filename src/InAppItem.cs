@@ -26,7 +26,7 @@ public class InAppItem : WelrinorButtonInteractable
         Refresh();
     }
 
-    void OnEnable()
+    protected void OnEnable()
     {
         base.OnEnable();
         UM_InAppPurchaseManager.Client.OnServiceConnected -= BillingInited;

@@ -52,6 +52,9 @@ public class MoveMe : MonoBehaviour
     public void Show(int count, Action award = null, bool unscaledTime = false)
     {
         gameObject.SetActive(true);
+        // Awake already ran Show(1); a caller's Show replaces that run, whose fade-out and Destroy
+        // were timed with the prefab's travel time.
+        LeanTween.cancel(gameObject);
         toAward = award;
         if (counter != null)
         {

@@ -17,7 +17,7 @@ public class SaleItem : MonoBehaviour
         }
         if (text == null)
         {
-            text = GetComponentInChildren<WelrinorText>();
+            text = GetComponentInChildren<WelrinorText>(true);
         }
         // A hidden item counts up from 0 when shown again, instead of from its last value.
         if (!gameObject.activeInHierarchy)

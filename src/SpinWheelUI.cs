@@ -122,8 +122,8 @@ public class SpinWheelUI : WelrinorUpdater {
     void OnWheelFinished(int section) {
         GiftManager.GiftType type= GetPrize(section);
         WelrinorLog.Warn("OnWheelFinished.Reward: " + type);
-		// Landing on gems gives a bundle: lives, gems and one random unlocked booster.
-		if(type == GiftManager.GiftType.GEMS) {
+		// Landing on gems or the jackpot gives a bundle: lives, gems and one random unlocked booster.
+		if(type == GiftManager.GiftType.GEMS || type == GiftManager.GiftType.JACKPOT) {
             var rewards = new List<GiftManager.GiftReward>();
             rewards.Add(newGiftReward(GiftManager.GiftType.LIFE));
             rewards.Add(newGiftReward(GiftManager.GiftType.GEMS));

@@ -62,7 +62,9 @@ public class WelrinorGoogleAdsManager : MonoBehaviour {
 		}
 
 		WelrinorLog.Error("Unknown platform for advertisement: " + Application.platform);
-		return string.Empty;
+		// No dummy ad here: null never equals the interstitial id (empty here too), so a loaded or
+		// failed interstitial is not taken for the dummy and reloaded without end.
+		return null;
 	}
 
     void RequestDummyChartboostAd () {

@@ -182,8 +182,8 @@ public class WelrinorQuestManager : WelrinorSingleton<WelrinorQuestManager> {
     }
 
 	WelrinorQuestTask newStarsTask() {
-		// They finished all levels
-		if (LevelPlayerPrefs.GetMaxUnlockedLevel () == WelrinorSingleton<ScoreManager>.Instance.MAX_LEVELS) {
+		// They finished all levels (winning the last one unlocks MAX_LEVELS + 1)
+		if (LevelPlayerPrefs.GetMaxUnlockedLevel () > WelrinorSingleton<ScoreManager>.Instance.MAX_LEVELS) {
 			return null;
 		}
 		return new WelrinorQuestTask() {

@@ -72,6 +72,9 @@ namespace Welrinor {
 			    return;
 		    }
 
+		    if (GoogleMobileAd.IsInterstitialReady) {
+			    lastInterstitialShown = Time.realtimeSinceStartup;
+		    }
 		    welrinorGoogleAds.ShowInterstitial();
 	    }
 

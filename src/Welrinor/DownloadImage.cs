@@ -126,7 +126,8 @@ namespace Welrinor
 
 					if (IsValidTex2D(texture2D))
 					{
-						if (memory)
+						// A stale file is shown but kept out of memory, so the download below refreshes it.
+						if (memory && DateTime.UtcNow.Subtract(File.GetLastWriteTimeUtc(filePath)).TotalHours < MAX_CACHE_HOURS)
 						{
 							AddToMemory(url, texture2D);
 						}

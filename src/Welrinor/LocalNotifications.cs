@@ -150,7 +150,7 @@ namespace Welrinor
         {
             // Waits before touching notifications, then cancels the miss-you and sale reminders it
             // made before, so they are rebuilt on each run; ItemManager's life and spin reminders stay.
-            UnityEngine.Debug.Log("DBG start sched"); yield return new WaitForSeconds(10f); UnityEngine.Debug.Log("DBG after wait");
+            yield return new WaitForSeconds(10f);
 
             scheduledIds.ForEach(UM_NotificationController.Instance.CancelLocalNotification);
             scheduledIds.Clear();

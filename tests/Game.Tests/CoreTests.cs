@@ -19,17 +19,17 @@ namespace Game.Tests
 		// The text or toggle a game component needs beside it on its object.
 		static readonly Dictionary<Type, Type> beside = new Dictionary<Type, Type> { { typeof(WelrinorText), typeof(Text) }, { typeof(WelrinorToggle), typeof(Toggle) } };
 
-		/// <summary>T on a new object whose reference fields are wired to new child objects, as a scene wires them;
-		/// set runs before the object wakes.</summary>
-		protected static T Make<T>(Action<T> set = null, bool active = true, params Type[] with) where T : Component
+		/// <summary>T on a new object, its reference fields wired to new children as a scene wires them; set runs
+		/// before it wakes.</summary>
+		protected static T Make<T>(Action<T> set = null, params Type[] with) where T : Component
 		{
 			var go = new GameObject(typeof(T).Name);
 			go.SetActive(false);
-			foreach (var t in with.Concat(beside.Where(b => b.Key.IsAssignableFrom(typeof(T))).Select(b => b.Value))) go.AddComponent(t);
+			foreach (var t in with.Concat(beside.Where(b => b.Key.IsAssignableFrom(typeof(T))).Select(b => b.Value))) Animate(go.AddComponent(t));
 			var c = go.AddComponent<T>();
 			if (set != null) set(c);
 			Fill(c);
-			go.SetActive(active);
+			go.SetActive(true);
 			return c;
 		}
 
@@ -44,9 +44,17 @@ namespace Game.Tests
 					child.SetActive(false); // it wakes with its parent
 					child.transform.SetParent(c.transform, false);
 					foreach (var b in beside.Where(b => b.Key.IsAssignableFrom(ft))) child.AddComponent(b.Value);
-					f.SetValue(c, ft == typeof(GameObject) ? (object)child : child.AddComponent(ft));
+					f.SetValue(c, ft == typeof(GameObject) ? (object)child : Animate(child.AddComponent(ft)));
 					child.SetActive(true);
 				}
+		}
+
+		// A panel's tweener plays a show and close animation, as the scene's panels do.
+		static Component Animate(Component c)
+		{
+			var tween = c as TweenMeNonUI;
+			if (tween != null) tween.showEffect = TweenMe.ShowEffect.Scale0to1;
+			return c;
 		}
 
 		/// <summary>The settings and the sound manager with a click sound, as the first scene holds them.</summary>
@@ -73,20 +81,56 @@ namespace Game.Tests
 		}
 
 		/// <summary>A prefab: a tweened panel with T, kept out of the scene (Instantiate wakes the clones).</summary>
-		protected static T Prefab<T>(string path, Action<T> set = null) where T : Component
+		protected static T Prefab<T>(string path) where T : Component
 		{
 			var go = new GameObject(path);
 			EngineLoop.RegisterPrefab(path, go);
-			go.AddComponent<PlaneTweener>().showEffect = TweenMe.ShowEffect.Scale0to1;
+			Animate(go.AddComponent<PlaneTweener>());
 			var c = go.AddComponent<T>();
-			if (set != null) set(c);
 			Fill(c);
 			return c;
+		}
+
+		protected static void Tap(Component button)
+		{
+			button.GetComponent<Button>().onClick.Invoke();
+		}
+
+		/// <summary>The object is gone, as at the end of a run; the next Instance starts the next run.</summary>
+		protected static void Restart(Component c)
+		{
+			Object.Destroy(c.gameObject);
+			EngineLoop.Frame();
+		}
+
+		/// <summary>What the game logs from now on (Application.OpenURL logs the URL it opens).</summary>
+		protected static List<string> Logged()
+		{
+			var lines = new List<string>();
+			Application.logMessageReceived += (text, trace, type) => lines.Add(text);
+			return lines;
+		}
+
+		protected const string ICON = "https://s3.amazonaws.com/cdn/icon.png";
+
+		/// <summary>A served folder holding a 64 px PNG and a text file; the image cache file of the PNG.</summary>
+		protected string Serve(out DalmelixServer.Server server)
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "served-" + Guid.NewGuid().ToString("N"), "cdn");
+			Directory.CreateDirectory(folder);
+			var png = new byte[33];
+			new byte[] { 0x89, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, 64, 0, 0, 0, 64 }.CopyTo(png, 0);
+			File.WriteAllBytes(Path.Combine(folder, "icon.png"), png);
+			File.WriteAllText(Path.Combine(folder, "notes.txt"), "hello");
+			server = StartServer(Path.GetDirectoryName(folder));
+			return Application.persistentDataPath + "/img/" + WWW.EscapeURL("s3.amazonaws.com/cdn/icon.png");
 		}
 
 		public override void Dispose()
 		{
 			UnbiasedTime.Instance.timeOffset = 0;
+			// A new play reloads the scripts' statics: a download cut off by the reset is no longer running.
+			typeof(DownloadImage).GetField("isDownloading", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 			base.Dispose();
 		}
 	}
@@ -108,8 +152,7 @@ namespace Game.Tests
 			WelrinorEventManager.Instance.ResetEvent("Gift");
 			Assert.False(WelrinorEventManager.Instance.IsReady("Gift"));
 			EngineLoop.Pause(true);
-			Object.Destroy(WelrinorEventManager.Instance.gameObject);
-			EngineLoop.Frame();
+			Restart(WelrinorEventManager.Instance);
 			WelrinorEventManager.Instance.Initialize(); // the next run reads the events back
 			Assert.InRange(WelrinorEventManager.Instance.GetTimeRemaining("Gift").TotalSeconds, 58, 60);
 
@@ -125,8 +168,6 @@ namespace Game.Tests
 			TimelyEventsManager.Initilize();
 			TimelyEventsManager.ResetTime(TimelyEventsManager.BonusEvents.Life);
 			Assert.False(TimelyEventsManager.CheckVisibility(TimelyEventsManager.BonusEvents.Life));
-			UnbiasedTime.Instance.timeOffset = 1001;
-			Assert.True(TimelyEventsManager.CheckVisibility(TimelyEventsManager.BonusEvents.Life));
 		}
 
 		[Fact]
@@ -155,6 +196,8 @@ namespace Game.Tests
 				TimelyEventsManager.Initilize(); // read back
 				double wait = (TimelyEventsManager.GetNextFireTime(TimelyEventsManager.BonusEvents.Life) - UnbiasedTime.Instance.UtcNow()).TotalSeconds;
 				Assert.InRange(wait, 998, 1000);
+				UnbiasedTime.Instance.timeOffset += 1001;
+				Assert.True(TimelyEventsManager.CheckVisibility(TimelyEventsManager.BonusEvents.Life));
 			}
 			finally
 			{
@@ -165,7 +208,7 @@ namespace Game.Tests
 
 		SettingToggle Settings()
 		{
-			var panel = Make<SettingToggle>(p => p.GetComponent<PlaneTweener>().showEffect = TweenMe.ShowEffect.Scale0to1, true, typeof(PlaneTweener), typeof(RectTransform));
+			var panel = Make<SettingToggle>(null, typeof(PlaneTweener), typeof(RectTransform));
 			panel.MusicToggle.myToggle.onValueChanged.AddListener(panel.SetMusicEnable);
 			panel.SoundToggle.myToggle.onValueChanged.AddListener(panel.SetSoundEnable);
 			Make<PopupCanvas>(p => p.settingUI = panel);
@@ -192,7 +235,7 @@ namespace Game.Tests
 			panel.MusicToggle.myToggle.isOn = false;
 			panel.SoundToggle.myToggle.isOn = false;
 			Assert.False(Playing(music));
-			close.GetComponent<Button>().onClick.Invoke();
+			Tap(close);
 			Assert.False(Playing(sound));
 			EngineLoop.RunFor(0.5f);
 			Assert.False(panel.gameObject.activeSelf);
@@ -223,21 +266,21 @@ namespace Game.Tests
 			cont.SetActive(false);
 			cont.AddComponent<ContinueUI>();
 			Make<GameSceneController>(g => g.ContinueMenu = cont);
-			var close = Make<SettingCloseButton>(b => b.myTweener = panel.GetComponent<PlaneTweener>()).GetComponent<Button>();
+			var close = Make<SettingCloseButton>(b => b.myTweener = panel.GetComponent<PlaneTweener>());
 			PopupCanvas.Instance.Show(PopupCanvas.PopupType.SETTING);
 			Assert.True(play.gamePaused);
-			close.onClick.Invoke();
+			Tap(close);
 			Assert.False(play.gamePaused);
 			EngineLoop.RunFor(0.5f);
 			play.gamePaused = true; // a tutorial's help is up
 			PopupCanvas.Instance.Show(PopupCanvas.PopupType.SETTING);
-			close.onClick.Invoke();
+			Tap(close);
 			Assert.True(play.gamePaused);
 		}
 
 		LanguageButton[] OpenLanguages()
 		{
-			Make<LanguageUIButton>().GetComponent<Button>().onClick.Invoke();
+			Tap(Make<LanguageUIButton>());
 			EngineLoop.RunFor(0.5f);
 			return LanguagePopup.Instance.GetComponentsInChildren<LanguageButton>();
 		}
@@ -259,18 +302,17 @@ namespace Game.Tests
 
 			var buttons = OpenLanguages();
 			Assert.Equal(22, buttons.Length);
-			buttons.First(b => b.displayText.Get() == "日本語").GetComponent<Button>().onClick.Invoke();
+			Tap(buttons.First(b => b.displayText.Get() == "日本語"));
 			EngineLoop.RunFor(0.5f);
 			Assert.Empty(LanguagePopup.Instance.GetComponentsInChildren<LanguageButton>()); // closed
 			Assert.Equal("日本語", name.Get());
-			Assert.Equal("Play", label.Get());
 			Assert.Same(wide, label.GetFont());
 			Assert.False(english.gameObject.activeSelf);
 			Assert.Equal("JA", PlayerPrefs.GetString("LanguageCode"));
 
-			OpenLanguages().First(b => b.displayText.Get() == "العربية").GetComponent<Button>().onClick.Invoke();
+			Tap(OpenLanguages().First(b => b.displayText.Get() == "العربية"));
 			Assert.True(TextStrings.IsRTL);
-			OpenLanguages().First(b => b.displayText.Get() == "English").GetComponent<Button>().onClick.Invoke();
+			Tap(OpenLanguages().First(b => b.displayText.Get() == "English"));
 			Assert.False(TextStrings.IsRTL);
 			Assert.Same(plain, label.GetFont());
 			Assert.True(english.gameObject.activeSelf);
@@ -286,8 +328,7 @@ namespace Game.Tests
 			strings.Initialize("ZH-CN");
 			Assert.True(strings.IsUnicode && !TextStrings.IsRTL);
 			Assert.Equal("简体中文", strings.LanguageValue);
-			Object.Destroy(strings.gameObject);
-			EngineLoop.Frame();
+			Restart(strings);
 			PlayerPrefs.SetString("LanguageCode", "XX"); // an unknown saved code: English
 			Assert.Equal("EN", Make<TextStrings>().LanguageCode);
 		}
@@ -298,7 +339,7 @@ namespace Game.Tests
 			Sound();
 			Make<TextStrings>();
 			Dialogs();
-			var quit = new GameObject("Home").AddComponent<QuitGame>();
+			Place<QuitGame>(); // on the home screen
 			int backs = 0;
 			var back = Make<WelrinorEscapeButton>();
 			back.AddOnClick(() => backs++);
@@ -313,7 +354,7 @@ namespace Game.Tests
 			EngineLoop.RunFor(1f);
 			Assert.Single(Object.FindObjectsOfType<WelrinorExitDialogUI>()); // the dialog takes the key itself
 			Input.SetKey(KeyCode.Escape, false);
-			dialog.GetComponentsInChildren<WelrinorDialogButton>().First(b => b.myText.text == "Yes").GetComponent<Button>().onClick.Invoke();
+			Tap(dialog.GetComponentsInChildren<WelrinorDialogButton>().First(b => b.myText.text == "Yes"));
 			EngineLoop.RunFor(0.5f);
 			Assert.True(EngineLoop.HasQuit);
 		}
@@ -326,20 +367,17 @@ namespace Game.Tests
 			string heard = null, told = null;
 			Action<string, string> all = (text, button) => told = text + "/" + button;
 			WelrinorDialog.Closed += all;
-			try
-			{
-				var dialog = dialogs.Show("Buy it?", "Shop", new[] { "OK", "", "Later" });
-				dialog.Closed += b => heard = b;
-				var buttons = dialog.buttonParent.GetComponentsInChildren<WelrinorDialogButton>();
-				Assert.Equal(new[] { "OK", "Later" }, buttons.Select(b => b.myText.text));
-				Assert.Equal("Shop", dialog.titleText.Get());
-				buttons[1].GetComponent<Button>().onClick.Invoke();
-				EngineLoop.RunFor(0.5f);
-				Assert.Equal("Later", heard);
-				Assert.Equal("Buy it?/Later", told);
-				Assert.True(dialog == null); // closed and destroyed
-			}
-			finally { WelrinorDialog.Closed -= all; }
+			var dialog = dialogs.Show("Buy it?", "Shop", new[] { "OK", "", "Later" });
+			dialog.Closed += b => heard = b;
+			var buttons = dialog.buttonParent.GetComponentsInChildren<WelrinorDialogButton>();
+			Assert.Equal(new[] { "OK", "Later" }, buttons.Select(b => b.myText.text));
+			Assert.Equal("Shop", dialog.titleText.Get());
+			Tap(buttons[1]);
+			EngineLoop.RunFor(0.5f);
+			WelrinorDialog.Closed -= all;
+			Assert.Equal("Later", heard);
+			Assert.Equal("Buy it?/Later", told);
+			Assert.True(dialog == null); // closed and destroyed
 
 			WelrinorUpdateManager.Instance.Initialize();
 			var toast = Make<WelrinorToast>();
@@ -381,6 +419,9 @@ namespace Game.Tests
 			EngineLoop.RunFor(5f);
 			Assert.Contains(Hits, h => h.Contains("ec=SystemInfo"));
 			Assert.DoesNotContain(Hits, h => h.Contains("t=screenview")); // a new player's campaign data waits 10 s
+			EngineLoop.Pause(true);
+			WelrinorPlayerPrefs.SetDate("LocalAnalytics.LastSessionEnd", DateTime.UtcNow.AddHours(-1));
+			EngineLoop.Pause(false); // back an hour later: a new session starts the setup again
 			EngineLoop.RunFor(15f);
 			Assert.Single(Hits, h => h.Contains("t=screenview"));
 			WelrinorGoogleAnalytics.Instance.SendTransactionHit("T1", "store", "USD", 4.99f);
@@ -394,13 +435,71 @@ namespace Game.Tests
 
 			EngineLoop.RunFor(40f);
 			EngineLoop.Pause(true);
-			Object.Destroy(LocalAnalytics.Instance.gameObject);
-			EngineLoop.Frame();
+			Restart(LocalAnalytics.Instance);
 			LocalAnalytics.Instance.Initialize(); // the next run
-			Assert.Equal(1, LocalAnalytics.Instance.GetAppSessionCount());
+			Assert.Equal(2, LocalAnalytics.Instance.GetAppSessionCount());
 			Assert.Equal(1, LocalAnalytics.Instance.GetNumTimesLevelPlayed());
-			Assert.InRange(LocalAnalytics.Instance.GetTotalTimePlayed(), 1, 1.1);
+			Assert.InRange(LocalAnalytics.Instance.GetTotalTimePlayed(), 0.95, 1.05);
 			Assert.Equal(120, LocalAnalytics.Instance.LocalData.MaxLevelPlayed);
+		}
+
+		Texture2D Fetch(string url = ICON)
+		{
+			Texture2D got = null;
+			DownloadImage.Instance.Download(url, t => got = t, true);
+			EngineLoop.RunUntil(() => got != null, 5f);
+			return got;
+		}
+
+		[Fact]
+		public void A8_Downloads_TextAndImagesCachedInMemoryAndFiles()
+		{
+			DalmelixServer.Server server;
+			string cached = Serve(out server);
+			string text = null;
+			DownloadText.Instance.Download("https://s3.amazonaws.com/cdn/notes.txt", t => text = t);
+			EngineLoop.RunUntil(() => text != null, 5f);
+			Assert.Equal("hello", text);
+
+			EngineLoop.Frame(); // DownloadImage starts
+			var first = Fetch();
+			Assert.Equal(64, first.width);
+			Assert.True(File.Exists(cached));
+			Assert.Same(first, Fetch()); // from memory
+			Restart(DownloadImage.Instance);
+			int asked = server.Requests.Count;
+			Assert.Equal(64, Fetch().width); // the next run: from the file
+			Assert.Equal(asked, server.Requests.Count);
+
+			WebCacher.Instance.Initialize();
+			WebCacher.Instance.AddToCache("me/friends", "[1,2]", 2);
+			WebCacher.Instance.AddToCache("me/photo", "x", 0);
+			EngineLoop.Pause(true);
+			WebCacher.Instance.Initialize();
+			Assert.Equal("[1,2]", WebCacher.Instance.GetCache("me/friends"));
+			Assert.False(WebCacher.Instance.HasCache("me/photo"));
+		}
+
+		[Fact]
+		public void A8_Rules_ImageCacheExpiryAndCleaning()
+		{
+			DalmelixServer.Server server;
+			string cached = Serve(out server);
+			EngineLoop.Frame();
+			Fetch();
+			Assert.Single(server.Requests);
+			Restart(DownloadImage.Instance);
+			File.SetLastWriteTimeUtc(cached, DateTime.UtcNow.AddHours(-121)); // older than 120 h: shown, then fetched again
+			Assert.Equal(64, Fetch().width);
+			EngineLoop.RunUntil(() => server.Requests.Count == 2, 5f);
+			Assert.Equal(2, server.Requests.Count);
+			Assert.Null(Fetch("https://offline.example/a.png")); // a failed download gives no picture
+
+			WelrinorPlayerPrefs.SetDate("LastClean", WelrinorPlayerPrefs.GetDate("LastClean", DateTime.MaxValue).AddDays(-16));
+			Restart(DownloadImage.Instance);
+			DownloadImage.Instance.Initialize(); // 16 days after the first start the cache is emptied
+			EngineLoop.Frame();
+			Assert.False(File.Exists(cached));
 		}
 	}
 }

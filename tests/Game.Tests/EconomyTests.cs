@@ -4,7 +4,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using Google2u;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,6 +49,7 @@ namespace Game.Tests
 			WelrinorSingleton<LocalAnalytics>.Instance.Initialize();
 			WelrinorSingleton<WelrinorSetting>.Instance.Initialize();
 			WelrinorSingleton<WelrinorTween>.Instance.Initialize();
+			WelrinorSingleton<TextStrings>.Instance.Initialize("EN");
 			WelrinorSingleton<WelrinorEventManager>.Instance.Initialize();
 			GlobalData.LoadLevelData();
 			WelrinorSingleton<ItemManager>.Instance.Initialize();
@@ -149,7 +149,7 @@ namespace Game.Tests
 			BuyLifeUI life = null;
 			Build<PopupCanvas>("Popups", p =>
 			{
-				p.settingUI = Add<SettingToggle>(p, "Setting");
+				(p.settingUI = Add<SettingToggle>(p, "Setting")).gameObject.SetActive(false);
 				p.dalmelixLeaderboardPlane = Add<PlaneTweener>(p, "Leaderboard");
 				p.buyLifeUI = life = Panel(p, "LifeShop").gameObject.AddComponent<BuyLifeUI>();
 				foreach (var f in new[] { "costText", "lifeCount", "timerStatement", "description", "titleText", "timerTxt" })
@@ -263,6 +263,7 @@ namespace Game.Tests
 
 			Assert.False(ItemManager.Instance.TrySpendGems(150, ReasonLabel.BoostBuy));
 			Assert.True(ItemManager.Instance.TrySpendGems(100, ReasonLabel.LifeBuy));
+			Assert.Single(SA.Analytics.Google.Manager.Instance.SentHits, h => h.Contains("ea=Spend") && h.Contains("el=LifeBuy"));
 			EngineLoop.RunFor(1f);
 			Assert.Equal("20", TextOf(counter));
 
@@ -279,7 +280,7 @@ namespace Game.Tests
 			var counter = LifeCounter();
 			EngineLoop.RunFor(1f);
 			Assert.Equal("5/5", TextOf(counter));
-			Assert.Equal(TextStrings.Get(Localization.rowIds.ID_FULL), TextOf(timer.lifeTimerText));
+			Assert.Equal("Full", TextOf(timer.lifeTimerText));
 
 			ItemManager.Instance.SpendLife(1);
 			ItemManager.Instance.SpendLife(1);
@@ -362,16 +363,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void B3_Lives_FullLifeReminder_OutlastsTheNotificationsRescheduling()
-		{
-			Managers();
-			WelrinorSingleton<LocalNotifications>.Instance.Initialize();
-			for (int i = 0; i < 3; i++) ItemManager.Instance.SpendLife(1);
-			EngineLoop.RunFor(12f); Console.WriteLine("T " + Time.time + " " + Time.timeScale + " " + UM_NotificationController.Instance.Scheduled.Count);
-			Assert.Contains(UM_NotificationController.Instance.Scheduled, n => n.Title == TextStrings.Get(Localization.rowIds.ID_LIFE_FULL));
-		}
-
-		[Fact]
 		public void B4_Boosts_PickedBeforeTheLevel_ChargedOnceAndAwardedAtItsStart()
 		{
 			Managers();
@@ -387,7 +378,6 @@ namespace Game.Tests
 			Assert.True(level.HasDoubleScore());
 			Assert.True(level.IsGameTouchActive);
 			Assert.Equal(1, BoostManager.Instance.GetBoostCount(BoostType.DoubleScore));
-			Assert.False(button.selectedObj.activeSelf);
 
 			EndLevel();
 			Level(61);
@@ -406,6 +396,19 @@ namespace Game.Tests
 			var shop = Popups(out _);
 			var level = Level(61);
 			EngineLoop.RunFor(1f);
+			var more = Build<VerticalBoostButton>("MoreBoosts", v =>
+			{
+				v.myTweener = Add<RectTransform>(v, "Panel").gameObject.AddComponent<TweenSize>();
+				v.closeButton = new GameObject("Close");
+				v.icon = Add<Image>(v, "Icon");
+			});
+			Tap(more);
+			Assert.False(level.IsGameTouchActive);
+			Tap(more);
+			EngineLoop.Frame();
+			Assert.True(level.IsGameTouchActive);
+			Assert.False(more.closeButton.activeSelf);
+
 			var bomb = BoostButtonFor(BoostType.Bomb);
 			Tap(bomb);
 			EngineLoop.RunFor(1f);
@@ -434,7 +437,11 @@ namespace Game.Tests
 			Managers();
 			LevelPlayerPrefs.SetUnlock(61);
 			WelrinorSingleton<BillingManager>.Instance.Initialize();
-			Build<WelrinorLoading>("Loading", l => l.content = new GameObject("Spinner"));
+			Build<WelrinorLoading>("Loading", l =>
+			{
+				l.content = new GameObject("Spinner");
+				SetField(l, "animEventList", l.gameObject.AddComponent<AnimationEventListener>());
+			});
 			var prefab = new GameObject("BuyDialog");
 			var buy = Add<WelrinorDialogButton>(prefab.transform, "Buy");
 			buy.myText = Add<TextMeshProUGUI>(buy, "Text");

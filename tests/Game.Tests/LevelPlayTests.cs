@@ -25,7 +25,6 @@ namespace Game.Tests
 		LevelCharacterManager chars;
 		GameplayAnimReporter reporter;
 		ContinueUI cont;
-		Image landing;
 
 		static void Set(object o, string field, object value)
 		{
@@ -35,11 +34,6 @@ namespace Game.Tests
 				if (f != null) { f.SetValue(o, value); return; }
 			}
 			throw new MissingFieldException(field);
-		}
-
-		static T Get<T>(object o, string field)
-		{
-			return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 		}
 
 		// A component on a new object under parent; inactive ones wake when activated, after their fields are set.
@@ -84,6 +78,16 @@ namespace Game.Tests
 		static void Tap(Component c)
 		{
 			c.GetComponent<Button>().onClick.Invoke();
+		}
+
+		// The level statics set here go back to a fresh play's, for the tests that follow.
+		public override void Dispose()
+		{
+			base.Dispose();
+			GlobalData.LevelConfigDataMap = new Dictionary<int, GlobalData.LevelConfigData>();
+			GlobalData.DataLoaded = false;
+			GlobalData.SetCurrentLevel(1);
+			BranchPairSetup.ResetAllValue();
 		}
 
 		// The game scene of a level: the managers the loader initialized, then the level's objects.
@@ -141,7 +145,7 @@ namespace Game.Tests
 			face.gameObject.AddComponent<SkeletonAnimation>();
 			var bird = Add<BabyBirdController>(root.transform, "Bird", false);
 			bird.audioSource = Audio(bird.gameObject);
-			landing = Add<Image>(null, "Landing");
+			var landing = Add<Image>(null, "Landing");
 			landing.rectTransform.sizeDelta = new Vector2(1f, 1f);
 			landing.transform.position = new Vector3(5f, -2f, 0f);
 			bird.landingAreas = new[] { landing };
@@ -211,6 +215,7 @@ namespace Game.Tests
 		[Fact]
 		public void F1_LevelSetUp_SpawnsTheChosenCharacterTheLevelDragonAndTheRegionView()
 		{
+			// The background and music bundles the game ships in StreamingAssets (blank, as all art here).
 			Directory.CreateDirectory(Application.streamingAssetsPath);
 			foreach (var bundle in new[] { WelrinorAssetBundleManager.GAME_BG_BUNDLE_NAME, WelrinorAssetBundleManager.GAME_MUSIC_BUNDLE_NAME })
 				File.WriteAllText(Path.Combine(Application.streamingAssetsPath, bundle), "");

@@ -19,6 +19,8 @@ namespace Game.Tests
 		{
 			GlobalData.DataLoaded = false;
 			GlobalData.SetCurrentLevel(1);
+			LevelSelectController.NewUnlockedLevel = 0;
+			LevelSelectController.NewLevelRewardRecieved = false;
 		}
 
 		static void Set(object target, string field, object value)

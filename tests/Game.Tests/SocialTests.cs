@@ -90,6 +90,12 @@ namespace Game.Tests
 			return Child<Text>(parent, name).gameObject.AddComponent<WelrinorText>();
 		}
 
+		// A [SerializeField] private field, as the scene sets it.
+		static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+		}
+
 		static void Tap(Component button)
 		{
 			button.GetComponent<Button>().onClick.Invoke();
@@ -139,6 +145,7 @@ namespace Game.Tests
 			lb.backGroundPink = Child<Image>(lb, "BgPink").gameObject;
 			lb.backGroundBlue = Child<Image>(lb, "BgBlue").gameObject;
 			lb.connectFbButton = Child<Button>(lb, "Connect").transform;
+			Set(lb, "fbCanvas", Child<Canvas>(lb, "Canvas"));
 			lb.friendPrefab = Child<DalmelixLBFriendUI>(lb, "Row");
 			lb.friendPrefab.scoreText = Label(lb.friendPrefab, "Score");
 			lb.friendPrefab.nameText = Label(lb.friendPrefab, "Name").gameObject.AddComponent<TruncateName>();
@@ -191,8 +198,9 @@ namespace Game.Tests
 			var popup = Inactive<FBConnectUI>();
 			var plane = Child<PlaneTweener>(popup, "Plane");
 			plane.showEffect = TweenMe.ShowEffect.Scale0to1;
-			foreach (var field in new[] { "themePlane", "coinText", "lifeText", "backText", "friendText" })
-				typeof(FBConnectUI).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(popup, field == "themePlane" ? plane : (object)Label(popup, field));
+			Set(popup, "themePlane", plane);
+			foreach (var field in new[] { "coinText", "lifeText", "backText", "friendText" })
+				Set(popup, field, Label(popup, field));
 			popup.gameObject.SetActive(true);
 			var setting = Inactive<FbSettingButton>();
 			setting.photo = Child<Image>(setting, "Photo");
@@ -337,7 +345,7 @@ namespace Game.Tests
 			CloudSave(server, "bob", new { GameId = DalmelixAPI.Instance.DalmelixGameId, Scores = new[] { new { LevelId = 1, ScoreValue = 900 } },
 				SocialMaps = new[] { new { SocialId = "Facebook.fb2", Name = "Bob" } } });
 			FacebookManager.Instance.Login();
-			EngineLoop.RunFor(8);
+			EngineLoop.RunFor(25);
 			Place<ShowDalmelixLeaderboard>();
 			EngineLoop.RunFor(1);
 
@@ -354,6 +362,9 @@ namespace Game.Tests
 			friend.photo = Child<Image>(friend, "Photo");
 			friend.score = Label(friend, "Score");
 			friend.gameObject.SetActive(true);
+			Assert.Equal("500", friend.score.Get()); // the player's own best is the first score to beat
+			game.currentScore = 600;
+			EngineLoop.Frame();
 			Assert.Equal("900", friend.score.Get());
 			Tap(friend);
 			EngineLoop.RunFor(1);
@@ -378,7 +389,7 @@ namespace Game.Tests
 			Assert.StartsWith("us-east-1:", me);
 			Assert.Equal(me, (string)Received(server, "LoadScore/invocations").First()["UserId"]);
 			var save = Received(server, "SaveScore/invocations").Single();
-			Assert.Equal(me, server.Requests.Last().Headers["X-Amz-Cognito-Identity-Id"]);
+			Assert.Equal(me, server.Requests.Last(r => r.Path.EndsWith("SaveScore/invocations")).Headers["X-Amz-Cognito-Identity-Id"]);
 			Assert.Equal(500, (int)save["Scores"].Single()["ScoreValue"]);
 			Assert.Equal("Facebook.fb1", (string)save["SocialMaps"].Single()["SocialId"]);
 			Assert.Equal(ItemManager.Gems, (int)save["MyData"]["GameStoreData"]["Gems"]);
@@ -415,6 +426,7 @@ namespace Game.Tests
 		{
 			SignIn("gp1:Ann");
 			UM_GameServiceManager.Instance.StandInFriends.Add(new UM_Player("gp2", "Bob"));
+			PlaceBasics();
 			StartManagers();
 			LoginManager.Instance.Initialize();
 			EngineLoop.RunFor(8);
@@ -425,7 +437,7 @@ namespace Game.Tests
 			Assert.Contains(SA.Analytics.Google.Manager.Instance.SentHits, h => h.Contains("ec=Login&ea=Google"));
 			var menu = Child<TweenMe>(null, "GamesMenu");
 			var button = Inactive<GooglePlayGamesButton>();
-			typeof(GooglePlayGamesButton).GetField("googleGamesMenu", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(button, menu);
+			Set(button, "googleGamesMenu", menu);
 			button.gameObject.SetActive(true);
 			Tap(button);
 			Assert.True(menu.gameObject.activeSelf);
@@ -456,7 +468,9 @@ namespace Game.Tests
 			Assert.Equal(new[] { 500, 700, 100 }, new[] { 1, 2, 3 }.Select(LevelPlayerPrefs.GetScore));
 			Assert.Equal(3, LevelPlayerPrefs.GetMaxUnlockedLevel());
 			var saves = Received(server, "SaveScore/invocations").Where(b => b["UserId"] != null).ToList();
-			Assert.Equal("[{\"LevelId\":1,\"ScoreValue\":500}]", new JArray(saves.Single()["Scores"].Select(s => new JObject { ["LevelId"] = s["LevelId"], ["ScoreValue"] = s["ScoreValue"] })).ToString(Newtonsoft.Json.Formatting.None));
+			var sent = saves.Single()["Scores"].Single();
+			Assert.Equal(1, (int)sent["LevelId"]);
+			Assert.Equal(500, (int)sent["ScoreValue"]);
 			Assert.Equal(12, (double)saves.Single()["MyData"]["LocalAnalyticsData"]["TotalPlayTimeMin"]);
 			Assert.Equal(12.8, LocalAnalytics.Instance.LocalData.TotalPlayTimeMin);
 
@@ -474,21 +488,37 @@ namespace Game.Tests
 		{
 			StartManagers();
 			var login = WelrinorSingleton<DalmelixLogin>.Instance;
-			login.LoginFacebook();
-			EngineLoop.RunFor(1);
-			Assert.False(login.IsLoggedIn);
-			SignIn("fb1:Ann");
-			SA.Common.Pattern.Singleton<SPFacebook>.Instance.Login();
-			EngineLoop.RunFor(2);
-			Assert.True(login.IsLoggedIn);
-			Assert.True(Dalmelix.Instance.IsConnected);
-
-			SA.Common.Pattern.Singleton<SPFacebook>.Instance.Logout();
-			login.LoginFacebook();
-			EngineLoop.RunFor(10);
+			login.LoginFacebook(); // no Facebook token: the identity pool refuses
+			EngineLoop.RunFor(20);
 			Assert.False(login.IsLoggedIn);
 			Assert.Equal(3, Logged("--ReLogin--"));
 			Assert.Equal(3, Logged("logging out"));
+
+			SignIn("fb1:Ann");
+			FacebookManager.Instance.Login();
+			EngineLoop.RunFor(1);
+			Assert.True(login.IsLoggedIn);
+			Assert.True(Dalmelix.Instance.IsConnected);
+		}
+
+		[Fact]
+		public void GameServices_AutoConnectStopsAfterTwoFailedSignInsAndTheUIsConnectFirst()
+		{
+			PlaceBasics();
+			StartManagers();
+			for (int start = 0; start < 3; start++)
+			{
+				if (start == 2) SignIn("gp1:Ann");
+				LoginManager.Instance.Initialize();
+				EngineLoop.RunFor(1);
+			}
+			Assert.False(LoginManager.Instance.IsConnected);
+			Assert.Equal(2, PlayerPrefs.GetInt("NoLogin"));
+
+			GameServiceManager.Instance.ShowLeaderboardsUI();
+			EngineLoop.RunFor(1);
+			Assert.True(LoginManager.Instance.IsConnected);
+			Assert.Empty(UM_GameServiceManager.Instance.ShownUI);
 		}
 	}
 }

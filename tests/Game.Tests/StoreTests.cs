@@ -57,7 +57,7 @@ namespace Game.Tests
 		{
 			var server = StartServer();
 			PlaceScene();
-			DalmelixAPI().Initialize();
+			Welrinor.Dalmelix.API.DalmelixAPI.Instance.Initialize();
 			UM_InAppPurchaseManager.TestPaid = true;
 			UM_PurchaseResult paid = null;
 			UM_InAppPurchaseManager.Client.OnPurchaseFinished += r => paid = r;
@@ -70,22 +70,21 @@ namespace Game.Tests
 			buy.buyButton.FireClick();
 			var billing = BillingManager.Instance;
 			Assert.True(EngineLoop.RunUntil(() => billing.lastVerificationStatus == BillingManager.VerificationStatus.FAILED, 10f));
-
 			Assert.Equal(250, ItemManager.Gems);
 			Assert.True(billing.Purchased.Contains(paid.TransactionId) && billing.Awarded.Contains(paid.TransactionId));
 			var sent = server.Requests.Single(r => r.Path == "/prod/purchase/google");
 			Assert.Contains(paid.TransactionId, sent.Body);
 			Assert.Contains("\\\"productId\\\":\\\"GemMedium\\\"", sent.Body);
-			billing.Award(paid);
+			billing.Award(paid); // the same purchase handed on again
 			Assert.Equal(250, ItemManager.Gems);
 
-			// The server refused the receipt: the next purchase waits for a verification, which is refused too.
+			// The server refused that receipt: the next purchase waits for its verification, refused too: the player gets nothing.
 			billing.Purchase("GemMedium", "Test");
 			EngineLoop.RunUntil(() => server.Requests.Count(r => r.Path == "/prod/purchase/google") == 2, 10f);
 			EngineLoop.RunFor(1f);
 			Assert.Equal(250, ItemManager.Gems);
 			Assert.True(billing.Purchased.Contains(paid.TransactionId) && !billing.Awarded.Contains(paid.TransactionId));
-			Assert.Null(UnityEngine.Object.FindObjectOfType<WelrinorDialogUI>());
+			Assert.Null(UnityEngine.Object.FindObjectOfType<WelrinorDialogUI>()); // and no message
 		}
 
 		[Theory]
@@ -112,21 +111,23 @@ namespace Game.Tests
 			Assert.Equal(saleDiscount, billing.GetDiscountPercentage(id));
 		}
 
-		[Theory]
-		[InlineData("IndependencePack", SeasonalPackManager.PackType.INDEPENDENCE)]
-		[InlineData("ChristmasPack", SeasonalPackManager.PackType.CHRISTMAS)]
-		public void PaidPack_MarksPackBought_RaisesLifeCapAndFillsLives(string id, SeasonalPackManager.PackType pack)
+		[Fact]
+		public void PackDialog_ShowsThePackContents_PaidBuyMarksPackRaisesCapAndFillsLives()
 		{
 			PlaceScene();
 			UM_InAppPurchaseManager.TestPaid = true;
 			ItemManager.Lifes = 1;
 			EngineLoop.Frame();
-			BillingManager.Instance.Purchase(id);
+			var pack = (WelrinorPackDialogUI)BuyDialog.Instance.BuyItem("ChristmasPack", source: "Map");
 			EngineLoop.RunFor(1f);
+			Assert.Equal(new[] { "5", "8", "x10", "x10", "25h" }, new[] { pack.heartOld.text, pack.heartNew.text, pack.bombCount.text, pack.colorCount.text, pack.infiniteLifeText.text });
 
-			Assert.True(SeasonalPackManager.Instance.IsPackPurchased(pack));
+			pack.buyButton.FireClick();
+			EngineLoop.RunFor(1f);
+			Assert.True(SeasonalPackManager.Instance.IsPackPurchased(SeasonalPackManager.PackType.CHRISTMAS));
 			Assert.Equal(8, ItemManager.CapOfLife);
 			Assert.Equal(8, ItemManager.Lifes);
+			Assert.True(ItemManager.Instance.HasInfiniteLife);
 		}
 
 		// ---- C2: restore purchases ----
@@ -250,11 +251,6 @@ namespace Game.Tests
 				DailySale.Remove(sale);
 		}
 
-		static Welrinor.Dalmelix.API.DalmelixAPI DalmelixAPI()
-		{
-			return Welrinor.Dalmelix.API.DalmelixAPI.Instance;
-		}
-
 		// The first scene's objects these jobs use, as the Loader initializes them.
 		static WelrinorToast PlaceScene(bool initBilling = true)
 		{
@@ -293,6 +289,20 @@ namespace Game.Tests
 			Set(b, "bonusCoinTxt", Label(buyUi, "Bonus"));
 			Set(b, "ribbon", Child(buyUi, "Ribbon"));
 			dialogs.dialogBuyUIPrefab = b;
+			var packUi = Prefab("PackDialogUI");
+			Tweener<PlaneTweener>(packUi);
+			var p = packUi.AddComponent<WelrinorPackDialogUI>();
+			foreach (var f in typeof(WelrinorPackDialogUI).GetFields().Where(f => f.FieldType == typeof(TextMeshProUGUI)))
+				f.SetValue(p, Child(packUi, f.Name).AddComponent<TextMeshProUGUI>());
+			p.buyButton = DialogButton(Child(packUi, "BuyButton"));
+			Set(p, "heartIncDescription", Label(packUi, "HeartDescription"));
+			Set(p, "infiniteLifeDescription", Label(packUi, "InfiniteDescription"));
+			var footer = Child(packUi, "SaleFooter");
+			var packFooter = footer.AddComponent<PackSaleFooter>();
+			Set(packFooter, "saleText", Label(footer, "Text"));
+			Set(packFooter, "tweenMe", Tweener<TweenMe>(footer));
+			Set(p, "saleFooter", packFooter);
+			dialogs.dialogPackUIPrefab = p;
 
 			ItemManager.Instance.Initialize();
 			BoostManager.Instance.Initialize();
