@@ -1,6 +1,6 @@
 // Jobs A2-A8: timed events and throttled updates, settings, language, back key, dialogs and toasts,
-// analytics, downloads and caches; and the rules they rest on. ServicesTest holds the scene-building
-// helpers that DeviceTests shares.
+// analytics, downloads and caches; and the rules they rest on. ServicesTest holds the helpers that
+// DeviceTests shares (the sound manager, the log, served files).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,47 +16,6 @@ namespace Game.Tests
 {
 	public abstract class ServicesTest : GameTest
 	{
-		// The text or toggle a game component needs beside it on its object.
-		static readonly Dictionary<Type, Type> beside = new Dictionary<Type, Type> { { typeof(WelrinorText), typeof(Text) }, { typeof(WelrinorToggle), typeof(Toggle) } };
-
-		/// <summary>T on a new object, its reference fields wired to new children as a scene wires them; set runs
-		/// before it wakes.</summary>
-		protected static T Make<T>(Action<T> set = null, params Type[] with) where T : Component
-		{
-			var go = new GameObject(typeof(T).Name);
-			go.SetActive(false);
-			foreach (var t in with.Concat(beside.Where(b => b.Key.IsAssignableFrom(typeof(T))).Select(b => b.Value))) Animate(go.AddComponent(t));
-			var c = go.AddComponent<T>();
-			if (set != null) set(c);
-			Fill(c);
-			go.SetActive(true);
-			return c;
-		}
-
-		protected static void Fill(Component c)
-		{
-			for (var t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
-				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				{
-					var ft = f.FieldType;
-					if ((!f.IsPublic && !f.IsDefined(typeof(SerializeField))) || ft.IsAbstract || (ft != typeof(GameObject) && !typeof(Component).IsAssignableFrom(ft)) || f.GetValue(c) as Object != null) continue;
-					var child = new GameObject(f.Name);
-					child.SetActive(false); // it wakes with its parent
-					child.transform.SetParent(c.transform, false);
-					foreach (var b in beside.Where(b => b.Key.IsAssignableFrom(ft))) child.AddComponent(b.Value);
-					f.SetValue(c, ft == typeof(GameObject) ? (object)child : Animate(child.AddComponent(ft)));
-					child.SetActive(true);
-				}
-		}
-
-		// A panel's tweener plays a show and close animation, as the scene's panels do.
-		static Component Animate(Component c)
-		{
-			var tween = c as TweenMeNonUI;
-			if (tween != null) tween.showEffect = TweenMe.ShowEffect.Scale0to1;
-			return c;
-		}
-
 		/// <summary>The settings and the sound manager with a click sound, as the first scene holds them.</summary>
 		protected static BaseManager Sound()
 		{
@@ -67,40 +26,6 @@ namespace Game.Tests
 		protected static bool Playing(Component c)
 		{
 			return c.GetComponentsInChildren<AudioSource>().Any(s => s.isPlaying);
-		}
-
-		/// <summary>The dialog maker with its prefabs, as the scene holds it.</summary>
-		protected static WelrinorDialog Dialogs()
-		{
-			var ui = Prefab<WelrinorDialogUI>("DialogUI");
-			ui.overlayBtnCtrl = null; // a plain dialog has no highlighted button
-			var exit = Prefab<WelrinorExitDialogUI>("ExitDialog");
-			foreach (var b in ui.GetComponentsInChildren<WelrinorDialogButton>(true).Concat(exit.GetComponentsInChildren<WelrinorDialogButton>(true))) Fill(b);
-			Make<SpriteLoader>();
-			return Make<WelrinorDialog>(d => { d.dialogUIPrefab = ui; d.dialogExitPrefab = exit; });
-		}
-
-		/// <summary>A prefab: a tweened panel with T, kept out of the scene (Instantiate wakes the clones).</summary>
-		protected static T Prefab<T>(string path) where T : Component
-		{
-			var go = new GameObject(path);
-			EngineLoop.RegisterPrefab(path, go);
-			Animate(go.AddComponent<PlaneTweener>());
-			var c = go.AddComponent<T>();
-			Fill(c);
-			return c;
-		}
-
-		protected static void Tap(Component button)
-		{
-			button.GetComponent<Button>().onClick.Invoke();
-		}
-
-		/// <summary>The object is gone, as at the end of a run; the next Instance starts the next run.</summary>
-		protected static void Restart(Component c)
-		{
-			Object.Destroy(c.gameObject);
-			EngineLoop.Frame();
 		}
 
 		/// <summary>What the game logs from now on (Application.OpenURL logs the URL it opens).</summary>
@@ -125,14 +50,6 @@ namespace Game.Tests
 			server = StartServer(Path.GetDirectoryName(folder));
 			return Application.persistentDataPath + "/img/" + WWW.EscapeURL("s3.amazonaws.com/cdn/icon.png");
 		}
-
-		public override void Dispose()
-		{
-			UnbiasedTime.Instance.timeOffset = 0;
-			// A new play reloads the scripts' statics: a download cut off by the reset is no longer running.
-			typeof(DownloadImage).GetField("isDownloading", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-			base.Dispose();
-		}
 	}
 
 	public class CoreTests : ServicesTest
@@ -151,8 +68,7 @@ namespace Game.Tests
 			Assert.True(WelrinorEventManager.Instance.IsReady("Gift"));
 			WelrinorEventManager.Instance.ResetEvent("Gift");
 			Assert.False(WelrinorEventManager.Instance.IsReady("Gift"));
-			EngineLoop.Pause(true);
-			Restart(WelrinorEventManager.Instance);
+			Restart();
 			WelrinorEventManager.Instance.Initialize(); // the next run reads the events back
 			Assert.InRange(WelrinorEventManager.Instance.GetTimeRemaining("Gift").TotalSeconds, 58, 60);
 
@@ -208,7 +124,7 @@ namespace Game.Tests
 
 		SettingToggle Settings()
 		{
-			var panel = Make<SettingToggle>(null, typeof(PlaneTweener), typeof(RectTransform));
+			var panel = Make<SettingToggle>(null, null, typeof(PlaneTweener), typeof(RectTransform));
 			panel.MusicToggle.myToggle.onValueChanged.AddListener(panel.SetMusicEnable);
 			panel.SoundToggle.myToggle.onValueChanged.AddListener(panel.SetSoundEnable);
 			Make<PopupCanvas>(p => p.settingUI = panel);
@@ -296,7 +212,7 @@ namespace Game.Tests
 			var label = Make<G2UText>(g => { g.rowId = "ID_PLAY"; g.GetComponent<Text>().font = plain; });
 			var english = Make<EnglishOnly>();
 			Make<LanguagePopup>();
-			Fill(Prefab<LanguageUIContent>("LanguageUIContent").buttonPrefab);
+			Prefab<LanguageUIContent>("LanguageUIContent", null, typeof(PlaneTweener));
 			EngineLoop.Frame();
 			Assert.Equal("English", name.Get());
 
@@ -328,7 +244,7 @@ namespace Game.Tests
 			strings.Initialize("ZH-CN");
 			Assert.True(strings.IsUnicode && !TextStrings.IsRTL);
 			Assert.Equal("简体中文", strings.LanguageValue);
-			Restart(strings);
+			Restart();
 			PlayerPrefs.SetString("LanguageCode", "XX"); // an unknown saved code: English
 			Assert.Equal("EN", Make<TextStrings>().LanguageCode);
 		}
@@ -338,7 +254,8 @@ namespace Game.Tests
 		{
 			Sound();
 			Make<TextStrings>();
-			Dialogs();
+			PlaceDialogs();
+			Place<SpriteLoader>();
 			Place<QuitGame>(); // on the home screen
 			int backs = 0;
 			var back = Make<WelrinorEscapeButton>();
@@ -363,7 +280,7 @@ namespace Game.Tests
 		public void A6_Dialogs_ButtonsReportTheirTextAndToastsQueue()
 		{
 			Sound();
-			var dialogs = Dialogs();
+			var dialogs = PlaceDialogs();
 			string heard = null, told = null;
 			Action<string, string> all = (text, button) => told = text + "/" + button;
 			WelrinorDialog.Closed += all;
@@ -434,8 +351,7 @@ namespace Game.Tests
 			Assert.Contains("ev=4", Hits.Last());
 
 			EngineLoop.RunFor(40f);
-			EngineLoop.Pause(true);
-			Restart(LocalAnalytics.Instance);
+			Restart();
 			LocalAnalytics.Instance.Initialize(); // the next run
 			Assert.Equal(2, LocalAnalytics.Instance.GetAppSessionCount());
 			Assert.Equal(1, LocalAnalytics.Instance.GetNumTimesLevelPlayed());
@@ -466,7 +382,7 @@ namespace Game.Tests
 			Assert.Equal(64, first.width);
 			Assert.True(File.Exists(cached));
 			Assert.Same(first, Fetch()); // from memory
-			Restart(DownloadImage.Instance);
+			Restart();
 			int asked = server.Requests.Count;
 			Assert.Equal(64, Fetch().width); // the next run: from the file
 			Assert.Equal(asked, server.Requests.Count);
@@ -488,7 +404,7 @@ namespace Game.Tests
 			EngineLoop.Frame();
 			Fetch();
 			Assert.Single(server.Requests);
-			Restart(DownloadImage.Instance);
+			Restart();
 			File.SetLastWriteTimeUtc(cached, DateTime.UtcNow.AddHours(-121)); // older than 120 h: shown, then fetched again
 			Assert.Equal(64, Fetch().width);
 			EngineLoop.RunUntil(() => server.Requests.Count == 2, 5f);
@@ -496,7 +412,7 @@ namespace Game.Tests
 			Assert.Null(Fetch("https://offline.example/a.png")); // a failed download gives no picture
 
 			WelrinorPlayerPrefs.SetDate("LastClean", WelrinorPlayerPrefs.GetDate("LastClean", DateTime.MaxValue).AddDays(-16));
-			Restart(DownloadImage.Instance);
+			Restart();
 			DownloadImage.Instance.Initialize(); // 16 days after the first start the cache is emptied
 			EngineLoop.Frame();
 			Assert.False(File.Exists(cached));

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CodeStage.AntiCheat.ObscuredTypes;
 using Opencoding.Console;
 using UnityEngine;
@@ -85,7 +84,7 @@ namespace Game.Tests
 			Sound();
 			Promote("com.example.jewels");
 			LevelPlayerPrefs.SetMaxUnlockedLevel(20);
-			var promo = Make<CrossPromoUI>(null, typeof(PlaneTweener), typeof(RectTransform));
+			var promo = Make<CrossPromoUI>(null, null, typeof(PlaneTweener), typeof(RectTransform));
 			var button = Make<AppPromoAdButton>();
 			EngineLoop.RunUntil(() => button.img.sprite != null, 5f);
 			Assert.True(button.gameObject.activeSelf);
@@ -162,7 +161,7 @@ namespace Game.Tests
 		{
 			Make<TextStrings>();
 			Sound();
-			Dialogs();
+			PlaceDialogs();
 			WelrinorIosRecorder.Instance.Initialize();
 			WelrinorSetting.Instance.userSetting.recordingOn = true;
 			var toggle = Make<IosRecordingToggle>();
@@ -220,11 +219,7 @@ namespace Game.Tests
 			var ends = new[] { new GameObject("end1").transform, new GameObject("end2").transform };
 			ends[0].position = new Vector3(0, 5, 0);
 			ends[1].position = new Vector3(3, 0, 0);
-			var comics = Make<ComicStripsManager>(c =>
-			{
-				c.GetType().GetField("comicSprites", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, strips);
-				c.GetType().GetField("finalPos", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(c, ends);
-			});
+			var comics = Make<ComicStripsManager>(c => { Set(c, "comicSprites", strips); Set(c, "finalPos", ends); });
 			var menu = comics.transform.Find("goToMenuButton").gameObject;
 			menu.SetActive(false);
 			EngineLoop.RunFor(2.5f); // the first strip slides in after a second

@@ -3,7 +3,6 @@
 // of gems, pre-level boosts charged once, level-up thresholds).
 using System;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -15,33 +14,6 @@ namespace Game.Tests
 {
 	public class EconomyTests : GameTest
 	{
-		public EconomyTests() { ResetStatics(); }
-
-		public override void Dispose()
-		{
-			UnbiasedTime.Instance.timeOffset = 0;
-			GlobalData.SetCurrentLevel(1);
-			LevelSelectController.UsingLevelUp = false;
-			base.Dispose();
-		}
-
-		// CoinManager keeps its own singleton statics, beside the Welrinor singletons the base resets.
-		static void ResetStatics()
-		{
-			typeof(GameTest).GetMethod("ResetSingletons", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
-			typeof(CoinManager).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			typeof(CoinManager).GetField("applicationIsQuitting", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		}
-
-		// Quits (the managers and PlayerPrefs save) and starts a new run on the same data folder.
-		static void NewRun()
-		{
-			Application.Quit();
-			EngineLoop.Frame();
-			EngineLoop.Reset(Application.persistentDataPath);
-			ResetStatics();
-		}
-
 		// What the first scene holds and what the Loader starts, in its order.
 		static void Managers()
 		{
@@ -58,8 +30,8 @@ namespace Game.Tests
 			WelrinorSingleton<SaleManager>.Instance.Initialize();
 			WelrinorSingleton<WelrinorQuestManager>.Instance.Initialize();
 			WelrinorSingleton<LevelUpMonitor>.Instance.Initialize();
-			Build<BaseManager>("BaseManager", m => m.mySource = Add<WelrinorAudioSource>(m, "Source"));
-			Build<WelrinorToast>("Toast", t => { t.canvasGroup = Add<CanvasGroup>(t, "Group"); t.textUI = Add<Text>(t, "Text"); });
+			PlaceSound();
+			PlaceToast();
 			Build<SpriteLoader>("SpriteLoader", s => s.itemSprites.levelUp = new Sprite[3]);
 		}
 
@@ -74,38 +46,15 @@ namespace Game.Tests
 			return c;
 		}
 
-		static T Add<T>(Component parent, string name) where T : Component
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go.AddComponent<T>();
-		}
-
-		// A label: a UI Text with the game's text component on it.
-		static T Label<T>(string name, Component parent = null) where T : WelrinorText
-		{
-			var go = new GameObject(name);
-			if (parent != null) go.transform.SetParent(parent.transform, false);
-			go.AddComponent<Text>();
-			return go.AddComponent<T>();
-		}
-
 		static string TextOf(Component c) { return c.GetComponent<Text>().text; }
-
-		static void Tap(Component c) { c.GetComponent<Button>().onClick.Invoke(); }
-
-		static void SetField(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-		}
 
 		// The level scene: the reporter, the character manager and the controller with a loaded bubble.
 		static GameplayController Level(int level)
 		{
 			GlobalData.SetCurrentLevel(level);
 			Place<GameplayAnimReporter>();
-			Build<LevelCharacterManager>("Characters", m => Add<BabyBirdController>(m, "Bird").gameObject.SetActive(false));
-			var controller = Build<GameplayController>("Gameplay", g => g._loadedBubble = Add<Bubble>(g, "Loaded"));
+			Build<LevelCharacterManager>("Characters", m => Child<BabyBirdController>(m, "Bird").gameObject.SetActive(false));
+			var controller = Build<GameplayController>("Gameplay", g => g._loadedBubble = Child<Bubble>(g, "Loaded"));
 			EngineLoop.Frame();
 			return controller;
 		}
@@ -121,26 +70,18 @@ namespace Game.Tests
 		{
 			return Build<LifeTimer>("LifeTimer", t =>
 			{
-				t.lifeCountText = Label<WelrinorText>("Count", t);
-				t.lifeTimerText = Label<UnicodeManualText>("Time", t);
+				t.lifeCountText = Label(t, "Count");
+				t.lifeTimerText = Label<UnicodeManualText>(t, "Time");
 			});
 		}
 
 		static WelrinorText LifeCounter()
 		{
-			var label = Label<WelrinorText>("Lives");
+			var label = Label(null, "Lives");
 			label.gameObject.SetActive(false);
 			label.gameObject.AddComponent<LifeCounter>().showTotal = true;
 			label.gameObject.SetActive(true);
 			return label;
-		}
-
-		// A popup panel: it scales in and out.
-		static PlaneTweener Panel(Component parent, string name)
-		{
-			var panel = Add<PlaneTweener>(parent, name);
-			panel.showEffect = TweenMeNonUI.ShowEffect.Scale0to1;
-			return panel;
 		}
 
 		// The popups: PopupCanvas with its life shop, and the diamond shop it routes to.
@@ -149,22 +90,22 @@ namespace Game.Tests
 			BuyLifeUI life = null;
 			Build<PopupCanvas>("Popups", p =>
 			{
-				(p.settingUI = Add<SettingToggle>(p, "Setting")).gameObject.SetActive(false);
-				p.dalmelixLeaderboardPlane = Add<PlaneTweener>(p, "Leaderboard");
-				p.buyLifeUI = life = Panel(p, "LifeShop").gameObject.AddComponent<BuyLifeUI>();
+				(p.settingUI = Child<SettingToggle>(p, "Setting")).gameObject.SetActive(false);
+				p.dalmelixLeaderboardPlane = Child<PlaneTweener>(p, "Leaderboard");
+				p.buyLifeUI = life = Tweener<PlaneTweener>(Child<Transform>(p, "LifeShop")).gameObject.AddComponent<BuyLifeUI>();
 				foreach (var f in new[] { "costText", "lifeCount", "timerStatement", "description", "titleText", "timerTxt" })
-					SetField(life, f, Label<WelrinorText>(f, life));
+					Set(life, f, Label(life, f));
 				life.heartTimer = new GameObject("Timer");
 				life.heartNotification = new GameObject("Notification");
-				life.heartPurchase = life.buyButton = Add<Button>(life, "Buy").gameObject;
+				life.heartPurchase = life.buyButton = Child<Button>(life, "Buy").gameObject;
 				life.buyButton.GetComponent<Button>().onClick.AddListener(life.BuyLife);
-				life.popupPosition = Add<RectTransform>(life, "Position");
+				life.popupPosition = Child<RectTransform>(life, "Position");
 			});
 			lifeShop = life;
 			return Build<ShopUI>("Shop", s =>
 			{
-				s.myTweener = Add<PlaneTweener>(s, "Plane");
-				s.gemCounter = Add<TweenMe>(s, "Gems");
+				s.myTweener = Child<PlaneTweener>(s, "Plane");
+				s.gemCounter = Child<TweenMe>(s, "Gems");
 			});
 		}
 
@@ -173,20 +114,20 @@ namespace Game.Tests
 		{
 			return Build<BoostDialogUI>("BoostDialog", d =>
 			{
-				d.content = Panel(d, "Content");
-				d.coins = Add<TweenMe>(d, "Coins");
-				d.titleText = Label<WelrinorText>("Title", d);
-				d.descriptionText = Label<WelrinorText>("Description", d);
-				d.icon = Add<Image>(d, "Icon");
-				d.imgPrefab = Add<Image>(d, "Flying").gameObject;
+				d.content = Tweener<PlaneTweener>(Child<Transform>(d, "Content"));
+				d.coins = Child<TweenMe>(d, "Coins");
+				d.titleText = Label(d, "Title");
+				d.descriptionText = Label(d, "Description");
+				d.icon = Child<Image>(d, "Icon");
+				d.imgPrefab = Child<Image>(d, "Flying").gameObject;
 				d.boostPower_DoubleScore = new GameObject("DoubleScoreEffect");
 				foreach (var count in new[] { 1, 5, 10 })
 				{
-					var row = Add<BuyBoostItemUI>(d.content, "Buy" + count);
+					var row = Child<BuyBoostItemUI>(d.content, "Buy" + count);
 					row.count = count;
-					row.icon = Add<Image>(row, "Icon");
-					row.counterText = Add<TextMeshProUGUI>(row, "Count");
-					row.costText = Add<TextMeshProUGUI>(row, "Cost");
+					row.icon = Child<Image>(row, "Icon");
+					row.counterText = Child<TextMeshProUGUI>(row, "Count");
+					row.costText = Child<TextMeshProUGUI>(row, "Cost");
 				}
 			});
 		}
@@ -199,32 +140,31 @@ namespace Game.Tests
 			{
 				b.transform.SetParent(slot.transform, false);
 				b.gameObject.AddComponent<Image>();
-				Add<Image>(b, "Lock");
+				Child<Image>(b, "Lock");
 				b.myBoost = boost;
 				b.counterObj = new GameObject("CounterBg");
 				b.selectedObj = new GameObject("Selected");
-				b.counterText = Label<WelrinorText>("Count", b);
+				b.counterText = Label(b, "Count");
 			});
 		}
 
 		[Fact]
 		public void B1_Coins_FlyToTheCounter_AreAddedAndKeptAcrossRuns()
 		{
-			var counter = Label<WelrinorText>("CoinCounter");
+			var counter = Label(null, "CoinCounter");
 			counter.gameObject.AddComponent<UpdateCoinsUI>();
 			Assert.Equal("10", TextOf(counter));
 
-			var prefab = new GameObject("CoinsUI");
-			Label<WelrinorText>("Value", prefab.transform);
-			EngineLoop.RegisterPrefab("CoinsUI", prefab);
+			var prefab = Prefab("CoinsUI");
+			Label(prefab.transform, "Value");
 			prefab.AddComponent<CanvasGroup>();
 			var coinsUI = prefab.AddComponent<CoinsUI>();
 			var canvas = Build<GlobalCoinsUI>("CoinCanvas", c =>
 			{
 				c.coinsUIPrefab = coinsUI;
-				c.defaultPosition = Add<RectTransform>(c, "Spawn");
+				c.defaultPosition = Child<RectTransform>(c, "Spawn");
 				c.finalPosition = counter.transform;
-				c.finalBackupPosition = Add<RectTransform>(c, "Backup");
+				c.finalBackupPosition = Child<RectTransform>(c, "Backup");
 				c.finalBackupPosition.gameObject.SetActive(false);
 			});
 
@@ -236,7 +176,7 @@ namespace Game.Tests
 			Assert.Equal("35", TextOf(counter));
 			Assert.True(flying == null);
 
-			NewRun();
+			Restart();
 			Assert.Equal(35, CoinManager.Instance.GetCoins());
 		}
 
@@ -256,7 +196,7 @@ namespace Game.Tests
 		public void B2_Gems_AddedAndSpent_CounterFollows_RefusedWhenShort_KeptAcrossRuns()
 		{
 			Managers();
-			var counter = Label<GemCounter>("GemCounter");
+			var counter = Label<GemCounter>(null, "GemCounter");
 			ItemManager.Instance.AddGems(120, ReasonLabel.Purchased);
 			EngineLoop.RunFor(2f);
 			Assert.Equal("120", TextOf(counter));
@@ -267,7 +207,7 @@ namespace Game.Tests
 			EngineLoop.RunFor(1f);
 			Assert.Equal("20", TextOf(counter));
 
-			NewRun();
+			Restart();
 			Managers();
 			Assert.Equal(20, ItemManager.Gems);
 		}
@@ -330,7 +270,7 @@ namespace Game.Tests
 			ItemManager.Instance.SetInfinite(200 * 60);
 			Assert.InRange(ItemManager.Instance.GetInfiniteTimeRemaining().TotalHours, 99.99, 100);
 
-			NewRun();
+			Restart();
 			Managers();
 			Assert.True(ItemManager.Instance.HasInfiniteLife);
 			UnbiasedTime.Instance.timeOffset = 101 * 3600;
@@ -344,7 +284,7 @@ namespace Game.Tests
 			Managers();
 			var shop = Popups(out var lifeShop);
 			ItemManager.Instance.IncrementCapOfLife(1);
-			Assert.Equal("6", TextOf(Label<MaxLifeCounter>("MaxLives")));
+			Assert.Equal("6", TextOf(Label<MaxLifeCounter>(null, "MaxLives")));
 			EngineLoop.Frame();
 
 			PopupCanvas.Instance.Show(PopupCanvas.PopupType.LIFE_SHOP);
@@ -382,7 +322,7 @@ namespace Game.Tests
 			EndLevel();
 			Level(61);
 			EngineLoop.RunFor(3f);
-			NewRun();
+			Restart();
 			Managers();
 			Assert.Equal(1, BoostManager.Instance.GetBoostCount(BoostType.DoubleScore));
 		}
@@ -398,9 +338,9 @@ namespace Game.Tests
 			EngineLoop.RunFor(1f);
 			var more = Build<VerticalBoostButton>("MoreBoosts", v =>
 			{
-				v.myTweener = Add<RectTransform>(v, "Panel").gameObject.AddComponent<TweenSize>();
+				v.myTweener = Child<RectTransform>(v, "Panel").gameObject.AddComponent<TweenSize>();
 				v.closeButton = new GameObject("Close");
-				v.icon = Add<Image>(v, "Icon");
+				v.icon = Child<Image>(v, "Icon");
 			});
 			Tap(more);
 			Assert.False(level.IsGameTouchActive);
@@ -437,37 +377,22 @@ namespace Game.Tests
 			Managers();
 			LevelPlayerPrefs.SetUnlock(61);
 			WelrinorSingleton<BillingManager>.Instance.Initialize();
-			Build<WelrinorLoading>("Loading", l =>
-			{
-				l.content = new GameObject("Spinner");
-				SetField(l, "animEventList", l.gameObject.AddComponent<AnimationEventListener>());
-			});
-			var prefab = new GameObject("BuyDialog");
-			var buy = Add<WelrinorDialogButton>(prefab.transform, "Buy");
-			buy.myText = Add<TextMeshProUGUI>(buy, "Text");
-			EngineLoop.RegisterPrefab("BuyDialog", prefab);
-			prefab.AddComponent<PlaneTweener>();
-			var ui = prefab.AddComponent<WelrinorBuyDialogUI>();
-			ui.buyButton = buy;
-			ui.icon = Add<Image>(prefab.transform, "Icon");
-			foreach (var f in new[] { "titleText", "descriptionText", "price", "bonusCoinTxt" })
-				SetField(ui, f, Label<WelrinorText>(f, prefab.transform));
-			SetField(ui, "ribbon", new GameObject("Ribbon"));
-			Place<WelrinorDialog>().dialogBuyUIPrefab = ui;
+			PlaceLoading(out _, out _);
+			PlaceDialogs();
 
 			Level(61);
 			EndLevel();
 			var level = Level(61);
 			var offer = Build<LevelUpBoostVisibility>("LevelUp", v =>
 			{
-				v.content = Add<TweenMe>(v, "Content");
-				var icon = Add<Image>(v, "Icon");
+				v.content = Child<TweenMe>(v, "Content");
+				var icon = Child<Image>(v, "Icon");
 				icon.gameObject.AddComponent<LevelUpButton>();
-				SetField(v, "levelUpIconImage", icon);
-				SetField(v, "levelUpButtonBase", v.gameObject.AddComponent<Image>());
-				SetField(v, "levelupUnlocked", v.gameObject.AddComponent<Animator>());
-				SetField(v, "particlesLevelup", new GameObject("Particles"));
-				SetField(v, "audioSource", Add<WelrinorAudioSource>(v, "Audio"));
+				Set(v, "levelUpIconImage", icon);
+				Set(v, "levelUpButtonBase", v.gameObject.AddComponent<Image>());
+				Set(v, "levelupUnlocked", v.gameObject.AddComponent<Animator>());
+				Set(v, "particlesLevelup", new GameObject("Particles"));
+				Set(v, "audioSource", Child<WelrinorAudioSource>(v, "Audio"));
 			});
 			EngineLoop.RunFor(1.5f);
 			Assert.False(offer.content.gameObject.activeSelf);
@@ -500,7 +425,7 @@ namespace Game.Tests
 				foreach (var l in levels) LevelUpMonitor.Instance.LevelStarted(l);
 				Assert.Equal(new[] { play >= 3, play >= 2, true }, levels.Select(LevelUpMonitor.Instance.CheckLevelUpPopup));
 			}
-			NewRun();
+			Restart();
 			Managers();
 			for (int play = 3; play < 8; play++) LevelUpMonitor.Instance.LevelStarted(30);
 			var level = Level(30);
@@ -513,10 +438,10 @@ namespace Game.Tests
 			Managers();
 			var item = Build<LevelUpShop>("LevelUpShop", s =>
 			{
-				s.price = Add<TextMeshProUGUI>(s, "Price");
-				s.preSaleCount = Add<TextMeshProUGUI>(Add<RectTransform>(s, "PreSale"), "Count");
-				s.icon = Add<Image>(s, "Icon");
-				s.hangerDiscount = Add<SaleItem>(s, "Hanger");
+				s.price = Child<TextMeshProUGUI>(s, "Price");
+				s.preSaleCount = Child<TextMeshProUGUI>(Child<RectTransform>(s, "PreSale"), "Count");
+				s.icon = Child<Image>(s, "Icon");
+				s.hangerDiscount = Child<SaleItem>(s, "Hanger");
 			});
 			Assert.Equal("LevelUp1", item.productId);
 			Assert.False(item.hangerDiscount.gameObject.activeSelf);

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Welrinor.Dalmelix;
@@ -37,12 +36,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void I1_LevelShuffle_SwapsLevelsWithinTheirBatchInTheConfigAndTheDataFiles()
+		public void I1_LevelShuffle_DryRunOnlyLogs_ThenSwapsLevelsWithinTheirBatchInTheConfigAndTheDataFiles()
 		{
 			var before = CopyLevelData();
+			Place<EditorLevelShuffle>();  // a dry run, as the tool starts
+			EngineLoop.Frame();
+			Assert.Equal(before, File.ReadAllLines(Config));
+			Assert.All(new[] { 101, 777, 1500 }, l => Assert.Equal("data " + l, File.ReadAllText(LevelFile(l))));
+			Assert.Contains(log, m => m.StartsWith("Replacing Level ["));
+
 			Place<EditorLevelShuffle>().isDryRun = false;  // as set in the inspector before play
 			EngineLoop.Frame();
-
 			var after = File.ReadAllLines(Config);
 			Assert.Equal(before.Length, after.Length);
 			int moved = 0;
@@ -58,19 +62,7 @@ namespace Game.Tests
 			}
 			Assert.True(moved > 1000);
 			Assert.Equal(1400, Enumerable.Range(101, 1400).Select(l => File.ReadAllText(LevelFile(l))).Distinct().Count());
-			Assert.Contains("---- Done -----", log);
-		}
-
-		[Fact]
-		public void LevelShuffle_DryRunOnlyLogsTheSwaps()
-		{
-			var before = CopyLevelData();
-			Place<EditorLevelShuffle>();
-			EngineLoop.Frame();
-			Assert.Equal(before, File.ReadAllLines(Config));
-			Assert.All(new[] { 101, 777, 1500 }, l => Assert.Equal("data " + l, File.ReadAllText(LevelFile(l))));
-			Assert.Contains(log, m => m.StartsWith("Replacing Level ["));
-			Assert.Contains("---- Done -----", log);
+			Assert.Equal(2, log.Count(m => m == "---- Done -----"));
 		}
 
 		// The map's image panels as the editor shows them: each child holds child/child/Image.
@@ -116,23 +108,16 @@ namespace Game.Tests
 		public void I6_DalmelixSetting_ChangesMarkTheAssetDirtyAndReachTheApi()
 		{
 			var setting = DalmelixAPISetting.Instance;
-			try
-			{
-				setting.SetGameId("game-7");
-				setting.SetAPIKey("key-7");
-				setting.SetGameId("game-7");  // unchanged: not marked again
-				DalmelixAPISetting.enableLogging(true);
-				Assert.Equal(3, log.Count(m => m == "EditorUtility.SetDirty: DalmelixAPISetting"));
+			setting.SetGameId("game-7");
+			setting.SetAPIKey("key-7");
+			setting.SetGameId("game-7");  // unchanged: not marked again
+			DalmelixAPISetting.enableLogging(true);
+			Assert.Equal(3, log.Count(m => m == "EditorUtility.SetDirty: DalmelixAPISetting"));
 
-				DalmelixAPI.Instance.Initialize();
-				Assert.Equal("game-7", DalmelixAPI.Instance.DalmelixGameId);
-				Assert.True(DalmelixAPI.Instance.enableLogging);
-				Assert.True(DalmelixAPI.Instance.isTest);  // as the asset in Resources holds it
-			}
-			finally
-			{
-				typeof(DalmelixAPISetting).GetField("instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-			}
+			DalmelixAPI.Instance.Initialize();
+			Assert.Equal("game-7", DalmelixAPI.Instance.DalmelixGameId);
+			Assert.True(DalmelixAPI.Instance.enableLogging);
+			Assert.True(DalmelixAPI.Instance.isTest);  // as the asset in Resources holds it
 		}
 	}
 }

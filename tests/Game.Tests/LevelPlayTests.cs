@@ -6,7 +6,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Spine.Unity;
 using TMPro;
 using UnityEngine;
@@ -26,17 +25,7 @@ namespace Game.Tests
 		GameplayAnimReporter reporter;
 		ContinueUI cont;
 
-		static void Set(object o, string field, object value)
-		{
-			for (var t = o.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(o, value); return; }
-			}
-			throw new MissingFieldException(field);
-		}
-
-		// A component on a new object under parent; inactive ones wake when activated, after their fields are set.
+		// A new object under parent; an inactive one wakes when activated, after its fields are set.
 		static GameObject Obj(Component parent, string name = "Object", bool active = true)
 		{
 			var go = new GameObject(name);
@@ -45,49 +34,9 @@ namespace Game.Tests
 			return go;
 		}
 
-		static T Add<T>(Component parent, string name = null, bool active = true) where T : Component
-		{
-			return Obj(parent, name ?? typeof(T).Name, active).AddComponent<T>();
-		}
-
-		static WelrinorText Label(Component parent, string name)
-		{
-			var t = Add<Text>(parent, name);
-			return t.gameObject.AddComponent<WelrinorText>();
-		}
-
-		static WelrinorAudioSource Audio(GameObject go)
-		{
-			go.AddComponent<AudioSource>();
-			return go.AddComponent<WelrinorAudioSource>();
-		}
-
-		// A prefab at a Resources path; its components are added after registering, so none of them wakes.
-		static GameObject Prefab(string path)
-		{
-			var go = new GameObject(path.Split('/').Last());
-			EngineLoop.RegisterPrefab(path, go);
-			return go;
-		}
-
 		static string AnimOf(Component c)
 		{
 			return c.GetComponentInChildren<SkeletonAnimation>(true).AnimationName;
-		}
-
-		static void Tap(Component c)
-		{
-			c.GetComponent<Button>().onClick.Invoke();
-		}
-
-		// The level statics set here go back to a fresh play's, for the tests that follow.
-		public override void Dispose()
-		{
-			base.Dispose();
-			GlobalData.LevelConfigDataMap = new Dictionary<int, GlobalData.LevelConfigData>();
-			GlobalData.DataLoaded = false;
-			GlobalData.SetCurrentLevel(1);
-			BranchPairSetup.ResetAllValue();
 		}
 
 		// The game scene of a level: the managers the loader initialized, then the level's objects.
@@ -95,7 +44,6 @@ namespace Game.Tests
 		{
 			GlobalData.LevelConfigDataMap = new Dictionary<int, GlobalData.LevelConfigData> { { level, new GlobalData.LevelConfigData(level, birds, balls, 1000, 2000, 3000) } };
 			GlobalData.SetCurrentLevel(level);
-			BranchPairSetup.ResetAllValue();
 			WelrinorSingleton<WelrinorUpdateManager>.Instance.Initialize();
 			WelrinorSingleton<WelrinorSetting>.Instance.Initialize();
 			WelrinorSingleton<ItemManager>.Instance.Initialize();
@@ -104,13 +52,9 @@ namespace Game.Tests
 			WelrinorSingleton<LevelUpMonitor>.Instance.Initialize();
 			WelrinorSingleton<BubbleThemeManager>.Instance.Initialize();
 			WelrinorSingleton<WelrinorQuestManager>.Instance.Initialize();
-			var sounds = Place<BaseManager>();
-			sounds.mySource = Audio(Obj(sounds, "Source"));
+			PlaceSound();
 			Place<SpriteLoader>();
-			var toast = Add<WelrinorToast>(null, "Toast", false);
-			toast.canvasGroup = Add<CanvasGroup>(toast);
-			toast.textUI = Add<Text>(toast.canvasGroup);
-			toast.gameObject.SetActive(true);
+			PlaceToast();
 			reporter = Place<GameplayAnimReporter>();
 
 			foreach (var theme in new[] { CharacterTheme.PlrCharacter_1, CharacterTheme.PlrCharacter_3 })
@@ -118,13 +62,13 @@ namespace Game.Tests
 				var go = Prefab("Players/" + theme);
 				var item = go.AddComponent<CharacterItem>();
 				Set(item, "spineAnimation", go.AddComponent<SkeletonAnimation>());
-				Set(item, "audioSource", Audio(go));
+				Set(item, "audioSource", go.AddComponent<WelrinorAudioSource>());
 				Set(item, "shadow", Obj(item, "shadow"));
 			}
 			foreach (var theme in new[] { EnemyTheme.Minion_First, EnemyTheme.Minion_Second })
 			{
 				var go = Prefab("Enemies/" + theme);
-				Audio(go);
+				go.AddComponent<WelrinorAudioSource>();
 				var item = go.AddComponent<DragonItem>();
 				item.me = theme;
 				Set(item, "spineAnimation", go.AddComponent<SkeletonAnimation>());
@@ -132,79 +76,51 @@ namespace Game.Tests
 
 			var root = new GameObject("Characters");
 			root.SetActive(false);
-			Add<CharacterItemSpawner>(root.transform).me = CharacterTheme.PlrCharacter_1;
-			Add<CharacterItemSpawner>(root.transform).me = CharacterTheme.PlrCharacter_3;
+			Child<CharacterItemSpawner>(root.transform).me = CharacterTheme.PlrCharacter_1;
+			Child<CharacterItemSpawner>(root.transform).me = CharacterTheme.PlrCharacter_3;
 			foreach (var theme in new[] { EnemyTheme.Minion_First, EnemyTheme.Minion_Second })
 			{
-				var spawner = Add<DragonItemSpawner>(root.transform, theme.ToString());
+				var spawner = Child<DragonItemSpawner>(root.transform, theme.ToString());
 				spawner.me = theme;
 				spawner.dragonPath = new[] { Obj(spawner).transform, Obj(spawner).transform, Obj(spawner).transform };
 			}
-			var face = Add<BabyBirdItem>(root.transform, "Pink");
+			var face = Child<BabyBirdItem>(root.transform, "Pink");
 			face.me = RescueBirdTheme.FlyAway_Bird_Pink;
 			face.gameObject.AddComponent<SkeletonAnimation>();
-			var bird = Add<BabyBirdController>(root.transform, "Bird", false);
-			bird.audioSource = Audio(bird.gameObject);
-			var landing = Add<Image>(null, "Landing");
+			var bird = Inactive<BabyBirdController>("Bird", root.transform);
+			bird.audioSource = bird.gameObject.AddComponent<WelrinorAudioSource>();
+			var landing = Child<Image>(null, "Landing");
 			landing.rectTransform.sizeDelta = new Vector2(1f, 1f);
 			landing.transform.position = new Vector3(5f, -2f, 0f);
 			bird.landingAreas = new[] { landing };
 			chars = root.AddComponent<LevelCharacterManager>();
 			root.SetActive(true);
 
-			scene = Add<GameSceneController>(null, "GameScene", false);
+			scene = Inactive<GameSceneController>("GameScene");
 			scene.PauseMenu = Obj(scene, "Pause", false);
 			scene.WinMenu = Obj(scene, "Win", false);
 			scene.LoseMenu = Obj(scene, "Lose", false);
-			scene.settingButton = Add<Button>(scene, "Setting");
+			scene.settingButton = Child<Button>(scene, "Setting");
 			foreach (var f in new[] { "scoreObj", "birdCountObj" })
 				Set(scene, f, Obj(scene, f));
-			Set(scene, "topPanel", Add<TweenMe>(scene, "Top"));
-			Set(scene, "bottomPanel", Add<TweenMe>(scene, "Bottom"));
-			var bar = Add<GridLayoutGroup>(scene, "Boosters");
+			Set(scene, "topPanel", Child<TweenMe>(scene, "Top"));
+			Set(scene, "bottomPanel", Child<TweenMe>(scene, "Bottom"));
+			var bar = Child<GridLayoutGroup>(scene, "Boosters");
 			for (int i = 0; i < 4; i++) Obj(bar);
 			Set(scene, "boosterBar", bar);
-			cont = Add<ContinueUI>(scene, "Continue", false);
-			cont.gameObject.AddComponent<PlaneTweener>().showEffect = TweenMe.ShowEffect.Scale0to1;
+			cont = Inactive<ContinueUI>("Continue", scene);
+			Tweener<PlaneTweener>(cont);
 			scene.ContinueMenu = cont.gameObject;
 			cont.gameSceneController = scene;
-			cont.timer = Add<CountdownTimer>(cont);
-			cont.timer.fillImage = Add<Image>(cont.timer);
-			cont.timer.timeText = Add<TextMeshProUGUI>(cont.timer);
-			cont.costText = Add<TextMeshProUGUI>(cont, "Cost");
+			cont.timer = Child<CountdownTimer>(cont);
+			cont.timer.fillImage = Child<Image>(cont.timer);
+			cont.timer.timeText = Child<TextMeshProUGUI>(cont.timer);
+			cont.costText = Child<TextMeshProUGUI>(cont, "Cost");
 			cont.description = Label(cont, "Description");
-			Set(cont, "audioSource", Audio(Obj(cont, "Audio")));
+			Set(cont, "audioSource", Child<WelrinorAudioSource>(cont, "Audio"));
 			scene.gameObject.SetActive(true);
 
 			gc = Place<GameplayController>();
-		}
-
-		// The exit dialog and the loading screen, kept across scenes as the first scene holds them.
-		WelrinorLoading PlaceDialogAndLoading()
-		{
-			var exit = Prefab("ExitDialog");
-			exit.AddComponent<PlaneTweener>();
-			var dialog = exit.AddComponent<WelrinorExitDialogUI>();
-			dialog.mainText = Label(dialog, "Text");
-			dialog.titleText = Label(dialog, "Title");
-			dialog.disableEscape = Add<DisableWelrinorEscape>(dialog);
-			foreach (var f in new[] { "button1", "button2" })
-			{
-				var button = Add<WelrinorDialogButton>(dialog, f);
-				button.myText = Add<TextMeshProUGUI>(button);
-				Set(dialog, f, button);
-			}
-			foreach (var f in new[] { "heartObject", "panelHost", "btnClose" })
-				Set(dialog, f, Obj(dialog, f));
-			Place<WelrinorDialog>().dialogExitPrefab = dialog;
-
-			var loading = Add<WelrinorLoading>(null, "Loading", false);
-			loading.content = Obj(loading, "Content");
-			Set(loading, "animCtrl", loading.gameObject.AddComponent<Animator>());
-			Set(loading, "animEventList", loading.gameObject.AddComponent<AnimationEventListener>());
-			Set(loading, "raycastBlocker", Obj(loading, "Blocker"));
-			loading.gameObject.SetActive(true);
-			return loading;
 		}
 
 		static WelrinorDialogButton Yes()
@@ -222,16 +138,16 @@ namespace Game.Tests
 			WelrinorSingleton<BubbleThemeManager>.Instance.SetTheme(CharacterTheme.PlrCharacter_3);
 			PlaceLevel(40);
 			var music = Place<BgMusicManager>();
-			music.s1 = Audio(Obj(music, "s1"));
-			music.s2 = Audio(Obj(music, "s2"));
+			music.s1 = Child<WelrinorAudioSource>(music, "s1");
+			music.s2 = Child<WelrinorAudioSource>(music, "s2");
 			SpriteLoader.Instance.views = new[]
 			{
 				new SpriteLoader.GameView { wallColor = WallColor.WHITE, topBgName = "upper-beach", bgClipName = "Farm12" },
 				new SpriteLoader.GameView { wallColor = WallColor.BLACK, topBgName = "upper-forest", bgClipName = "Forest1" },
 			};
-			var theme = Add<LevelThemeManager>(null, "Theme", false);
-			theme.topBg = Add<SpriteRenderer>(theme);
-			theme.walls = new[] { Add<SpriteRenderer>(theme), Add<SpriteRenderer>(theme) };
+			var theme = Inactive<LevelThemeManager>("Theme");
+			theme.topBg = Child<SpriteRenderer>(theme);
+			theme.walls = new[] { Child<SpriteRenderer>(theme), Child<SpriteRenderer>(theme) };
 			theme.gameObject.SetActive(true);
 
 			EngineLoop.RunFor(4f);
@@ -249,15 +165,15 @@ namespace Game.Tests
 
 		GameplayScoreBoard PlaceScoreBoard()
 		{
-			var board = Add<GameplayScoreBoard>(null, "ScoreBoard", false);
+			var board = Inactive<GameplayScoreBoard>("ScoreBoard");
 			board.controller = gc;
 			board.scoreText = Label(board, "Score");
-			board.progressBar = Add<Image>(board, "Bar");
+			board.progressBar = Child<Image>(board, "Bar");
 			board.fillStar = Resources.Load<Sprite>("fillStar");
 			board.emptyStar = Resources.Load<Sprite>("emptyStar");
 			board.StarTargetFlags = Enumerable.Range(0, 3).Select(i =>
 			{
-				var flag = Add<Image>(board, "Star" + i);
+				var flag = Child<Image>(board, "Star" + i);
 				flag.gameObject.AddComponent<Animation>();
 				return flag.gameObject;
 			}).ToArray();
@@ -286,24 +202,12 @@ namespace Game.Tests
 			Assert.Equal("2100", board.scoreText.Get());
 		}
 
-		[Theory]
-		[InlineData(999, 0)]
-		[InlineData(1000, 1)]
-		[InlineData(2999, 2)]
-		[InlineData(3000, 3)]
-		public void StarsFromTheLevelsScoreThresholds(int score, int stars)
-		{
-			GlobalData.LevelConfigDataMap = new Dictionary<int, GlobalData.LevelConfigData> { { 7, new GlobalData.LevelConfigData(7, 2, 30, 1000, 2000, 3000) } };
-			Assert.Equal(stars, LevelPlayerPrefs.GetStar(7, score));
-			Assert.Equal(0, LevelPlayerPrefs.GetStar(8, score));
-		}
-
 		[Fact]
 		public void F3_Continue_OffersBallsForGemsWhenTheBallsRunOut_ThenLosesWhenTheTimerEnds()
 		{
 			PlaceLevel(150);
 			ItemManager.Gems = 100;
-			var button = Add<Button>(cont, "ContinueButton");
+			var button = Child<Button>(cont, "ContinueButton");
 			button.onClick.AddListener(cont.ContinuePressed);
 			EngineLoop.Frame();
 
@@ -351,13 +255,13 @@ namespace Game.Tests
 				var go = Prefab((string)f.GetValue(null));
 				Obj(go.transform, "Hand");
 				go.AddComponent<Animator>();
-				go.AddComponent<PlaneTweener>().showEffect = TweenMe.ShowEffect.Scale0to1;
-				var close = Add<WelrinorButtonInteractable>(go.transform, "Close");
+				Tweener<PlaneTweener>(go.transform);
+				var close = Child<WelrinorButtonInteractable>(go.transform, "Close");
 				Set(go.AddComponent<ButtonEventBinder>(), "button", close);
 			}
-			var helper = Add<NewBallHelper>(null, "NewBallHelper", false);
-			helper.content = Add<PlaneTweener>(helper, "Content");
-			helper.icon = Add<Image>(helper.content, "Icon");
+			var helper = Inactive<NewBallHelper>("NewBallHelper");
+			helper.content = Child<PlaneTweener>(helper, "Content");
+			helper.icon = Child<Image>(helper.content, "Icon");
 			helper.title = Label(helper.content, "Title");
 			helper.description = Label(helper.content, "Description");
 			helper.tutorialParent = Obj(helper, "Tutorials");
@@ -464,7 +368,7 @@ namespace Game.Tests
 			PlaceLevel(3);
 			var board = Place<BubbleBoard>();
 			var bubbles = new[] { new Vector3(0f, 0f), new Vector3(0.6f, 0f), new Vector3(0.3f, 0.52f), new Vector3(1.2f, 0f) }
-				.Select(p => { var b = Add<Bubble>(board); b.transform.position = p; return b; }).ToArray();
+				.Select(p => { var b = Child<Bubble>(board); b.transform.position = p; return b; }).ToArray();
 			gc._bubbleBoard = board;
 			gc._shootArrow = Place<ArrowController>();
 			var radius = PlaceRadius();
@@ -487,11 +391,11 @@ namespace Game.Tests
 			var cells = new[] { Vector3.zero, new Vector3(0.6f, 0f), new Vector3(-0.6f, 0f), new Vector3(0.3f, 0.52f), new Vector3(-0.3f, 0.52f), new Vector3(0.3f, -0.52f), new Vector3(-0.3f, -0.52f) };
 			foreach (var p in cells)
 			{
-				var cell = Add<BombRadii>(radius);
+				var cell = Child<BombRadii>(radius);
 				cell.transform.localPosition = p;
 				cell.ThinOverlay = Resources.Load<Sprite>("thin");
 				cell.ThickOverlay = Resources.Load<Sprite>("thick");
-				Add<SpriteRenderer>(cell, "Overlay");
+				Child<SpriteRenderer>(cell, "Overlay");
 			}
 			return radius;
 		}
@@ -501,7 +405,7 @@ namespace Game.Tests
 		{
 			PlaceLevel(3);
 			var board = Place<BubbleBoard>();
-			var bubble = Add<Bubble>(board);
+			var bubble = Child<Bubble>(board);
 			bubble.transform.position = new Vector3(2.1f, 0f);
 			gc._bubbleBoard = board;
 			gc._shootArrow = Place<ArrowController>();
@@ -534,10 +438,10 @@ namespace Game.Tests
 			var target = Place<Bubble>();
 			target.ID = target.originalId = id;
 			target.transform.position = new Vector3(2f, 3f);
-			var drop = Add<PaintPowerupDrop>(null, "Drop", false);
-			Add<SpriteRenderer>(drop, "Drop");
+			var drop = Inactive<PaintPowerupDrop>("Drop");
+			Child<SpriteRenderer>(drop, "Drop");
 			Obj(drop, "Splash", false);
-			Set(drop, "audioSource", Audio(drop.gameObject));
+			Set(drop, "audioSource", drop.gameObject.AddComponent<WelrinorAudioSource>());
 			Set(drop, "speed", 300f);
 			Set(drop, "curveFactor", 0.2f);
 			foreach (var f in new[] { "dropMat", "splashMat", "splashDropMat" })
@@ -569,9 +473,10 @@ namespace Game.Tests
 		public void F7_LeavingALevel_QuitConfirmedGoesHome()
 		{
 			PlaceLevel(3);
-			var loading = PlaceDialogAndLoading();
+			PlaceDialogs();
+			var loading = PlaceLoading(out _, out var clip);
 			LevelSelectController.UsingLevelUp = true;
-			var home = Add<Button>(scene.PauseMenu.transform, "Home");
+			var home = Child<Button>(scene.PauseMenu.transform, "Home");
 			home.onClick.AddListener(scene.QuitAndGoHome);
 			EngineLoop.Frame();
 
@@ -582,7 +487,7 @@ namespace Game.Tests
 			Assert.False(loading.IsSnowFlakeHidden());
 			Assert.False(LevelSelectController.UsingLevelUp);
 
-			loading.GetComponent<AnimationEventListener>().AnimationEvent(0);   // the end of the "Trans-Begins" clip
+			clip.AnimationEvent(0);   // the end of the "Trans-Begins" clip
 			EngineLoop.RunFor(0.5f);
 			Assert.Equal((int)WelrinorSceneEnum.HomeScene, SceneManager.GetActiveScene().buildIndex);
 			Assert.True(scene == null);
@@ -592,8 +497,9 @@ namespace Game.Tests
 		public void Restart_SpendsALifeAndReloadsTheLevel_ButNotWithInfiniteLives()
 		{
 			PlaceLevel(3);
-			PlaceDialogAndLoading();
-			var restart = Add<RestartLevelButton>(scene.PauseMenu.transform, "Restart");
+			PlaceDialogs();
+			PlaceLoading(out _, out _);
+			var restart = Child<RestartLevelButton>(scene.PauseMenu.transform, "Restart");
 			scene.PauseMenu.SetActive(true);
 			LevelSelectController.UsingLevelUp = true;
 			EngineLoop.Frame();
@@ -608,7 +514,7 @@ namespace Game.Tests
 			Assert.True(scene == null);
 
 			PlaceLevel(3);
-			restart = Add<RestartLevelButton>(scene.PauseMenu.transform, "Restart");
+			restart = Child<RestartLevelButton>(scene.PauseMenu.transform, "Restart");
 			scene.PauseMenu.SetActive(true);
 			WelrinorSingleton<ItemManager>.Instance.SetInfinite(60f);
 			int lives = ItemManager.Lifes;
@@ -624,7 +530,8 @@ namespace Game.Tests
 		public void Win_WhenEveryBirdIsRescued_SavesTheScoreUnlocksTheNextLevelReportsAndQueuesItsPlayDialog()
 		{
 			PlaceLevel(150);
-			PlaceDialogAndLoading();
+			PlaceDialogs();
+			PlaceLoading(out _, out _);
 			EngineLoop.Frame();
 			gc.currentScore = 2500;
 			reporter.BirdLanded();

@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,24 +13,6 @@ namespace Game.Tests
 	public class ProgressTests : GameTest
 	{
 		const string CloudKey = "LevelConfigKeyGameLevelsConfig";
-
-		public ProgressTests()
-		{
-			GlobalData.DataLoaded = false;
-			GlobalData.SetCurrentLevel(1);
-			LevelSelectController.NewUnlockedLevel = 0;
-			LevelSelectController.NewLevelRewardRecieved = false;
-		}
-
-		static void Set(object target, string field, object value)
-		{
-			for (var t = target.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(target, value); return; }
-			}
-			throw new ArgumentException(field);
-		}
 
 		static GameObject Obj(string name, GameObject parent = null)
 		{
@@ -50,16 +31,6 @@ namespace Game.Tests
 			return c;
 		}
 
-		// The loading overlay of the first scene; its animator's clips call the listener (0 mid-way, 1 at the end).
-		static WelrinorLoading Loading(out Animator anim, out AnimationEventListener clip)
-		{
-			var go = Obj("Loading");
-			var snow = Obj("Snow", go);
-			anim = snow.AddComponent<Animator>();
-			clip = snow.AddComponent<AnimationEventListener>();
-			return Add<WelrinorLoading>(go, "content", Obj("Content", go), "animCtrl", anim, "animEventList", clip, "raycastBlocker", Obj("Blocker", go));
-		}
-
 		// The content of a MapWorldNNN scene: 20 level buttons and the gate at the world's top.
 		static void MapWorldScene()
 		{
@@ -74,13 +45,6 @@ namespace Game.Tests
 			Add<MapWorld>(root, "levels", levels);
 		}
 
-		static T Ui<T>(string name, GameObject parent = null) where T : Component
-		{
-			var go = Obj(name, parent);
-			go.AddComponent<Text>();
-			return go.AddComponent<T>();
-		}
-
 		// The unlock popup of the map's canvas: a boost item and a Spine preview under a tweened panel.
 		static UnlockUI PlaceUnlockUI()
 		{
@@ -89,7 +53,7 @@ namespace Game.Tests
 			var spine = Obj("Spine", go);
 			return Add<UnlockUI>(go, "spineParentObject", spine, "graphicsSpineAnim", Obj("Anim", spine).AddComponent<Spine.Unity.SkeletonGraphic>(),
 				"shadowObj", Obj("Shadow", go), "welrinorAudioSource", Obj("Sound", go).AddComponent<WelrinorAudioSource>(),
-				"myTweener", go.AddComponent<PlaneTweener>(), "titleText", Ui<G2UText>("Title", go), "descriptionText", Ui<WelrinorText>("Text", go));
+				"myTweener", go.AddComponent<PlaneTweener>(), "titleText", Label<G2UText>(go.transform, "Title"), "descriptionText", Label(go.transform, "Text"));
 		}
 
 		// Arrival on the map after a won level: what the map scene holds for the popups, then its first seconds.
@@ -97,13 +61,12 @@ namespace Game.Tests
 		{
 			LevelPlayerPrefs.SetMaxUnlockedLevel(newUnlockedLevel);
 			LevelSelectController.NewUnlockedLevel = newUnlockedLevel;
-			LevelSelectController.NewLevelRewardRecieved = false;
 			UnlockManager.Instance.Initialize();
 			WelrinorMapAchievementManager.Instance.Initialize();
 			WelrinorSingleton<TextStrings>.Instance.Initialize("EN");
 			Place<SpineLoader>();
 			var unlockUI = PlaceUnlockUI();
-			Loading(out _, out _);
+			PlaceLoading(out _, out _);
 			Add<GiftUI>(Obj("GiftUI"), "layover", Obj("Layover"));
 			Place<ShowAdPopup>();
 			EngineLoop.RunFor(seconds);
@@ -119,8 +82,8 @@ namespace Game.Tests
 			preview.AddComponent<TweenMe>();
 			var random = Obj("Random", go).AddComponent<RandomCharacterThemeDisplay>();
 			Add<CharactersUI>(Obj("CharactersUI", go), "randomChar", random);
-			return Add<ThemeUI>(go, "themePlane", Obj("Plane", go).AddComponent<PlaneTweener>(), "tabText", Ui<WelrinorText>("Tab", go),
-				"lockedImg", Obj("Locked", go).AddComponent<Image>(), "nameText", Ui<WelrinorText>("Name", go), "lockDesc", Ui<WelrinorText>("LockText", go),
+			return Add<ThemeUI>(go, "themePlane", Obj("Plane", go).AddComponent<PlaneTweener>(), "tabText", Label(go.transform, "Tab"),
+				"lockedImg", Obj("Locked", go).AddComponent<Image>(), "nameText", Label(go.transform, "Name"), "lockDesc", Label(go.transform, "LockText"),
 				"lockObj", Obj("Lock", go), "selectObj", Obj("Select", go), "selectedObj", Obj("Selected", go), "unlockImg", Obj("Unlock", go).AddComponent<Image>(),
 				"shadow", Obj("Shadow", go), "skeletonGraphicsAnim", Obj("Anim", preview).AddComponent<Spine.Unity.SkeletonGraphic>(), "randomChar", random);
 		}
@@ -189,7 +152,7 @@ namespace Game.Tests
 			var strings = WelrinorSingleton<TextStrings>.Instance;
 			var sprites = Place<SpriteLoader>();
 			sprites.effects.gateWall = Obj("GateWall", sprites.gameObject);
-			var loading = Loading(out var anim, out var clip);
+			var loading = PlaceLoading(out var anim, out var clip);
 			EngineLoop.RegisterScene(4, "Map", () => Place<MapWorldManager>());
 			EngineLoop.RegisterScene(10, "MapWorld002", MapWorldScene);
 			EngineLoop.Frame();
@@ -224,7 +187,7 @@ namespace Game.Tests
 			wall.AddComponent<Animator>();
 			Obj("Light", wall).AddComponent<Animator>().enabled = false;
 			wall.AddComponent<AnimationEventListener>();
-			var loading = Loading(out var anim, out var clip);
+			var loading = PlaceLoading(out var anim, out var clip);
 			EngineLoop.RegisterScene(4, "Map", () =>
 			{
 				Add<GiftUI>(Obj("GiftUI"), "layover", Obj("Layover"));
@@ -260,10 +223,7 @@ namespace Game.Tests
 			UnlockManager.Instance.Initialize();
 			BubbleThemeManager.Instance.Initialize();
 			WelrinorSingleton<TextStrings>.Instance.Initialize("EN");
-			var sounds = Obj("Sounds");
-			var source = Obj("Source", sounds);
-			source.AddComponent<AudioSource>();
-			Add<BaseManager>(sounds, "mySource", source.AddComponent<WelrinorAudioSource>());
+			PlaceSound();
 			Place<SpineLoader>();
 			var ui = PlaceThemeUI();
 			var button = Obj("ThemeButton");
@@ -271,7 +231,7 @@ namespace Game.Tests
 			button.AddComponent<ThemeButton>();
 			EngineLoop.Frame();
 
-			button.GetComponent<Button>().onClick.Invoke();
+			Tap(button.transform);
 			Assert.True(ui.themePlane.gameObject.activeSelf);
 			Assert.True(ui.selectedObj.activeSelf);  // Random, the choice so far
 			ui.Next();
@@ -287,8 +247,7 @@ namespace Game.Tests
 			Assert.True(ui.lockObj.activeSelf);
 			Assert.EndsWith(" 40", ui.lockDesc.Get());  // Minion_Second comes at level 40
 
-			PlayerPrefs.Save();
-			EngineLoop.Reset(Application.persistentDataPath);  // a new run
+			Restart();
 			BubbleThemeManager.Instance.Initialize();
 			Assert.Equal(CharacterTheme.PlrCharacter_1, BubbleThemeManager.Instance.charTheme);
 			Assert.Equal(EnemyTheme.Minion_First, BubbleThemeManager.Instance.dragTheme);

@@ -18,63 +18,6 @@ namespace Game.Tests
 	{
 		const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-		public override void Dispose()
-		{
-			UnbiasedTime.Instance.timeOffset = 0;
-			base.Dispose();
-		}
-
-		// T on a new object: set runs, empty reference fields get new children made the same way (as the
-		// scene wires them), then it wakes.
-		static T Make<T>(Action<T> set = null, Component parent = null, int depth = 0) where T : Component
-		{
-			var go = new GameObject(typeof(T).Name);
-			go.SetActive(false);
-			if (parent != null) go.transform.SetParent(parent.transform, false);
-			var c = Wire(go, set, depth);
-			go.SetActive(true);
-			return c;
-		}
-
-		// A prefab (never woken; its clones are) with T made as Make makes it.
-		static T Prefab<T>(string path, Action<T> set = null) where T : Component
-		{
-			var go = new GameObject(path);
-			EngineLoop.RegisterPrefab(path, go);
-			return Wire(go, set, 0);
-		}
-
-		static T Wire<T>(GameObject go, Action<T> set, int depth) where T : Component
-		{
-			if (typeof(WelrinorText).IsAssignableFrom(typeof(T))) go.AddComponent<Text>();
-			var c = go.GetComponent<T>() ?? go.AddComponent<T>();
-			if (c is TweenMeNonUI tween) tween.showEffect = TweenMe.ShowEffect.Scale0to1;
-			if (set != null) set(c);
-			for (var t = c.GetType(); depth < 3 && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
-				foreach (var f in t.GetFields(All | BindingFlags.DeclaredOnly))
-				{
-					var ft = f.FieldType == typeof(GameObject) ? typeof(Transform) : f.FieldType;
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !ft.IsAbstract && typeof(Component).IsAssignableFrom(ft) && f.GetValue(c) as Object == null)
-					{
-						var made = (Component)typeof(RewardsTests).GetMethod("Make", BindingFlags.Static | BindingFlags.NonPublic).MakeGenericMethod(ft).Invoke(null, new object[] { null, c, depth + 1 });
-						f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)made.gameObject : made);
-					}
-				}
-			return c;
-		}
-
-		// A panel's show/close tween on its own object, as the prefabs have it.
-		static PlaneTweener Tweener(Component c)
-		{
-			var t = c.gameObject.AddComponent<PlaneTweener>();
-			t.showEffect = TweenMe.ShowEffect.Scale0to1;
-			return t;
-		}
-
-		static void Set(object o, string field, object value) { o.GetType().GetField(field, All).SetValue(o, value); }
-
-		static void Tap(Component c) { c.GetComponent<Button>().onClick.Invoke(); }
-
 		static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
 		// What the first scene holds and what the Loader starts, for a player at the given level.
@@ -100,10 +43,7 @@ namespace Game.Tests
 		// The quit saves; the next run starts on the same data folder.
 		static void NewRun(int level)
 		{
-			Application.Quit();
-			EngineLoop.Frame();
-			EngineLoop.Reset(Application.persistentDataPath);
-			typeof(GameTest).GetMethod("ResetSingletons", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+			Restart();
 			Managers(level);
 		}
 
@@ -120,15 +60,6 @@ namespace Game.Tests
 					}).gameObject);
 				ui.giftTopBar = Make<TopBar>(t => { t.gameObject.AddComponent<Canvas>(); t.gameObject.AddComponent<GraphicRaycaster>(); }, ui);
 			});
-		}
-
-		// The dialog maker with its dialog and button prefabs.
-		static void PlaceDialogs()
-		{
-			var button = Prefab<WelrinorDialogButton>("DialogButton");
-			var ui = Prefab<WelrinorDialogUI>("DialogUI", d => { Tweener(d); d.buttonPrefab = button;
-				d.overlayBtnCtrl = Make<OverlayButtonController>(o => o.gameObject.AddComponent<Image>(), d); });
-			Make<WelrinorDialog>(d => d.dialogUIPrefab = ui);
 		}
 
 		static WelrinorDialogUI Dialog() { return Object.FindObjectsOfType<WelrinorDialogUI>().LastOrDefault(); }
@@ -179,7 +110,6 @@ namespace Game.Tests
 			Time.timeScale = 0; // a paused level: no flight, the gift is credited at once
 			GiftManager.Instance.AddGems(4, ReasonLabel.Unknown);
 			Assert.Equal(4, ItemManager.Gems);
-			Time.timeScale = 1;
 		}
 
 		// The map's gift button with its timer, and the three-box popup it opens.
@@ -190,7 +120,7 @@ namespace Game.Tests
 			{
 				g.gameObject.AddComponent<Button>().onClick.AddListener(g.ButtonClicked);
 				Set(g, "timerText", Make<UnicodeManualText>(null, Make<Transform>(null, g)));
-				Set(g, "giftWindowUI", window = Make<FreeGiftUI>(p => { Set(p, "localGiftUI", g); Set(p, "tween", Tweener(p)); }));
+				Set(g, "giftWindowUI", window = Make<FreeGiftUI>(p => { Set(p, "localGiftUI", g); Set(p, "tween", Tweener<PlaneTweener>(p)); }));
 			});
 			Set(window, "giftBoxes", Enumerable.Range(0, 3).Select(i => Make<GiftBox>(b =>
 			{
@@ -254,7 +184,7 @@ namespace Game.Tests
 		{
 			Prefab<SpinWheelUI>("SpinWheelUI", w =>
 			{
-				Set(w, "spinUITween", Tweener(w));
+				Set(w, "spinUITween", Tweener<PlaneTweener>(w));
 				w.nextFreeSpinText = Make<WelrinorText>(null, Make<Transform>(null, w)); // in its own panel
 				w.wheel = Make<LuckyWheel>(l => l.gameObject.AddComponent<WelrinorAudioSource>(), w);
 				w.buySpinButton = Make<TweenMe>(b => b.gameObject.AddComponent<Button>().onClick.AddListener(w.BuySpinClicked), w);
@@ -378,7 +308,7 @@ namespace Game.Tests
 			Managers(30);
 			Prefab<RewardedVideoPreRoll>("RewardedVideoPreRoll", p =>
 			{
-				Tweener(p);
+				Tweener<PlaneTweener>(p);
 				Make<Button>(null, p).onClick.AddListener(p.VideoAdButtonClick); // Watch
 				Make<Toggle>(null, p).onValueChanged.AddListener(p.DontShowPreRoll);
 			});
@@ -423,7 +353,7 @@ namespace Game.Tests
 			WelrinorSocialRewarder.Instance.Initialize();
 			return Make<SocialRewardsUI>(ui =>
 			{
-				ui.myTweener = Tweener(ui);
+				ui.myTweener = Tweener<PlaneTweener>(ui);
 				foreach (RewardAction action in Enum.GetValues(typeof(RewardAction)))
 					Make<SocialRewardActionButton>(b =>
 					{
@@ -485,7 +415,7 @@ namespace Game.Tests
 			PlaceDialogs();
 			Prefab<RateDialogUI>("RateDialogUI", d =>
 			{
-				Set(d, "tweenObj", Tweener(d));
+				Set(d, "tweenObj", Tweener<PlaneTweener>(d));
 				Make<Button>(null, d).onClick.AddListener(d.RateNow);
 				Make<Button>(null, d).onClick.AddListener(d.LaterClicked);
 			});
@@ -504,7 +434,7 @@ namespace Game.Tests
 			int offered = int.Parse(prompt.rewardedCoinsText.text);
 			Tap(buttons[0]); // Rate: off to the store
 			EngineLoop.Pause(true);
-			System.Threading.Thread.Sleep(10200);
+			Set(prompt, "exitTime", DateTime.UtcNow.AddSeconds(-10.2)); // back after ten seconds: the prompt reads the device's clock
 			EngineLoop.Pause(false);
 			EngineLoop.RunFor(3);
 			Assert.NotNull(Dialog()); // thanks
@@ -544,7 +474,6 @@ namespace Game.Tests
 		{
 			Managers(won + 1);
 			LevelSelectController.NewUnlockedLevel = won + 1;
-			LevelSelectController.NewLevelRewardRecieved = false;
 			WelrinorMapAchievementManager.Instance.Initialize();
 			var buttonPrefab = Prefab<Transform>("LevelButton").gameObject;
 			Make<SelectLevel>(b => b.MapName = b.gameObject.AddComponent<TMPro.TextMeshPro>(), buttonPrefab.transform);

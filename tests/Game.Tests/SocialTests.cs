@@ -5,11 +5,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
-using System.Reflection;
 using System.Text;
 using Facebook.Unity;
 using Newtonsoft.Json.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Welrinor;
@@ -28,15 +26,7 @@ namespace Game.Tests
 
 		public SocialTests()
 		{
-			PruneStaticHandlers();
 			Application.logMessageReceived += OnLog;
-		}
-
-		public override void Dispose()
-		{
-			Application.logMessageReceived -= OnLog;
-			LevelSelectController.QueuedLevel = 0;
-			base.Dispose();
 		}
 
 		void OnLog(string message, string stack, LogType type)
@@ -54,77 +44,15 @@ namespace Game.Tests
 			lock (log) Assert.DoesNotContain(log, l => l.StartsWith("Exception"));
 		}
 
-		// Unity reloads the scripts' statics at each play: handlers that destroyed objects left on static events go.
-		static void PruneStaticHandlers()
-		{
-			foreach (var asm in new[] { typeof(Loader).Assembly, typeof(SPFacebook).Assembly })
-				foreach (var type in asm.GetTypes().Where(t => !t.ContainsGenericParameters))
-					foreach (var f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-					{
-						var d = typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsLiteral && !f.IsInitOnly ? f.GetValue(null) as Delegate : null;
-						if (d == null) continue;
-						var kept = d.GetInvocationList().Where(h => !(h.Target is UnityEngine.Object o) || o != null).ToArray();
-						if (kept.Length < d.GetInvocationList().Length) f.SetValue(null, Delegate.Combine(kept));
-					}
-		}
-
 		// ---- what the scenes hold ----
-
-		static T Child<T>(Component parent, string name) where T : Component
-		{
-			var go = new GameObject(name);
-			if (parent != null) go.transform.SetParent(parent.transform, false);
-			return go.GetComponent<T>() ?? go.AddComponent<T>();
-		}
-
-		// A component on a new inactive object: its fields are set as the scene sets them before it wakes.
-		static T Inactive<T>(string name = null) where T : Component
-		{
-			var go = new GameObject(name ?? typeof(T).Name);
-			go.SetActive(false);
-			return go.AddComponent<T>();
-		}
-
-		static WelrinorText Label(Component parent, string name)
-		{
-			return Child<Text>(parent, name).gameObject.AddComponent<WelrinorText>();
-		}
-
-		// A [SerializeField] private field, as the scene sets it.
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-		}
-
-		static void Tap(Component button)
-		{
-			button.GetComponent<Button>().onClick.Invoke();
-		}
 
 		// The sound, toast, sprites and dialog objects of the first scenes.
 		static void PlaceBasics()
 		{
-			var sound = Inactive<BaseManager>();
-			sound.mySource = Child<WelrinorAudioSource>(sound, "Source");
-			sound.gameObject.SetActive(true);
-			var toast = Inactive<WelrinorToast>();
-			toast.canvasGroup = Child<CanvasGroup>(toast, "Group");
-			toast.textUI = Child<Text>(toast.canvasGroup, "Text");
-			toast.gameObject.SetActive(true);
+			PlaceSound();
+			PlaceToast();
 			Place<SpriteLoader>();
-			var dialogs = Place<WelrinorDialog>();
-			var ui = new GameObject("DialogUI");
-			EngineLoop.RegisterPrefab("DialogUI", ui);
-			ui.AddComponent<PlaneTweener>().showEffect = TweenMe.ShowEffect.Scale0to1;
-			var d = dialogs.dialogUIPrefab = ui.AddComponent<WelrinorDialogUI>();
-			d.mainText = Label(d, "Text");
-			d.titleText = Label(d, "Title");
-			d.closeButton = Child<Button>(d, "Close");
-			d.buttonParent = Child<Transform>(d, "Buttons");
-			d.icon = Child<Image>(d, "Icon");
-			d.disableEscape = Child<DisableWelrinorEscape>(d, "Escape");
-			d.buttonPrefab = Child<WelrinorDialogButton>(d, "Button");
-			d.buttonPrefab.myText = Child<TextMeshProUGUI>(d.buttonPrefab, "Text");
+			PlaceDialogs();
 		}
 
 		// The popup canvas with the friends leaderboard plane and its row template.
@@ -135,8 +63,7 @@ namespace Game.Tests
 			pc.buyLifeUI = Child<BuyLifeUI>(pc, "BuyLife");
 			pc.settingUI.gameObject.SetActive(false);
 			pc.buyLifeUI.gameObject.SetActive(false);
-			pc.dalmelixLeaderboardPlane = Child<PlaneTweener>(pc, "Leaderboard");
-			pc.dalmelixLeaderboardPlane.showEffect = TweenMe.ShowEffect.Scale0to1;
+			pc.dalmelixLeaderboardPlane = Tweener<PlaneTweener>(Child<Transform>(pc, "Leaderboard"));
 			var lb = pc.dalmelixLeaderboardPlane.gameObject.AddComponent<DalmelixLBCanvas>();
 			lb.myScrollBar = Child<ScrollRect>(lb, "Scroll");
 			lb.parent = lb.myScrollBar.transform;
@@ -196,8 +123,7 @@ namespace Game.Tests
 			PlaceLeaderboard();
 			StartManagers();
 			var popup = Inactive<FBConnectUI>();
-			var plane = Child<PlaneTweener>(popup, "Plane");
-			plane.showEffect = TweenMe.ShowEffect.Scale0to1;
+			var plane = Tweener<PlaneTweener>(Child<Transform>(popup, "Plane"));
 			Set(popup, "themePlane", plane);
 			foreach (var field in new[] { "coinText", "lifeText", "backText", "friendText" })
 				Set(popup, field, Label(popup, field));
@@ -290,8 +216,7 @@ namespace Game.Tests
 			ItemManager.Instance.SpendLife(1);
 			int lives = ItemManager.Lifes;
 
-			var prefab = new GameObject("FbGiftsUI");
-			EngineLoop.RegisterPrefab("FbGiftsUI", prefab);
+			var prefab = Prefab("FbGiftsUI");
 			var ui = prefab.AddComponent<FbGiftsUI>();
 			ui.noGifts = Child<Image>(ui, "NoGifts").gameObject;
 			ui.prefabParent = Child<Transform>(ui, "List");

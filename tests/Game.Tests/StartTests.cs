@@ -23,8 +23,9 @@ namespace Game.Tests
 			return Object.FindObjectOfType<HomeCanvas>();
 		}
 
+		// Then a second run on the same device, online and signed in: it reads what the first run saved at quit.
 		[Fact]
-		public void A1_Start_ShowsHomeAndQuitSaves()
+		public void A1_Start_ShowsHomeQuitSavesAndASecondRunOnlineReadsIt()
 		{
 			var home = Start();
 
@@ -35,26 +36,12 @@ namespace Game.Tests
 				&& WelrinorSingleton<BillingManager>.HasInstance && WelrinorSingleton<AdvManager>.HasInstance && WelrinorSingleton<LoginManager>.HasInstance);
 			Assert.True(LocalAnalytics.Instance.IsFirstSession());
 
-			Application.Quit();
-			EngineLoop.Frame();
+			Restart();
 			var prefs = File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"));
 			Assert.Contains("LocalAnalytics.LastSessionEnd", prefs);
-		}
-
-		// A second run on the same device, online and signed in: it reads what the first run saved at quit.
-		[Fact]
-		public void A1_Start_SecondRunOnlineReadsWhatTheFirstSaved()
-		{
-			Start();
-			Application.Quit();
-			EngineLoop.Frame();
-
-			string dataPath = Application.persistentDataPath;
-			new StartTests();   // a new play: the game's statics unset
-			EngineLoop.Reset(dataPath);
 			StartServer();
 			System.Environment.SetEnvironmentVariable("STUB_USER", "1001:Tester");
-			var home = Start();
+			home = Start();
 
 			Assert.True(home.gameObject.activeInHierarchy);
 			Assert.False(LocalAnalytics.Instance.IsFirstSession());

@@ -2,7 +2,6 @@
 // sale rules they rest on. The billing stand-in answers unpaid; a test sets it to paid with TestPaid.
 using System;
 using System.Linq;
-using System.Reflection;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -137,7 +136,7 @@ namespace Game.Tests
 		{
 			var toast = PlaceScene();
 			UM_InAppPurchaseManager.TestPaid = true;
-			var restore = PlaceButton<RestoreButtonIos>("RestoreButton");
+			var restore = Child<Button>(null, "RestoreButton").gameObject.AddComponent<RestoreButtonIos>();
 			// Off iOS the button removes itself at the end of its first frame: the tap comes before.
 			restore.FireClick();
 			EngineLoop.RunFor(2f);
@@ -149,7 +148,7 @@ namespace Game.Tests
 		// ---- C3: sales ----
 
 		[Fact]
-		public void C3_Sale_NowSaleShowsInShopFooterAndItemBonus()
+		public void C3_Sale_NowSaleShowsInShopFooterAndItemBonus_KeptAcrossRuns()
 		{
 			PlaceScene();
 			AppConfig.TEST = true; // the game's own test mode: a sale now, every start
@@ -167,6 +166,12 @@ namespace Game.Tests
 			Assert.Equal(BillingManager.Instance.GetRewardNumber("GemLarge").Gold.ToString(), item.count.text);
 			Assert.Equal("520", item.preSaleCount.text);
 			Assert.Equal(BillingManager.Instance.GetDiscountPercentage("GemLarge") + "%", item.hangerDiscount.GetComponentInChildren<WelrinorText>().Get());
+
+			SaleManager.Instance.SaleViewed();
+			SaleManager.Instance.GetFutureSales(new[] { 23, 72 });
+			Restart();
+			SaleManager.Instance.Initialize();
+			Assert.Equal(sale, SaleManager.Instance.GetIAPSale());
 		}
 
 		[Fact]
@@ -189,24 +194,6 @@ namespace Game.Tests
 			Assert.Equal(6, (future[0].end - future[0].start).TotalHours, 3);
 			Assert.Equal(9, (future[1].end - future[1].start).TotalHours, 3);
 			Assert.Equal(72, (future[1].start - now).TotalHours, 1);
-		}
-
-		[Fact]
-		public void NowSale_IsSavedAndStillOnAfterARestart()
-		{
-			PlaceScene();
-			AppConfig.TEST = true;
-			SaleManager.Instance.Initialize();
-			AppConfig.TEST = false;
-			int sale = SaleManager.Instance.GetIAPSale();
-			SaleManager.Instance.SaleViewed();
-			SaleManager.Instance.GetFutureSales(new[] { 23, 72 });
-			PlayerPrefs.Save();
-
-			ClearSales();
-			EngineLoop.Reset(Application.persistentDataPath);
-			SaleManager.Instance.Initialize();
-			Assert.Equal(sale, SaleManager.Instance.GetIAPSale());
 		}
 
 		[Fact]
@@ -233,76 +220,24 @@ namespace Game.Tests
 
 		// ---- what the scenes hold ----
 
-		public override void Dispose()
-		{
-			AppConfig.TEST = false;
-			ClearSales();
-			base.Dispose();
-		}
-
-		// Sales live in a static list, which Unity empties at each start.
-		static void ClearSales()
-		{
-			DailySale.SaleInfo sale;
-			DailySale.ClearExpired();
-			while ((sale = DailySale.GetLargestSale(DailySale.SaleInfo.Type.IN_APP_BONUS)) != null)
-				DailySale.Remove(sale);
-			while ((sale = DailySale.GetLargestSale(DailySale.SaleInfo.Type.BONUS_MULTIPLIER)) != null)
-				DailySale.Remove(sale);
-		}
-
-		// The first scene's objects these jobs use, as the Loader initializes them.
+		// The first scene's objects these jobs use, as the Loader initializes them; the dialog maker also has the pack dialog.
 		static WelrinorToast PlaceScene(bool initBilling = true)
 		{
 			WelrinorUpdateManager.Instance.Initialize();
 			Place<TextStrings>();
-			var sounds = Place<BaseManager>();
-			sounds.mySource = Child(sounds.gameObject, "Source").AddComponent<WelrinorAudioSource>();
+			PlaceSound();
 			Place<SpriteLoader>();
-
-			var loading = Inactive("WelrinorLoading");
-			var l = loading.AddComponent<WelrinorLoading>();
-			l.content = Child(loading, "Content");
-			Set(l, "animEventList", l.content.AddComponent<AnimationEventListener>());
-			loading.SetActive(true);
-
-			var dialogs = Place<WelrinorDialog>();
-			var ui = Prefab("DialogUI");
-			Tweener<PlaneTweener>(ui);
-			var d = ui.AddComponent<WelrinorDialogUI>();
-			d.titleText = Label(ui, "Title");
-			d.mainText = Label(ui, "Text");
-			d.closeButton = Child(ui, "Close").AddComponent<Button>();
-			d.buttonParent = Child(ui, "Buttons").transform;
-			d.icon = Child(ui, "Icon").AddComponent<Image>();
-			d.disableEscape = Child(ui, "Escape").AddComponent<DisableWelrinorEscape>();
-			d.buttonPrefab = DialogButton(Prefab("DialogButton"));
-			dialogs.dialogUIPrefab = d;
-			var buyUi = Prefab("BuyDialogUI");
-			Tweener<PlaneTweener>(buyUi);
-			var b = buyUi.AddComponent<WelrinorBuyDialogUI>();
-			b.titleText = Label(buyUi, "Title");
-			b.descriptionText = Label(buyUi, "Description");
-			b.price = Label(buyUi, "Price");
-			b.icon = Child(buyUi, "Icon").AddComponent<Image>();
-			b.buyButton = DialogButton(Child(buyUi, "BuyButton"));
-			Set(b, "bonusCoinTxt", Label(buyUi, "Bonus"));
-			Set(b, "ribbon", Child(buyUi, "Ribbon"));
-			dialogs.dialogBuyUIPrefab = b;
-			var packUi = Prefab("PackDialogUI");
-			Tweener<PlaneTweener>(packUi);
-			var p = packUi.AddComponent<WelrinorPackDialogUI>();
+			PlaceLoading(out _, out _);
+			var p = PlaceDialogs().dialogPackUIPrefab = DialogPrefab<WelrinorPackDialogUI>("PackDialogUI");
 			foreach (var f in typeof(WelrinorPackDialogUI).GetFields().Where(f => f.FieldType == typeof(TextMeshProUGUI)))
-				f.SetValue(p, Child(packUi, f.Name).AddComponent<TextMeshProUGUI>());
-			p.buyButton = DialogButton(Child(packUi, "BuyButton"));
-			Set(p, "heartIncDescription", Label(packUi, "HeartDescription"));
-			Set(p, "infiniteLifeDescription", Label(packUi, "InfiniteDescription"));
-			var footer = Child(packUi, "SaleFooter");
-			var packFooter = footer.AddComponent<PackSaleFooter>();
-			Set(packFooter, "saleText", Label(footer, "Text"));
-			Set(packFooter, "tweenMe", Tweener<TweenMe>(footer));
-			Set(p, "saleFooter", packFooter);
-			dialogs.dialogPackUIPrefab = p;
+				f.SetValue(p, Child<TextMeshProUGUI>(p, f.Name));
+			p.buyButton = DialogButton(Child<WelrinorDialogButton>(p, "BuyButton"));
+			Set(p, "heartIncDescription", Label(p, "HeartDescription"));
+			Set(p, "infiniteLifeDescription", Label(p, "InfiniteDescription"));
+			var footer = Child<PackSaleFooter>(p, "SaleFooter");
+			Set(footer, "saleText", Label(footer, "Text"));
+			Set(footer, "tweenMe", Tweener<TweenMe>(footer));
+			Set(p, "saleFooter", footer);
 
 			ItemManager.Instance.Initialize();
 			BoostManager.Instance.Initialize();
@@ -315,127 +250,52 @@ namespace Game.Tests
 		// The shop panel with one host holding the item of the product, and the sale footer.
 		static InAppItem PlaceShop(string productId)
 		{
-			var go = Inactive("ShopUI");
-			var shop = go.AddComponent<ShopUI>();
-			var panel = Child(go, "Panel");
+			var shop = Inactive<ShopUI>();
+			var panel = Child<Transform>(shop, "Panel");
 			shop.myTweener = Tweener<PlaneTweener>(panel);
-			shop.gemCounter = Tweener<TweenMe>(Child(go, "GemCounter"));
-			var host = Child(panel, "Host");
-			shop.hosts = new[] { host };
-			var footer = Child(panel, "SaleFooter");
+			shop.gemCounter = Tweener<TweenMe>(Child<Transform>(shop, "GemCounter"));
+			var host = Child<Transform>(panel, "Host");
+			shop.hosts = new[] { host.gameObject };
+			var footer = Child<SaleFooter>(panel, "SaleFooter");
 			shop.saleFooter = Tweener<TweenMe>(footer);
-			footer.AddComponent<SaleFooter>();
 			Label(footer, "Text");
-			shop.saleObjs = new[] { footer };
+			shop.saleObjs = new[] { footer.gameObject };
 
-			var itemGo = Child(host, productId);
-			var item = itemGo.AddComponent<InAppItem>();
+			var item = Child<InAppItem>(host, productId);
 			item.productId = productId;
-			item.price = Child(itemGo, "Price").AddComponent<TextMeshProUGUI>();
-			item.count = Child(itemGo, "Count").AddComponent<TextMeshProUGUI>();
-			item.preSaleCount = Child(Child(itemGo, "PreSale"), "Count").AddComponent<TextMeshProUGUI>();
-			item.icon = Child(itemGo, "Icon").AddComponent<Image>();
-			var hanger = Child(itemGo, "Hanger");
-			item.hangerDiscount = hanger.AddComponent<SaleItem>();
-			Label(hanger, "Text");
-			go.SetActive(true);
+			item.price = Child<TextMeshProUGUI>(item, "Price");
+			item.count = Child<TextMeshProUGUI>(item, "Count");
+			item.preSaleCount = Child<TextMeshProUGUI>(Child<Transform>(item, "PreSale"), "Count");
+			item.icon = Child<Image>(item, "Icon");
+			item.hangerDiscount = Child<SaleItem>(item, "Hanger");
+			Label(item.hangerDiscount, "Text");
+			shop.gameObject.SetActive(true);
 			return item;
 		}
 
 		static IAPProductAdButton PlaceAdButton(string productId)
 		{
 			LevelPlayerPrefs.SetMaxUnlockedLevel(12);
-			var go = Inactive("IAPProductAdButton");
-			go.AddComponent<Image>();
-			var button = go.AddComponent<IAPProductAdButton>();
+			var button = Inactive<IAPProductAdButton>();
+			button.gameObject.AddComponent<Image>();
 			button.productToShow = productId;
-			Set(button, "footer", Child(go, "Footer"));
-			go.SetActive(true);
+			Set(button, "footer", Child<Transform>(button, "Footer").gameObject);
+			button.gameObject.SetActive(true);
 			return button;
 		}
 
 		static SaleAdButton PlaceSaleAdButton(out GameObject backup)
 		{
-			var bar = new GameObject("MapButtons");
-			var go = Child(bar, "SaleAdButton");
-			go.SetActive(false);
-			go.AddComponent<Image>();
-			go.AddComponent<LayoutElement>();
-			var button = go.AddComponent<SaleAdButton>();
-			button.content = Child(go, "Content");
-			button.sale = Label(button.content, "Sale");
-			button.backupButton = backup = Child(bar, "BackupButton");
-			Set(button, "footer", Child(go, "Footer"));
-			go.SetActive(true);
+			var bar = new GameObject("MapButtons").transform;
+			var button = Inactive<SaleAdButton>("SaleAdButton", bar);
+			button.gameObject.AddComponent<Image>();
+			button.gameObject.AddComponent<LayoutElement>();
+			button.content = Child<Transform>(button, "Content").gameObject;
+			button.sale = Label(button.content.transform, "Sale");
+			button.backupButton = backup = Child<Transform>(bar, "BackupButton").gameObject;
+			Set(button, "footer", Child<Transform>(button, "Footer").gameObject);
+			button.gameObject.SetActive(true);
 			return button;
-		}
-
-		static T PlaceButton<T>(string name) where T : Component
-		{
-			var go = new GameObject(name);
-			go.AddComponent<Button>();
-			return go.AddComponent<T>();
-		}
-
-		static WelrinorToast PlaceToast()
-		{
-			var go = Inactive("Toast");
-			var toast = go.AddComponent<WelrinorToast>();
-			toast.canvasGroup = Child(go, "Group").AddComponent<CanvasGroup>();
-			toast.textUI = Child(toast.canvasGroup.gameObject, "Text").AddComponent<Text>();
-			go.SetActive(true);
-			return toast;
-		}
-
-		// A panel's show and close tween, as the scene sets it.
-		static T Tweener<T>(GameObject go) where T : TweenMe
-		{
-			var tweener = go.AddComponent<T>();
-			tweener.showEffect = TweenMeNonUI.ShowEffect.Scale0to1;
-			return tweener;
-		}
-
-		static WelrinorDialogButton DialogButton(GameObject go)
-		{
-			go.AddComponent<Button>();
-			var button = go.AddComponent<WelrinorDialogButton>();
-			button.myText = Child(go, "Text").AddComponent<TextMeshProUGUI>();
-			return button;
-		}
-
-		static WelrinorText Label(GameObject parent, string name)
-		{
-			var go = Child(parent, name);
-			go.AddComponent<TextMeshProUGUI>();
-			return go.AddComponent<WelrinorText>();
-		}
-
-		// A prefab: out of the scene; clones come out active.
-		static GameObject Prefab(string name)
-		{
-			var go = new GameObject(name);
-			EngineLoop.RegisterPrefab("StoreTests/" + name, go);
-			return go;
-		}
-
-		static GameObject Inactive(string name)
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			return go;
-		}
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			var go = new GameObject(name);
-			go.transform.SetParent(parent.transform, false);
-			return go;
-		}
-
-		// A [SerializeField] private field, as the scene sets it.
-		static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 		}
 	}
 }
