@@ -35,9 +35,4 @@ public class UM_NotificationController : Singleton<UM_NotificationController>
 		Debug.Log("[UM notifications] cancel #" + id);
 	}
 
-	public void CancelAllLocalNotifications()
-	{
-		Scheduled.Clear();
-		Debug.Log("[UM notifications] cancel all");
-	}
 }

@@ -30,12 +30,6 @@ namespace UnityEngine
             object v;
             return parameters.TryGetValue(name, out v) && v is bool && (bool)v;
         }
-
-        public int GetInteger(string name)
-        {
-            object v;
-            return parameters.TryGetValue(name, out v) && v is int ? (int)v : 0;
-        }
     }
 
     public struct AnimatorStateInfo

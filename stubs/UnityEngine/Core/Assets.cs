@@ -191,9 +191,7 @@ namespace UnityEngine
         public void SetFloat(string propertyName, float value) { values[propertyName] = value; }
         public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
         public void SetTextureOffset(string propertyName, Vector2 value) { values[propertyName + "_ST.offset"] = value; }
-        public Vector2 GetTextureOffset(string propertyName) { return Get(propertyName + "_ST.offset", Vector2.zero); }
         public void SetTextureScale(string propertyName, Vector2 value) { values[propertyName + "_ST.scale"] = value; }
-        public Vector2 GetTextureScale(string propertyName) { return Get(propertyName + "_ST.scale", Vector2.one); }
     }
 
     public class Font : Object
