@@ -39,7 +39,7 @@ namespace Game.Tests
 			Assert.InRange((life.FireTime - DateTime.Now).TotalSeconds, 3 * 960 - 5, 3 * 960);
 			EngineLoop.RunFor(40f);
 			Assert.Contains(life, Scheduled); // the rebuild after 10 s keeps it
-			var missYou = Scheduled.Where(n => n.Title == "Beach Pop").ToList();
+			var missYou = Scheduled.Where(n => n.Title == Communicator.GAME_NAME).ToList();
 			Assert.Equal(4, missYou.Count);
 			Assert.InRange((missYou[0].FireTime - DateTime.Now).TotalHours, 24.9, 25);
 			Assert.Equal(2, Scheduled.Count - 5); // the two coming sales

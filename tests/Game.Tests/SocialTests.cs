@@ -186,7 +186,7 @@ namespace Game.Tests
 			Assert.False(requests.LastInvitedHoursGap(1));
 			Assert.True(shared);
 			var post = FBStandIn.Posts.Single();
-			Assert.Equal(TextStrings.Get(rowIds.ID_LOVE) + " Beach Pop", post.Title);
+			Assert.Equal(TextStrings.Get(rowIds.ID_LOVE) + " " + Communicator.GAME_NAME, post.Title);
 
 			var photo = Inactive<PhotoUI>();
 			photo.myImageToShow = Child<Image>(photo, "Image");
@@ -197,7 +197,7 @@ namespace Game.Tests
 			Tap(Place<ShareScreenshotButton>());
 			EngineLoop.RunFor(1);
 			var sheet = UM_ShareUtility.Sent.Single();
-			Assert.Equal("Beach Pop", sheet.Caption);
+			Assert.Equal(Communicator.GAME_NAME, sheet.Caption);
 			Assert.EndsWith(Communicator.OOGA_LINK, sheet.Message);
 			NoExceptions();
 		}
