@@ -4,13 +4,14 @@
 //   Lambda       POST /2015-03-31/functions/<LoadScore|SaveScore>/invocations       (DalmelixCloud.InvokeCloud)
 //   S3           GET  /<path> from the files folder, e.g. /game-data.example/ref/GameLevelsConfig.csv
 // Scores, social maps, user data and devices are kept in memory, so what one call saves the next loads.
-// It holds no store keys, so it verifies no receipt: every purchase validation is refused.
+// Purchase validation checks the Google receipt that the billing stand-in's store signs (see ValidatePurchase).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
@@ -40,6 +41,8 @@ namespace DalmelixServer
 		readonly Dictionary<string, JObject> socialMaps = new Dictionary<string, JObject>(); // game|social id
 		readonly Dictionary<string, JObject> userData = new Dictionary<string, JObject>(); // game|user
 		readonly Dictionary<string, JObject> devices = new Dictionary<string, JObject>(); // game|advertiser id
+		readonly List<JObject> verifiedPurchases = new List<JObject>(); // validation requests that passed
+		readonly HashSet<string> validatedOrders = new HashSet<string>();
 		HttpListener listener;
 		string filesFolder;
 
@@ -308,14 +311,56 @@ namespace DalmelixServer
 			}
 			else if (route == "purchase/apple" || route == "purchase/google")
 			{
-				// Refused with a status the game reads as a failed validation (an HTTP error would read as
-				// "server unreachable", which the game lets pass).
-				Reply(context, 200, new JObject { ["Status"] = 1, ["ErrorMessage"] = "Receipt could not be verified" }.ToString(Formatting.None));
+				// A refusal is Status 1 with its reason (an HTTP error would read as "server unreachable", which the game lets pass).
+				Reply(context, 200, ValidatePurchase(route, input).ToString(Formatting.None));
 			}
 			else
 			{
 				Reply(context, 404, new JObject { ["message"] = "Not Found" }.ToString(Formatting.None));
 			}
+		}
+
+		// Checks the store's receipt as a validation server does: the purchase data parses, its signature is the one
+		// the billing stand-in's store gives it (base64 SHA-256 of the data), it names the requested product and its
+		// order has not been validated before. No Apple receipt is made by any stand-in, so none verifies.
+		JObject ValidatePurchase(string route, JObject input)
+		{
+			string purchaseData = (string)input["purchaseData"] ?? string.Empty;
+			JObject data;
+			string error = null;
+			if (route != "purchase/google")
+				error = "Apple receipts can't be verified here";
+			else if (!TryParse(purchaseData, out data))
+				error = "Purchase data could not be parsed";
+			else if ((string)input["signature"] != Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(purchaseData))))
+				error = "Signature does not match the purchase data";
+			else if ((string)data["productId"] != (string)input["productId"])
+				error = "Product does not match the purchase";
+			else if (!validatedOrders.Add((string)data["orderId"] ?? string.Empty))
+				error = "Order was already validated";
+			if (error != null)
+			{
+				return new JObject { ["Status"] = 1, ["ErrorMessage"] = error };
+			}
+			verifiedPurchases.Add(input);
+			return new JObject { ["Status"] = 0 };
+		}
+
+		// The verified purchases' amounts, summed for the player or the device that the request names.
+		double TierValue(string game, JObject input)
+		{
+			double sum = 0;
+			foreach (var purchase in verifiedPurchases)
+			{
+				if ((string)purchase["gameId"] == game && (Matches(purchase["advId"], input["AdvId"]) || Matches(purchase["dalmelixUserId"], input["UserId"])))
+					sum += (double)purchase["amount"];
+			}
+			return sum;
+		}
+
+		static bool Matches(JToken a, JToken b)
+		{
+			return !string.IsNullOrEmpty((string)a) && (string)a == (string)b;
 		}
 
 		JObject UserDevice(JObject input)
@@ -353,8 +398,7 @@ namespace DalmelixServer
 			}
 			if ((bool?)input["OpGetPurchase"] == true)
 			{
-				// The summary of verified purchases: none is ever verified here.
-				response["MyPurchase"] = new JObject { ["TierValue"] = 0, ["BestTime"] = 0, ["BestDay"] = 0 };
+				response["MyPurchase"] = new JObject { ["TierValue"] = TierValue(game, input), ["BestTime"] = 0, ["BestDay"] = 0 };
 			}
 			if ((bool?)input["OpGetGameConfig"] == true)
 			{

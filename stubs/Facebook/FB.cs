@@ -257,8 +257,6 @@ namespace Facebook.Unity
 					var excluded = parameters.TryGetValue("excluded_ids", out text) ? JsonConvert.DeserializeObject<List<string>>(text) : new List<string>();
 					return Answer(new { data = state.invitableFriends.Where(f => !excluded.Contains(f.Id)).Take(limit).Select(f => f.ToGraph()) });
 				}
-				if (path == "me/ids_for_business")
-					return Answer(new { data = state.idsForBusiness.Select(b => new { id = b.Id, app = new { id = b.AppId } }) });
 				if (path == "me/permissions")
 					return Answer(new { data = state.permissions.Select(p => new { permission = p, status = "granted" }) });
 				if (path == "me/apprequests")
@@ -277,7 +275,7 @@ namespace Facebook.Unity
 					return Answer(new { success = true });
 			}
 			return FBResult.Failed("Unsupported " + method + " request: the Facebook stand-in knows me, me/friends, me/invitable_friends, "
-				+ "me/ids_for_business, me/permissions, me/apprequests, "
+				+ "me/permissions, me/apprequests, "
 				+ "a known user or request id (GET) and an own request id (DELETE), not '" + query + "'");
 		}
 

@@ -1,8 +1,8 @@
 // The Facebook stand-in's own API (not part of the real SDK): the in-memory Facebook that the Graph,
 // request and share calls of Facebook.Unity work on. Tests or the host add the signed-in user's
-// friends (playing and invitable), ids in the business's other apps and the requests sent to them;
-// requests and posts the game makes land here too. The state lives on a hidden object, so a fresh
-// engine state (every object destroyed) starts an empty Facebook.
+// friends (playing and invitable) and the requests sent to them; requests and posts the game makes
+// land here too. The state lives on a hidden object, so a fresh engine state (every object destroyed)
+// starts an empty Facebook.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -71,13 +71,6 @@ namespace Facebook.Unity
 			public string Picture;
 		}
 
-		/// <summary>The signed-in user's id in another app of the same business.</summary>
-		public class BusinessId
-		{
-			public string Id;
-			public string AppId;
-		}
-
 		/// <summary>The signed-in user's friends who play the game.</summary>
 		public static List<User> Friends { get { return State.friends; } }
 
@@ -116,7 +109,6 @@ namespace Facebook.Unity
 		internal int lastId;
 		internal readonly List<FBStandIn.User> friends = new List<FBStandIn.User>();
 		internal readonly List<FBStandIn.User> invitableFriends = new List<FBStandIn.User>();
-		internal readonly List<FBStandIn.BusinessId> idsForBusiness = new List<FBStandIn.BusinessId>();
 		internal readonly List<FBStandIn.Request> requests = new List<FBStandIn.Request>();
 		internal readonly List<FBStandIn.Post> posts = new List<FBStandIn.Post>();
 	}

@@ -40,12 +40,6 @@ namespace SWS
 			Reached(0);
 		}
 
-		public void Stop()
-		{
-			moving = false;
-			paused = false;
-		}
-
 		// Holds the mover; for 0 seconds it stays until Resume.
 		public void Pause(float seconds = 0f)
 		{

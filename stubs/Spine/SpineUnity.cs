@@ -119,8 +119,6 @@ namespace Spine.Unity
 		private Skeleton skeleton;
 		private Spine.AnimationState state;
 
-		public Skeleton Skeleton { get { return skeleton; } }
-
 		public Spine.AnimationState AnimationState { get { return state; } }
 
 		protected virtual void Awake()

@@ -1,18 +1,10 @@
-// Stand-in for UniPasteBoard: the clipboard is kept in memory (GetClipBoardString reads it back).
+// Stand-in for UniPasteBoard: copying to the clipboard is logged.
 using UnityEngine;
 
 public static class UniPasteBoard
 {
-	private static string clipBoard = string.Empty;
-
 	public static void SetClipBoardString(string text)
 	{
-		clipBoard = text;
 		Debug.Log("UniPasteBoard copied: " + text);
-	}
-
-	public static string GetClipBoardString()
-	{
-		return clipBoard;
 	}
 }

@@ -444,7 +444,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void D7_Rules_AQuickReturnPaysNothingLaterRemindsAndTheRateButtonGoesOnceRated()
+		public void D7_Rules_AQuickReturnPaysNothingLaterRemindsKeepingWhatIsSavedAndTheRateButtonGoesOnceRated()
 		{
 			var buttons = PromptRating(out var prompt);
 			var log = new List<string>();
@@ -466,6 +466,16 @@ namespace Game.Tests
 			var rateMe = Make<RateMeButton>();
 			EngineLoop.Frame();
 			Assert.True(rateMe == null);
+
+			// "Later" saved a date as text: what is saved beside it is still there two starts later.
+			BoostManager.Instance.AddBoost(BoostType.Bomb, 3);
+			int bombs = BoostManager.Instance.GetBoostCount(BoostType.Bomb);
+			WelrinorSetting.Instance.userSetting.musicOn = false;
+			Restart();
+			Restart();
+			WelrinorSetting.Instance.Initialize();
+			Assert.Equal(bombs, BoostManager.Instance.GetBoostCount(BoostType.Bomb));
+			Assert.False(WelrinorSetting.Instance.userSetting.musicOn);
 		}
 
 		// The map after level `won` was won: the level-button prefab, the buttons' pool with its box template

@@ -52,7 +52,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PaidPurchase_CreditedOnce_SentForValidation_RefusalWithholdsTheNextAward()
+		public void C1_PaidPurchase_VerifiedByTheServer_NextAwardedAtOnce_ReplayRefusedAndTheNextHeldBack()
 		{
 			var server = StartServer();
 			PlaceScene();
@@ -68,21 +68,35 @@ namespace Game.Tests
 			Assert.Equal("$0.99", buy.buyButton.myText.text);
 			buy.buyButton.FireClick();
 			var billing = BillingManager.Instance;
-			Assert.True(EngineLoop.RunUntil(() => billing.lastVerificationStatus == BillingManager.VerificationStatus.FAILED, 10f));
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Any(r => r.Path == "/prod/purchase/google") && billing.lastVerificationStatus == BillingManager.VerificationStatus.VERIFIED, 10f));
 			Assert.Equal(250, ItemManager.Gems);
 			Assert.True(billing.Purchased.Contains(paid.TransactionId) && billing.Awarded.Contains(paid.TransactionId));
 			var sent = server.Requests.Single(r => r.Path == "/prod/purchase/google");
 			Assert.Contains(paid.TransactionId, sent.Body);
 			Assert.Contains("\\\"productId\\\":\\\"GemMedium\\\"", sent.Body);
-			billing.Award(paid); // the same purchase handed on again
-			Assert.Equal(250, ItemManager.Gems);
+			var first = paid;
 
-			// The server refused that receipt: the next purchase waits for its verification, refused too: the player gets nothing.
+			// Verified: the next purchase is awarded before its own validation, which passes too; the tier counts both.
 			billing.Purchase("GemMedium", "Test");
-			EngineLoop.RunUntil(() => server.Requests.Count(r => r.Path == "/prod/purchase/google") == 2, 10f);
+			EngineLoop.RunFor(0.5f);
+			Assert.Equal(500, ItemManager.Gems);
+			Assert.True(EngineLoop.RunUntil(() => server.Requests.Count(r => r.Path == "/prod/purchase/google") == 2 && billing.lastVerificationStatus == BillingManager.VerificationStatus.VERIFIED, 10f));
+			Welrinor.Dalmelix.API.DalmelixAPIUserDeviceManager.Instance.GetUserNow();
+			Assert.True(EngineLoop.RunUntil(() => AdvManager.Instance.GlobalTierValue > 0, 10f));
+			Assert.Equal(1.98f, AdvManager.Instance.GlobalTierValue, 3);
+
+			// The first receipt handed on again: credited no second time, and refused as already validated; its replay under
+			// another transaction then waits for its verification, is refused, and the player gets nothing.
+			billing.ValidatePurchase(first);
+			Assert.True(EngineLoop.RunUntil(() => billing.lastVerificationStatus == BillingManager.VerificationStatus.FAILED, 10f));
+			Assert.Equal(500, ItemManager.Gems);
+			first.TransactionId = "GPA.replayed";
+			billing.ValidatePurchase(first);
+			EngineLoop.RunUntil(() => server.Requests.Count(r => r.Path == "/prod/purchase/google") == 4, 10f);
 			EngineLoop.RunFor(1f);
-			Assert.Equal(250, ItemManager.Gems);
-			Assert.True(billing.Purchased.Contains(paid.TransactionId) && !billing.Awarded.Contains(paid.TransactionId));
+			Assert.Equal(500, ItemManager.Gems);
+			Assert.False(billing.Awarded.Contains("GPA.replayed"));
+			Assert.Equal(BillingManager.VerificationStatus.FAILED, billing.lastVerificationStatus);
 			Assert.Null(UnityEngine.Object.FindObjectOfType<WelrinorDialogUI>()); // and no message
 		}
 

@@ -22,8 +22,6 @@ namespace SA.Common.Models
 	{
 		public Error Error { get; protected set; }
 
-		public Result() { }
-
 		public Result(Error error)
 		{
 			Error = error;

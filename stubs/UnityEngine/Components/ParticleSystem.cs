@@ -67,8 +67,6 @@ namespace UnityEngine
 
         public void Play() { isPlaying = true; }
 
-        public void Stop() { isPlaying = false; }
-
         public void Clear() { particles.Clear(); }
 
         // Advances the system's clock by t seconds; restart starts it again from 0 with no particles.

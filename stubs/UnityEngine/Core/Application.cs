@@ -46,9 +46,6 @@ namespace UnityEngine
         public static bool isPlaying { get; set; } = true;
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-        // What the editor's PlayerSettings hold (bundleVersion, applicationIdentifier); Unity's defaults until set.
-        public static string version { get; internal set; } = "1.0";
-        public static string identifier { get; internal set; } = "com.DefaultCompany.Game";
         public static int targetFrameRate { get; set; } = -1;
 
         static readonly StackTraceLogType[] stackTraceTypes = { StackTraceLogType.ScriptOnly, StackTraceLogType.ScriptOnly, StackTraceLogType.ScriptOnly, StackTraceLogType.ScriptOnly, StackTraceLogType.ScriptOnly };

@@ -43,7 +43,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes { get { return data; } }
         public override string ToString() { return text; }
     }
 
@@ -189,7 +188,6 @@ namespace UnityEngine
         T Get<T>(string key, T fallback) { object v; return values.TryGetValue(key, out v) ? (T)v : fallback; }
 
         public void SetFloat(string propertyName, float value) { values[propertyName] = value; }
-        public float GetFloat(string propertyName) { return Get(propertyName, 0f); }
         public void SetTextureOffset(string propertyName, Vector2 value) { values[propertyName + "_ST.offset"] = value; }
         public void SetTextureScale(string propertyName, Vector2 value) { values[propertyName + "_ST.scale"] = value; }
     }

@@ -18,22 +18,9 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; private set; } = 1080;
-        public static int height { get; private set; } = 1920;
+        public static int width { get; } = 1080;
+        public static int height { get; } = 1920;
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
-
-        // Also the host's and tests' way to turn the screen (e.g. SetResolution(1920, 1080, true) for landscape).
-        internal static void Reset()
-        {
-            width = 1080;
-            height = 1920;
-        }
-
-        public static void SetResolution(int w, int h, bool full)
-        {
-            width = w;
-            height = h;
-        }
     }
 
     public enum DeviceType { Desktop = 3 }

@@ -52,7 +52,6 @@ namespace UnityEngine
             while (mainThread.TryDequeue(out drop)) { }
             Time.Reset();
             Input.Reset();
-            Screen.Reset();
             SceneManager.Reset();
             Resources.Reset();
             Application.Reset(persistentDataPath ?? Path.Combine(Path.GetTempPath(), "unity-standin-" + Guid.NewGuid().ToString("N")));

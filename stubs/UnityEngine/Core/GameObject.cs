@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.GameObject: components, activation (SetActive/activeSelf/activeInHierarchy), hierarchy lookups,
-// and Find. Messages (Awake/OnEnable/OnDisable) are sent by EngineLoop as activation changes.
+// Stand-in for UnityEngine.GameObject: components, activation (SetActive/activeSelf/activeInHierarchy) and hierarchy lookups.
+// Messages (Awake/OnEnable/OnDisable) are sent by EngineLoop as activation changes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -42,8 +42,6 @@ namespace UnityEngine
             }
         }
 
-        public Scene scene { get { return SceneManager.SceneFromHandle(transform.root.gameObject.sceneHandle); } }
-
         internal bool IsAsset { get { return transform.root.gameObject.isPrefabAsset; } }
 
         public void SetActive(bool value)
@@ -75,7 +73,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                foreach (var t in new[] { req.m_Type0, req.m_Type1 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             if (componentType.IsInstanceOfType(transform)) return transform;
             var c = (Component)Activator.CreateInstance(componentType, true);
@@ -92,7 +90,6 @@ namespace UnityEngine
         public T GetComponent<T>() { return Live(components).OfType<T>().FirstOrDefault(); }
         public Component GetComponent(Type type) { return Live(components).FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponents<T>() { return Live(components).OfType<T>().ToArray(); }
-        public Component[] GetComponents(Type type) { return Live(components).Where(type.IsInstanceOfType).ToArray(); }
 
         IEnumerable<GameObject> Subtree(bool includeInactive)
         {
@@ -114,21 +111,5 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Subtree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray(); }
         public T GetComponentInParent<T>() { return GetComponentsInParent<T>(false).FirstOrDefault(); }
         public T[] GetComponentsInParent<T>(bool includeInactive) { return Ancestors(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray(); }
-
-        // Find: an active scene object by name, or by path "a/b/c" from a root.
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/"))
-            {
-                var parts = name.TrimStart('/').Split(new[] { '/' }, 2);
-                foreach (var root in EngineLoop.SceneObjects().Where(g => g.transform.parent == null && g.name == parts[0]))
-                {
-                    var t = root.transform.Find(parts[1]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
-            return EngineLoop.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-        }
     }
 }

@@ -95,7 +95,8 @@ namespace UnityEngine
         }
 
         // Unity's serializer leaves no serialized field of a new component null: strings are empty, arrays and
-        // lists empty, [Serializable] classes (UnityEvent, AnimationCurve, the game's own) new instances.
+        // lists empty, [Serializable] classes (UnityEvent, AnimationCurve, the game's own) new instances; it keeps
+        // no .NET library class but List (a Dictionary stays null).
         internal static void FillDefaults(object obj, int depth)
         {
             for (var t = obj.GetType(); t != null && t.Assembly != engine && t != typeof(object); t = t.BaseType)
@@ -108,7 +109,7 @@ namespace UnityEngine
                     else if (ft.IsArray) value = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(ft);
                     else if (depth < 7 && ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
-                        && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
+                        && ft.Assembly != typeof(object).Assembly && ft.IsDefined(typeof(SerializableAttribute), false) && ft.GetConstructor(Type.EmptyTypes) != null)
                     {
                         value = Activator.CreateInstance(ft);
                         FillDefaults(value, depth + 1);

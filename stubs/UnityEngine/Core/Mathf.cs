@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Mathf and UnityEngine.Random: float maths and a random source.
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -12,19 +11,13 @@ namespace UnityEngine
 
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
-        public static float Atan(float f) { return (float)Math.Atan(f); }
         public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
         public static float Abs(float f) { return Math.Abs(f); }
-        public static int Abs(int v) { return Math.Abs(v); }
         public static float Min(float a, float b) { return a < b ? a : b; }
-        public static float Min(params float[] values) { return values.Length == 0 ? 0 : values.Min(); }
         public static int Min(int a, int b) { return a < b ? a : b; }
-        public static int Min(params int[] values) { return values.Length == 0 ? 0 : values.Min(); }
         public static float Max(float a, float b) { return a > b ? a : b; }
-        public static float Max(params float[] values) { return values.Length == 0 ? 0 : values.Max(); }
         public static int Max(int a, int b) { return a > b ? a : b; }
-        public static int Max(params int[] values) { return values.Length == 0 ? 0 : values.Max(); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }

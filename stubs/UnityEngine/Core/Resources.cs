@@ -1,9 +1,8 @@
 // Stand-in for UnityEngine.Resources. Files come from the Resources folder of the output (Game.csproj copies
 // src/Resources there): any file "<path>.<ext>" is a TextAsset; "<path>.asset" is a ScriptableObject written as JSON,
-// its class named by "m_Script" (else the type asked for) and its serialized fields filled from the other keys;
-// a .png/.jpg is a Texture2D (or the Sprite over it). Other art (Sprite, Texture2D, AudioClip, Material, Font, and
-// stand-in asset types) is a blank placeholder named after the path. A GameObject is the prefab registered with
-// EngineLoop.RegisterPrefab under that path, else null with a warning.
+// its class named by "m_Script" (else the type asked for) and its serialized fields filled from the other keys.
+// Art (Sprite, Texture2D, AudioClip, Material, Font, and stand-in asset types) is a blank placeholder named after
+// the path. A GameObject is the prefab registered with EngineLoop.RegisterPrefab under that path, else null with a warning.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,7 +18,6 @@ namespace UnityEngine
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         static readonly List<WeakReference<Object>> assets = new List<WeakReference<Object>>();
-        static readonly string[] imageExtensions = { ".png", ".jpg", ".jpeg" };
 
         static string Root { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
@@ -110,26 +108,17 @@ namespace UnityEngine
             Object result = null;
             if (ext == ".asset" && (type == typeof(Object) || typeof(ScriptableObject).IsAssignableFrom(type)))
                 result = ReadScriptableObject(File.ReadAllText(file), type);
-            else if (file != null && imageExtensions.Contains(ext) && (type == typeof(Object) || type.IsAssignableFrom(typeof(Texture2D))))
-                result = Image(file, name);
             else if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
                 result = new TextAsset(File.ReadAllBytes(file));
             else if (type == typeof(Sprite))
             {
-                var texture = file != null && imageExtensions.Contains(ext) ? Image(file, name) : new Texture2D(2, 2) { name = name };
+                var texture = new Texture2D(2, 2) { name = name };
                 result = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
             }
             else if (IsPlaceholderType(type))
                 result = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : (Object)Activator.CreateInstance(type, true);
             if (result != null) result.name = name;
             return result;
-        }
-
-        static Texture2D Image(string file, string name)
-        {
-            var t = new Texture2D(2, 2) { name = name };
-            t.LoadImage(File.ReadAllBytes(file));
-            return t;
         }
 
         // Art and the stand-ins' own asset types get a blank placeholder; the game's own ScriptableObjects must be files.

@@ -17,7 +17,6 @@ namespace UnityEngine.SceneManagement
 
         public int buildIndex { get { return handle > 0 ? handle - 1 : -1; } }
         public string name { get { return handle == DontDestroyOnLoadHandle ? "DontDestroyOnLoad" : SceneManager.NameOf(buildIndex); } }
-        public bool IsValid() { return handle != 0; }
 
         public GameObject[] GetRootGameObjects()
         {
@@ -25,8 +24,6 @@ namespace UnityEngine.SceneManagement
             return EngineLoop.SceneObjects().Where(g => g.transform.parent == null && g.sceneHandle == h).ToArray();
         }
 
-        public static bool operator ==(Scene a, Scene b) { return a.handle == b.handle; }
-        public static bool operator !=(Scene a, Scene b) { return a.handle != b.handle; }
         public bool Equals(Scene other) { return handle == other.handle; }
         public override bool Equals(object o) { return o is Scene s && Equals(s); }
         public override int GetHashCode() { return handle; }
@@ -89,7 +86,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
         {

@@ -19,7 +19,6 @@ namespace UnityEngine
         Texture2D downloadedTexture;
 
         public WWW(string url) : this(url, null, null) { }
-        public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {

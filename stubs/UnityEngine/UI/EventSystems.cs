@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.EventSystems: the event data, the handler interfaces the game
 // implements and EventTrigger. No input module raycasts here: the host or a test calls a handler
-// (e.g. trigger.OnPointerDown(new PointerEventData(EventSystem.current))) as a touch would.
+// (e.g. trigger.OnPointerDown(new PointerEventData(null))) as a touch would.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
@@ -13,16 +13,6 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        private static readonly List<EventSystem> systems = new List<EventSystem>();
-
-        // The most recently enabled event system, as in Unity.
-        public static EventSystem current
-        {
-            get { return systems.Count > 0 ? systems[systems.Count - 1] : null; }
-        }
-
-        protected virtual void OnEnable() { systems.Remove(this); systems.Add(this); }
-        protected virtual void OnDisable() { systems.Remove(this); }
     }
 
     public class BaseEventData

@@ -15,14 +15,6 @@ namespace UnityEngine.UI
         public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
     }
 
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
     public class GridLayoutGroup : LayoutGroup
     {
         protected Vector2 m_Spacing = Vector2.zero;
