@@ -49,7 +49,8 @@ namespace Host
 			go.SetActive(true);
 		}
 
-		// Scene 2: the music player (HomeCanvas.Start plays the menu music) with its two cross-fading sources.
+		// Scene 2: the music player (HomeCanvas.Start plays the menu music) with its two cross-fading sources, and the
+		// sound manager with its source and the clips of the home screen's buttons and the credits (ItemManager).
 		static void PlaceGameLoader()
 		{
 			var go = new GameObject("BgMusicManager");
@@ -60,6 +61,16 @@ namespace Host
 			music.s1 = MusicSource(go, "Source1");
 			music.s2 = MusicSource(go, "Source2");
 			go.SetActive(true);
+
+			var soundGo = new GameObject("BaseManager");
+			soundGo.SetActive(false);
+			var sound = soundGo.AddComponent<BaseManager>();
+			sound.mySource = Child(soundGo, "Source").AddComponent<WelrinorAudioSource>();
+			sound.mySource.binding = WelrinorAudioSource.SettingBinding.SOUND;
+			sound.sfxUI.button = new AudioClip { name = "Button" };
+			sound.sfxReward.coinAdded = new AudioClip { name = "CoinAdded" };
+			sound.sfxReward.fullLife = new AudioClip { name = "FullLife" };
+			soundGo.SetActive(true);
 		}
 
 		static WelrinorAudioSource MusicSource(GameObject parent, string name)

@@ -26,11 +26,6 @@ public class LevelButtonParent : MonoBehaviour
             // The spawned button's parent is the object reparented here, not the button itself.
             child.transform.parent.SetParent(this.transform, false);
             child.SetLevel(ID);
-            // An achievement level gets its box beside the button just spawned.
-            if (WelrinorMapAchievementManager.Instance.IsAchievementLevel(ID))
-            {
-                BranchPairSetup.Instance.SpawnAchievmentBox(ID);
-            }
             if (flipMe)
             {
                 transform.rotation = Quaternion.Euler(new Vector3(0, 180, 0));

@@ -90,7 +90,7 @@ public class ScoreManager : WelrinorSingleton<ScoreManager>
         if (setScore)
         {
             var sb = new StringBuilder();
-            for (int l = 1; l <= levelNumber && l < 4000; l++)
+            for (int l = 1; l < levelNumber && l < 4000; l++)
             {
                 if (LevelPlayerPrefs.GetScore(l) == 0)
                 {

@@ -346,7 +346,8 @@ public class ShowAdPopup : WelrinorSingletonScene<ShowAdPopup>
             shown = true;
         }
 
-        if (!shown && UnlockManager.Instance.MaxLevelUnlocked >= 11 && WelrinorRandom.getRandomWeightageBool(saleOrIAPProb)
+        // saleOrIAPProb is already at least 10, so multiplied by 60 it is at least 600.
+        if (!shown && UnlockManager.Instance.MaxLevelUnlocked >= 11 && WelrinorRandom.getRandomWeightageBool(saleOrIAPProb * 60)
             && CheckDeltaTime(iapPopupKey, MIN_SALE_OR_IAP_POPUP_GAP))
         {
             shown = true;

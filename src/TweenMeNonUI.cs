@@ -75,7 +75,7 @@ public class TweenMeNonUI : MonoBehaviour {
 	}
 
 
-	protected virtual void SetMyAlpha(float alpha) 
+	void SetMyAlpha(float alpha) 
 	{
 		if (mySprite != null) {
 			mySprite.color = new Color(mySprite.color.r, mySprite.color.g, mySprite.color.b, alpha);

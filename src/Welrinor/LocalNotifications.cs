@@ -52,6 +52,7 @@ namespace Welrinor
         string[] emoji = new string[] { "🔵","🔴", "❤\uFE0F", "🎉", "😋", "💍", "💌"};
 
         private const string PP_KEY_NEXT_ID = "PP_KEY_NEXT_ID";
+        const string PP_KEY_SCHEDULED_IDS = "PP_KEY_SCHEDULED_IDS";
 
         /// <summary>
         /// Hours from now for each "miss you" message; only as many are used as there are message
@@ -62,7 +63,7 @@ namespace Welrinor
         public int[] SALE_HOUR_GAP = new int[] { 23, 72 };
 
         DateTime lastInitTime = DateTime.MinValue;
-        List<int> scheduledIds = new List<int>();
+        List<int> scheduledIds;
         public void Initialize()
         {
             CheckOpenNotificationId();
@@ -79,9 +80,10 @@ namespace Welrinor
             
             if (notificationIdMap == null)
             {
-                // The id map is loaded only once; Schedule reads it, so Initialize must run before
-                // anything is scheduled.
+                // The id map and the last run's miss-you and sale ids are loaded only once; Schedule
+                // reads the map, so Initialize must run before anything is scheduled.
                 notificationIdMap = WelrinorJsonConvert.DeserializePlayerPrefs<Dictionary<string, int>>(PP_KEY_NOTIFICATION_ID_MAP, new Dictionary<string, int>());
+                scheduledIds = WelrinorJsonConvert.DeserializePlayerPrefs<List<int>>(PP_KEY_SCHEDULED_IDS, new List<int>());
             }
         }
 
@@ -97,6 +99,7 @@ namespace Welrinor
             if (notificationIdMap != null)
             {
                 PlayerPrefs.SetString(PP_KEY_NOTIFICATION_ID_MAP, WelrinorJsonConvert.Serialize(this.notificationIdMap));
+                PlayerPrefs.SetString(PP_KEY_SCHEDULED_IDS, WelrinorJsonConvert.Serialize(this.scheduledIds));
             }
         }
 

@@ -27,7 +27,7 @@ namespace Game.Tests
 			LocalNotifications.Instance.Initialize();
 			SaleManager.Instance.Initialize();
 			ItemManager.Instance.Initialize();
-			ItemManager.Instance.SpendLife(lifesSpent);
+			if (lifesSpent > 0) ItemManager.Instance.SpendLife(lifesSpent);
 		}
 
 		[Fact]
@@ -43,6 +43,12 @@ namespace Game.Tests
 			Assert.Equal(4, missYou.Count);
 			Assert.InRange((missYou[0].FireTime - DateTime.Now).TotalHours, 24.9, 25);
 			Assert.Equal(2, Scheduled.Count - 5); // the two coming sales
+
+			Restart(); // the phone keeps what was scheduled; the new run replaces its miss-you and sale reminders
+			StartReminders(0);
+			EngineLoop.RunFor(40f);
+			Assert.Equal(7, Scheduled.Count);
+			Assert.Contains(Scheduled, n => n.Id == life.Id);
 		}
 
 		[Fact]

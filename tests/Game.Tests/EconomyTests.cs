@@ -35,17 +35,6 @@ namespace Game.Tests
 			Build<SpriteLoader>("SpriteLoader", s => s.itemSprites.levelUp = new Sprite[3]);
 		}
 
-		// A scene object whose serialized fields are set before it wakes, as a loaded scene has them.
-		static T Build<T>(string name, Action<T> fields) where T : Component
-		{
-			var go = new GameObject(name);
-			go.SetActive(false);
-			var c = go.AddComponent<T>();
-			fields(c);
-			go.SetActive(true);
-			return c;
-		}
-
 		static string TextOf(Component c) { return c.GetComponent<Text>().text; }
 
 		// The level scene: the reporter, the character manager and the controller with a loaded bubble.
@@ -82,31 +71,6 @@ namespace Game.Tests
 			label.gameObject.AddComponent<LifeCounter>().showTotal = true;
 			label.gameObject.SetActive(true);
 			return label;
-		}
-
-		// The popups: PopupCanvas with its life shop, and the diamond shop it routes to.
-		static ShopUI Popups(out BuyLifeUI lifeShop)
-		{
-			BuyLifeUI life = null;
-			Build<PopupCanvas>("Popups", p =>
-			{
-				(p.settingUI = Child<SettingToggle>(p, "Setting")).gameObject.SetActive(false);
-				p.dalmelixLeaderboardPlane = Child<PlaneTweener>(p, "Leaderboard");
-				p.buyLifeUI = life = Tweener<PlaneTweener>(Child<Transform>(p, "LifeShop")).gameObject.AddComponent<BuyLifeUI>();
-				foreach (var f in new[] { "costText", "lifeCount", "timerStatement", "description", "titleText", "timerTxt" })
-					Set(life, f, Label(life, f));
-				life.heartTimer = new GameObject("Timer");
-				life.heartNotification = new GameObject("Notification");
-				life.heartPurchase = life.buyButton = Child<Button>(life, "Buy").gameObject;
-				life.buyButton.GetComponent<Button>().onClick.AddListener(life.BuyLife);
-				life.popupPosition = Child<RectTransform>(life, "Position");
-			});
-			lifeShop = life;
-			return Build<ShopUI>("Shop", s =>
-			{
-				s.myTweener = Child<PlaneTweener>(s, "Plane");
-				s.gemCounter = Child<TweenMe>(s, "Gems");
-			});
 		}
 
 		// The boost dialog with its buy rows for 1, 5 and 10 boosts.

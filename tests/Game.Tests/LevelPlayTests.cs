@@ -494,7 +494,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Restart_SpendsALifeAndReloadsTheLevel_ButNotWithInfiniteLives()
+		public void F7_Restart_SpendsALifeAndReloadsTheLevel_ButNotWithInfiniteLives()
 		{
 			PlaceLevel(3);
 			PlaceDialogs();
@@ -527,7 +527,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Win_WhenEveryBirdIsRescued_SavesTheScoreUnlocksTheNextLevelReportsAndQueuesItsPlayDialog()
+		public void F7_Win_WhenEveryBirdIsRescued_SavesTheScoreUnlocksTheNextLevelReportsAndQueuesItsPlayDialog()
 		{
 			PlaceLevel(150);
 			PlaceDialogs();

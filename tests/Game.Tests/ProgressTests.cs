@@ -31,20 +31,6 @@ namespace Game.Tests
 			return c;
 		}
 
-		// The content of a MapWorldNNN scene: 20 level buttons and the gate at the world's top.
-		static void MapWorldScene()
-		{
-			var root = Obj("MapWorld");
-			var levels = Enumerable.Range(0, 20).Select(i => Obj("Level", root).AddComponent<SelectLevel>()).ToArray();
-			foreach (var l in levels) l.MapName = l.gameObject.AddComponent<TMPro.TextMeshPro>();
-			var gate = Obj("Gate", root);
-			var art = Obj("Art", Obj("Wall", gate));
-			for (int i = 0; i < 3; i++) Obj("Part" + i, art);
-			Obj("Label", gate).AddComponent<TMPro.TextMeshPro>();
-			gate.AddComponent<GateItem>();
-			Add<MapWorld>(root, "levels", levels);
-		}
-
 		// The unlock popup of the map's canvas: a boost item and a Spine preview under a tweened panel.
 		static UnlockUI PlaceUnlockUI()
 		{
@@ -145,7 +131,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void E3_Map_OpeningTheMapLoadsTheWorldOfTheFurthestLevel()
+		public void E3_Map_OpeningTheMapLoadsTheWorldOfTheFurthestLevel_ATapOnAnUnlockedLevelStartsIt()
 		{
 			LevelPlayerPrefs.SetMaxUnlockedLevel(25);
 			UnlockManager.Instance.Initialize();
@@ -172,6 +158,23 @@ namespace Game.Tests
 			Assert.Equal(MapWorldManager.WORLD_Y_SIZE, world.transform.localPosition.y, 3);
 			Assert.Equal("Complete level 40 to unlock", world.GetComponentInChildren<GateItem>().GetComponentInChildren<TMPro.TextMeshPro>().text);
 			Assert.Equal(3, world.GetComponentInChildren<GateItem>().transform.childCount);  // the closed wall was put up
+
+			// A tap on a level button: a locked level is refused; with no life left the life shop opens; else the level
+			// starts with one life fewer, behind the loading screen.
+			Popups(out var lifeShop);
+			EngineLoop.RegisterScene(5, "Game", null);
+			Tap(world.GetLevel(26));
+			ItemManager.Lifes = 0;
+			Tap(world.GetLevel(25));
+			EngineLoop.RunFor(1);
+			Assert.True(loading.IsSnowFlakeHidden());
+			Assert.Equal("0/5", lifeShop.lifeCount.GetComponent<Text>().text);
+			ItemManager.Lifes = 5;
+			Tap(world.GetLevel(25));
+			Assert.Equal(4, ItemManager.Lifes);
+			Assert.Equal(25, GlobalData.GetCurrentLevel());
+			clip.AnimationEvent(0);
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 5, 3));
 		}
 
 		[Fact]
@@ -326,6 +329,7 @@ namespace Game.Tests
 			EngineLoop.RunFor(6);
 			Assert.Equal(30, LevelPlayerPrefs.GetMaxUnlockedLevel());
 			Assert.Equal(1, LevelPlayerPrefs.GetStar(10));  // levels passed elsewhere get a one-star score
+			Assert.Equal(0, LevelPlayerPrefs.GetScore(30)); // the furthest unlocked one is not played yet
 			Assert.False(LevelPlayerPrefs.SetUnlock(12));
 
 			Assert.True(LevelPlayerPrefs.SetUnlock(31));  // as GameplayController.Win unlocks the next level

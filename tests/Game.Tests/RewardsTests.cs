@@ -478,31 +478,28 @@ namespace Game.Tests
 			Assert.False(WelrinorSetting.Instance.userSetting.musicOn);
 		}
 
-		// The map after level `won` was won: the level-button prefab, the buttons' pool with its box template
-		// (a Spine box), the slot of a level button, and the popups (which open the box).
-		static LevelButtonParent ArriveOnMap(int won)
+		// The map after level `won` was won: its scene (the buttons' pool with its box template, a Spine box, and the
+		// popups, which open the box) and the world of the furthest level, which the world manager loads.
+		static void ArriveOnMap(int won)
 		{
 			Managers(won + 1);
 			LevelSelectController.NewUnlockedLevel = won + 1;
 			WelrinorMapAchievementManager.Instance.Initialize();
-			var buttonPrefab = Prefab<Transform>("LevelButton").gameObject;
-			Make<SelectLevel>(b => b.MapName = b.gameObject.AddComponent<TMPro.TextMeshPro>(), buttonPrefab.transform);
-			SpriteLoader.Instance.levelSprites = new[] { new SpriteLoader.LevelButtonThemeSet { buttonPrefab = buttonPrefab } };
-			SpriteLoader.Instance.views = Enumerable.Range(0, 210).Select(_ => new SpriteLoader.GameView()).ToArray();
+			SpriteLoader.Instance.effects.gateWall = new GameObject("GateWall");
 			Make<BranchPairSetup>(p => p.MapAchievementBoxPrefab = Make<MapAchievementBox>(b =>
 				b.spineAnimator = Make<Spine.Unity.SkeletonAnimation>(a => a.gameObject.AddComponent<MeshRenderer>(), b)).gameObject);
 			Place<ShowAdPopup>().enabled = false; // its own start is another job's
-			return Place<LevelButtonParent>();
+			for (int world = 1; world <= 3; world++) EngineLoop.RegisterScene(9 + world, "MapWorld00" + world, MapWorldScene);
+			Place<MapWorldManager>();
+			EngineLoop.RunFor(0.5f);
 		}
 
 		[Fact]
 		public void D8_AchievementBoxes_TheBoxOfTheLevelJustPassedOpensAndCreditsItsGems()
 		{
-			var slot = ArriveOnMap(10);
-			slot.SetLevel(10, true); // the map lays out level 10
-			EngineLoop.RunFor(0.5f);
+			ArriveOnMap(10);
 			var box = Object.FindObjectsOfType<MapAchievementBox>().Single();
-			Assert.Equal(slot.child.transform.position, box.transform.position);
+			Assert.Equal(MapWorldManager.Instance.worlds[1].GetLevel(10).transform.position, box.transform.position);
 			ShowAdPopup.Instance.CallUnlockingFunction(); // the map's popups open it
 			EngineLoop.RunFor(2.5f);
 			Assert.Contains(ItemManager.Gems, new[] { 5, 10, 15 });
@@ -513,16 +510,15 @@ namespace Game.Tests
 		[Fact]
 		public void D8_Rules_TheBoxesReadAndLockedOrOpenedBoxesPayNothing()
 		{
-			var slot = ArriveOnMap(30);
+			ArriveOnMap(35);
 			Assert.False(WelrinorMapAchievementManager.Instance.IsAchievementLevel(31));
 			Assert.Equal(new[] { 20, 40, 60 }, WelrinorMapAchievementManager.Instance.GetAchievement(3990).RewardGems);
-			slot.SetLevel(50, true); // still ahead
-			Place<LevelButtonParent>().SetLevel(10, true); // opened long ago
-			Place<LevelButtonParent>().SetLevel(11, true); // no box
+			MapWorldManager.Instance.GetLevelAsync(50); // the map scrolls up to the world ahead
 			EngineLoop.RunFor(0.5f);
 			ShowAdPopup.Instance.CallUnlockingFunction();
 			EngineLoop.RunFor(3);
 			Assert.Equal(0, ItemManager.Gems);
+			// 30, opened long ago, and 50, still ahead; the other levels have no box
 			Assert.Equal("Locked Unlocked", string.Join(" ", Object.FindObjectsOfType<MapAchievementBox>().Select(b => b.spineAnimator.AnimationName).OrderBy(n => n)));
 		}
 

@@ -1,5 +1,6 @@
 // Job A1, the start: the host's scene set-up places the Loader and the loading screen, the Loader initializes the
-// managers, loads scenes 1 to 3, signs in, shows the home screen and destroys itself; quitting saves.
+// managers, loads scenes 1 to 3, signs in, shows the home screen and destroys itself; Play on the home screen sounds
+// the tap and starts the level loading; quitting saves.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
@@ -35,6 +36,11 @@ namespace Game.Tests
 			Assert.True(WelrinorSingleton<Welrinor.Dalmelix.Dalmelix>.HasInstance && WelrinorSingleton<ItemManager>.HasInstance
 				&& WelrinorSingleton<BillingManager>.HasInstance && WelrinorSingleton<AdvManager>.HasInstance && WelrinorSingleton<LoginManager>.HasInstance);
 			Assert.True(LocalAnalytics.Instance.IsFirstSession());
+
+			home.Play();
+			Assert.Contains(BaseManager.Instance.GetComponentsInChildren<AudioSource>(), s => s.isPlaying);
+			Assert.False(home.loginMenu.interactable);
+			Assert.False(WelrinorSingletonSafe<WelrinorLoading>.Instance.IsSnowFlakeHidden());
 
 			Restart();
 			var prefs = File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.json"));
