@@ -77,7 +77,6 @@ namespace Facebook.Unity
 		/// <summary>The signed-in user's friends who do not play it yet (their Id is the invite token).</summary>
 		public static List<User> InvitableFriends { get { return State.invitableFriends; } }
 
-
 		/// <summary>All app requests, sent by the game or to the signed-in user.</summary>
 		public static List<Request> Requests { get { return State.requests; } }
 

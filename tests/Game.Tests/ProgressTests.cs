@@ -31,17 +31,6 @@ namespace Game.Tests
 			return c;
 		}
 
-		// The unlock popup of the map's canvas: a boost item and a Spine preview under a tweened panel.
-		static UnlockUI PlaceUnlockUI()
-		{
-			var go = Obj("UnlockUI");
-			Obj("Boost", go).AddComponent<BoostItem>();
-			var spine = Obj("Spine", go);
-			return Add<UnlockUI>(go, "spineParentObject", spine, "graphicsSpineAnim", Obj("Anim", spine).AddComponent<Spine.Unity.SkeletonGraphic>(),
-				"shadowObj", Obj("Shadow", go), "welrinorAudioSource", Obj("Sound", go).AddComponent<WelrinorAudioSource>(),
-				"myTweener", go.AddComponent<PlaneTweener>(), "titleText", Label<G2UText>(go.transform, "Title"), "descriptionText", Label(go.transform, "Text"));
-		}
-
 		// Arrival on the map after a won level: what the map scene holds for the popups, then its first seconds.
 		static UnlockUI ArriveOnMap(int newUnlockedLevel, float seconds = 2)
 		{
@@ -51,27 +40,18 @@ namespace Game.Tests
 			WelrinorMapAchievementManager.Instance.Initialize();
 			WelrinorSingleton<TextStrings>.Instance.Initialize("EN");
 			Place<SpineLoader>();
-			var unlockUI = PlaceUnlockUI();
+			// The unlock popup of the map's canvas: a boost item and a Spine preview under a tweened panel.
+			var go = Obj("UnlockUI");
+			Obj("Boost", go).AddComponent<BoostItem>();
+			var spine = Obj("Spine", go);
+			var unlockUI = Add<UnlockUI>(go, "spineParentObject", spine, "graphicsSpineAnim", Obj("Anim", spine).AddComponent<Spine.Unity.SkeletonGraphic>(),
+				"shadowObj", Obj("Shadow", go), "welrinorAudioSource", Obj("Sound", go).AddComponent<WelrinorAudioSource>(),
+				"myTweener", go.AddComponent<PlaneTweener>(), "titleText", Label<G2UText>(go.transform, "Title"), "descriptionText", Label(go.transform, "Text"));
 			PlaceLoading(out _, out _);
 			Add<GiftUI>(Obj("GiftUI"), "layover", Obj("Layover"));
 			Place<ShowAdPopup>();
 			EngineLoop.RunFor(seconds);
 			return unlockUI;
-		}
-
-		// The theme panel of the map's canvas with its preview (a tweened Spine character) and the random-character display.
-		static ThemeUI PlaceThemeUI()
-		{
-			var go = Obj("ThemeUI");
-			go.AddComponent<RectTransform>();
-			var preview = Obj("Preview", go);
-			preview.AddComponent<TweenMe>();
-			var random = Obj("Random", go).AddComponent<RandomCharacterThemeDisplay>();
-			Add<CharactersUI>(Obj("CharactersUI", go), "randomChar", random);
-			return Add<ThemeUI>(go, "themePlane", Obj("Plane", go).AddComponent<PlaneTweener>(), "tabText", Label(go.transform, "Tab"),
-				"lockedImg", Obj("Locked", go).AddComponent<Image>(), "nameText", Label(go.transform, "Name"), "lockDesc", Label(go.transform, "LockText"),
-				"lockObj", Obj("Lock", go), "selectObj", Obj("Select", go), "selectedObj", Obj("Selected", go), "unlockImg", Obj("Unlock", go).AddComponent<Image>(),
-				"shadow", Obj("Shadow", go), "skeletonGraphicsAnim", Obj("Anim", preview).AddComponent<Spine.Unity.SkeletonGraphic>(), "randomChar", random);
 		}
 
 		static string Csv(int? version, int star1)
@@ -228,7 +208,17 @@ namespace Game.Tests
 			WelrinorSingleton<TextStrings>.Instance.Initialize("EN");
 			PlaceSound();
 			Place<SpineLoader>();
-			var ui = PlaceThemeUI();
+			// The theme panel of the map's canvas with its preview (a tweened Spine character) and the random-character display.
+			var go = Obj("ThemeUI");
+			go.AddComponent<RectTransform>();
+			var preview = Obj("Preview", go);
+			preview.AddComponent<TweenMe>();
+			var random = Obj("Random", go).AddComponent<RandomCharacterThemeDisplay>();
+			Add<CharactersUI>(Obj("CharactersUI", go), "randomChar", random);
+			var ui = Add<ThemeUI>(go, "themePlane", Obj("Plane", go).AddComponent<PlaneTweener>(), "tabText", Label(go.transform, "Tab"),
+				"lockedImg", Obj("Locked", go).AddComponent<Image>(), "nameText", Label(go.transform, "Name"), "lockDesc", Label(go.transform, "LockText"),
+				"lockObj", Obj("Lock", go), "selectObj", Obj("Select", go), "selectedObj", Obj("Selected", go), "unlockImg", Obj("Unlock", go).AddComponent<Image>(),
+				"shadow", Obj("Shadow", go), "skeletonGraphicsAnim", Obj("Anim", preview).AddComponent<Spine.Unity.SkeletonGraphic>(), "randomChar", random);
 			var button = Obj("ThemeButton");
 			button.AddComponent<Button>();
 			button.AddComponent<ThemeButton>();

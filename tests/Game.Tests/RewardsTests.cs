@@ -522,20 +522,6 @@ namespace Game.Tests
 			Assert.Equal("Locked Unlocked", string.Join(" ", Object.FindObjectsOfType<MapAchievementBox>().Select(b => b.spineAnimator.AnimationName).OrderBy(n => n)));
 		}
 
-		// The map's quest button (wiggling while a reward waits) and the quest popup prefab: three task rows
-		// and the claim button wired to ClaimReward.
-		static QuestButton PlaceQuestButton()
-		{
-			Make<BubbleHolder>(b => b.BubbleSprites = new Sprite[3]);
-			Prefab<WelrinorQuestUI>("WelrinorQuestUI", q =>
-			{
-				q.taskList = Enumerable.Range(0, 3).Select(_ => Make<WelrinorQuestTaskUI>(null, q)).ToArray();
-				q.rewardButton = Make<Button>(null, q);
-				q.rewardButton.onClick.AddListener(q.ClaimReward);
-			});
-			return Make<QuestButton>(b => b.gameObject.AddComponent<QuestWiggleAnimator>());
-		}
-
 		// The level flow reports each task's progress until the quest is done.
 		static void PlayTheQuest()
 		{
@@ -552,7 +538,16 @@ namespace Game.Tests
 		public void D9_DailyQuest_TheDoneQuestIsClaimedOnceFromTheQuestScreen()
 		{
 			Managers(400);
-			var button = PlaceQuestButton();
+			// The map's quest button (wiggling while a reward waits) and the quest popup prefab: three task rows
+			// and the claim button wired to ClaimReward.
+			Make<BubbleHolder>(b => b.BubbleSprites = new Sprite[3]);
+			Prefab<WelrinorQuestUI>("WelrinorQuestUI", q =>
+			{
+				q.taskList = Enumerable.Range(0, 3).Select(_ => Make<WelrinorQuestTaskUI>(null, q)).ToArray();
+				q.rewardButton = Make<Button>(null, q);
+				q.rewardButton.onClick.AddListener(q.ClaimReward);
+			});
+			var button = Make<QuestButton>(b => b.gameObject.AddComponent<QuestWiggleAnimator>());
 			var quest = WelrinorQuestManager.Instance.ActiveQuest;
 			PlayTheQuest();
 			EngineLoop.RunFor(1);

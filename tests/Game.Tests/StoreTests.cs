@@ -215,7 +215,15 @@ namespace Game.Tests
 		{
 			PlaceScene();
 			LevelPlayerPrefs.SetMaxUnlockedLevel(10);
-			var button = PlaceSaleAdButton(out var backup);
+			var bar = new GameObject("MapButtons").transform;
+			var button = Inactive<SaleAdButton>("SaleAdButton", bar);
+			button.gameObject.AddComponent<Image>();
+			button.gameObject.AddComponent<LayoutElement>();
+			button.content = Child<Transform>(button, "Content").gameObject;
+			button.sale = Label(button.content.transform, "Sale");
+			var backup = button.backupButton = Child<Transform>(bar, "BackupButton").gameObject;
+			Set(button, "footer", Child<Transform>(button, "Footer").gameObject);
+			button.gameObject.SetActive(true);
 			// No sale: the backup button takes the place.
 			Assert.True(backup.activeSelf);
 			Assert.False(button.content.activeSelf);
@@ -293,20 +301,6 @@ namespace Game.Tests
 			var button = Inactive<IAPProductAdButton>();
 			button.gameObject.AddComponent<Image>();
 			button.productToShow = productId;
-			Set(button, "footer", Child<Transform>(button, "Footer").gameObject);
-			button.gameObject.SetActive(true);
-			return button;
-		}
-
-		static SaleAdButton PlaceSaleAdButton(out GameObject backup)
-		{
-			var bar = new GameObject("MapButtons").transform;
-			var button = Inactive<SaleAdButton>("SaleAdButton", bar);
-			button.gameObject.AddComponent<Image>();
-			button.gameObject.AddComponent<LayoutElement>();
-			button.content = Child<Transform>(button, "Content").gameObject;
-			button.sale = Label(button.content.transform, "Sale");
-			button.backupButton = backup = Child<Transform>(bar, "BackupButton").gameObject;
 			Set(button, "footer", Child<Transform>(button, "Footer").gameObject);
 			button.gameObject.SetActive(true);
 			return button;
