@@ -141,6 +141,9 @@ public class GameplayController : WelrinorSingletonScene<GameplayController>
             LevelSelectController.NewLevelRewardRecieved = false;
         }
         WelrinorSingleton<WelrinorQuestManager>.Instance.LevelWon(LevelPlayerPrefs.GetStar(level, currentScore));
+        WelrinorSingleton<GoalManager>.Instance.CompletedLevel(level);
+        WelrinorSingleton<DalmelixGoalManager>.Instance.ReportLevelCompleted(level);
+        WelrinorSingleton<GameServiceManager>.Instance.ReportAllLevelAchievements(level);
         WelrinorSingleton<LevelPlayMonitor>.Instance.LevelFinished(true, LevelSelectController.UsingLevelUp, currentScore);
         WelrinorSingletonScene<GameplayAnimReporter>.Instance.Win();
         if (GameSceneController.HasInstance)

@@ -1,9 +1,14 @@
 /*
- * What the level map keeps between scenes: the level just unlocked and whether its reward was
- * given, the level queued for the play dialog, and the level-up and second-witch flags of the
- * level being played.
+ * The level select screen of the map scene, and what the level map keeps between scenes: the
+ * level just unlocked and whether its reward was given, the level queued for the play dialog, and
+ * the level-up and second-witch flags of the level being played. Once the map's popup choice is
+ * made, it opens the play dialog of the queued level.
  */
-public static class LevelSelectController
+using UnityEngine;
+using Welrinor;
+using rowIds = Google2u.Localization.rowIds;
+
+public class LevelSelectController : MonoBehaviour
 {
     public static bool FinishedSetup;
     public static bool UsingLevelUp;
@@ -24,5 +29,28 @@ public static class LevelSelectController
     {
         QueuedLevel = level;
         needShowPlayDialog = true;
+    }
+
+    /// <summary>
+    /// Opens the queued dialog once, when the popups are chosen and no gate or box is opening; a
+    /// tap on a CancelAutoPlayButton before then clears the request.
+    /// </summary>
+    void Update()
+    {
+        if (needShowPlayDialog && ShowAdPopup.Instance.CanMoveLevelIndicator())
+        {
+            needShowPlayDialog = false;
+            int level = QueuedLevel;
+            string play = TextStrings.Get(rowIds.ID_PLAY);
+            WelrinorSingletonSafe<WelrinorDialog>.Instance.Show(string.Empty,
+                TextStrings.Get(rowIds.ID_LEVEL) + " " + level, new[] { play }).Closed += button =>
+                {
+                    // "Play" enters the level as its map button does; the close button leaves the map.
+                    if (button == play)
+                    {
+                        MapWorldManager.Instance.GetLevelAsync(level, selectLevel => selectLevel.Clicked());
+                    }
+                };
+        }
     }
 }

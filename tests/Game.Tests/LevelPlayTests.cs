@@ -123,6 +123,19 @@ namespace Game.Tests
 			gc = Place<GameplayController>();
 		}
 
+		// A level entered through the game scene's load and won as the shooter core ends it: every bird rescued.
+		void WinLevel(int level)
+		{
+			WelrinorSceneManager.LoadSceneAsync((int)WelrinorSceneEnum.GameScene);
+			EngineLoop.RunFor(0.5f);
+			PlaceLevel(level);
+			EngineLoop.Frame();
+			gc.currentScore = 2500;
+			reporter.BirdLanded();
+			reporter.BirdLanded();
+			EngineLoop.Frame();
+		}
+
 		static WelrinorDialogButton Yes()
 		{
 			return UnityEngine.Object.FindObjectOfType<WelrinorExitDialogUI>().GetComponentsInChildren<WelrinorDialogButton>()[0];
@@ -549,6 +562,96 @@ namespace Game.Tests
 			scene.NextLevel();
 			Assert.Equal(151, LevelSelectController.QueuedLevel);
 			Assert.True(LevelSelectController.needShowPlayDialog);
+		}
+
+		[Fact]
+		public void F7_Win_SendsTheFirstLevelsGoalOncePerInstall()
+		{
+			WinLevel(1);
+			Assert.Single(SA.Analytics.Google.Manager.Instance.SentHits, h => h.Contains("ec=Goal") && h.Contains("el=COMPLETE_LEVEL_0001"));
+			Restart();
+			WinLevel(1);
+			Assert.True(scene.WinMenu.activeSelf);
+			Assert.DoesNotContain(SA.Analytics.Google.Manager.Instance.SentHits, h => h.Contains("ec=Goal"));
+		}
+
+		[Fact]
+		public void F7_Win_OfAGoalLevelInTheCloudConfigUploadsTheScoresAtOnce()
+		{
+			var folder = Directory.CreateTempSubdirectory().FullName;
+			var server = StartServer(folder);
+			Environment.SetEnvironmentVariable("STUB_USER", "fb1:Ann");
+			WelrinorSingleton<WelrinorEventManager>.Instance.Initialize();
+			WelrinorSingleton<WelrinorIdentifiers>.Instance.Initialize();
+			WelrinorSingleton<FacebookManager>.Instance.Initialize();
+			WelrinorSingleton<Welrinor.Dalmelix.Dalmelix>.Instance.Initialize("pool", false);
+			WelrinorSingleton<Welrinor.Dalmelix.API.DalmelixAPI>.Instance.Initialize();
+			string game = Welrinor.Dalmelix.API.DalmelixAPI.Instance.DalmelixGameId;
+			Directory.CreateDirectory(Path.Combine(folder, game));
+			File.WriteAllText(Path.Combine(folder, game, "Config.json"), "{\"dalmelixGoals\":[{\"GameId\":\"" + game + "\",\"LevelGoals\":[5]}]}");
+			FacebookManager.Instance.Login();
+			EngineLoop.RunFor(30);  // signed in, the config fetched and the saver's first upload done
+			Func<int> saves = () => server.Requests.Count(r => r.Path.EndsWith("SaveScore/invocations"));
+			int before = saves();
+
+			WinLevel(6);
+			EngineLoop.RunFor(5);
+			Assert.Equal(before, saves());
+			WinLevel(5);
+			EngineLoop.RunFor(5);
+			Assert.Equal(before + 1, saves());
+			Assert.Contains("\"LevelId\":5", server.Requests.Last(r => r.Path.EndsWith("SaveScore/invocations")).Body.Replace(" ", ""));
+		}
+
+		[Fact]
+		public void F7_Win_OfLevel18UnlocksTheFirstWorldAchievementForASignedInPlayer()
+		{
+			Environment.SetEnvironmentVariable("STUB_USER", "gp1:Ann");
+			LoginManager.Instance.Initialize();
+			EngineLoop.RunFor(1);
+			WinLevel(18);
+			Assert.Equal(100, UM_GameServiceManager.Instance.GetAchievementProgress(GameServiceManager.AchievementIds.CURSEDBEACH));
+			Assert.Equal(0, UM_GameServiceManager.Instance.GetAchievementProgress(GameServiceManager.AchievementIds.TRIBALTOWN));
+		}
+
+		[Fact]
+		public void F7_Next_OpensTheNextLevelsPlayDialogOnTheMapAfterThePopups_PlayStartsIt()
+		{
+			WinLevel(1);
+			WelrinorMapAchievementManager.Instance.Initialize();
+			WelrinorSingleton<TextStrings>.Instance.Initialize("EN");
+			PlaceDialogs();
+			var loading = PlaceLoading(out _, out var clip);
+			var sprites = WelrinorSingletonSafe<SpriteLoader>.Instance;
+			sprites.effects.gateWall = Obj(sprites, "GateWall");
+			EngineLoop.RegisterScene((int)WelrinorSceneEnum.HomeScene, "Map", () =>
+			{
+				Build<GiftUI>("GiftUI", g => Set(g, "layover", new GameObject("Layover")));
+				Place<ShowAdPopup>();
+				Place<MapWorldManager>();
+				Place<LevelSelectController>();
+			});
+			EngineLoop.RegisterScene(9, "MapWorld001", MapWorldScene);
+			int lives = ItemManager.Lifes;
+			EngineLoop.Frame();
+
+			scene.NextLevel();
+			clip.AnimationEvent(0);
+			Assert.True(EngineLoop.RunUntil(() => MapWorldManager.HasInstance && MapWorldManager.Instance.worlds.Count == 1, 3));
+			EngineLoop.RunFor(1);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<WelrinorDialogUI>());  // the snow still covers the map
+			clip.AnimationEvent(1);
+			Assert.True(EngineLoop.RunUntil(() => UnityEngine.Object.FindObjectOfType<WelrinorDialogUI>() != null, 3));
+			var dialog = UnityEngine.Object.FindObjectOfType<WelrinorDialogUI>();
+			Assert.Equal("Level 2", dialog.titleText.Get());
+			EngineLoop.RunFor(1);
+			Assert.Single(UnityEngine.Object.FindObjectsOfType<WelrinorDialogUI>());
+
+			Tap(dialog.GetComponentInChildren<WelrinorDialogButton>());
+			clip.AnimationEvent(0);
+			Assert.True(EngineLoop.RunUntil(() => SceneManager.GetActiveScene().buildIndex == (int)WelrinorSceneEnum.GameScene, 3));
+			Assert.Equal(2, GlobalData.GetCurrentLevel());
+			Assert.Equal(lives - 1, ItemManager.Lifes);
 		}
 	}
 }

@@ -50,8 +50,29 @@ namespace Game.Tests
 			PlaceLoading(out _, out _);
 			Add<GiftUI>(Obj("GiftUI"), "layover", Obj("Layover"));
 			Place<ShowAdPopup>();
+			Place<LevelSelectController>();
 			EngineLoop.RunFor(seconds);
 			return unlockUI;
+		}
+
+		// The theme panel of the map's canvas with its preview (a tweened Spine character) and the random-character
+		// display, and the map's theme button that opens it.
+		static ThemeUI PlaceThemeUI(out GameObject button)
+		{
+			var go = Obj("ThemeUI");
+			go.AddComponent<RectTransform>();
+			var preview = Obj("Preview", go);
+			preview.AddComponent<TweenMe>();
+			var random = Obj("Random", go).AddComponent<RandomCharacterThemeDisplay>();
+			Add<CharactersUI>(Obj("CharactersUI", go), "randomChar", random);
+			var ui = Add<ThemeUI>(go, "themePlane", Obj("Plane", go).AddComponent<PlaneTweener>(), "tabText", Label(go.transform, "Tab"),
+				"lockedImg", Obj("Locked", go).AddComponent<Image>(), "nameText", Label(go.transform, "Name"), "lockDesc", Label(go.transform, "LockText"),
+				"lockObj", Obj("Lock", go), "selectObj", Obj("Select", go), "selectedObj", Obj("Selected", go), "unlockImg", Obj("Unlock", go).AddComponent<Image>(),
+				"shadow", Obj("Shadow", go), "skeletonGraphicsAnim", Obj("Anim", preview).AddComponent<Spine.Unity.SkeletonGraphic>(), "randomChar", random);
+			button = Obj("ThemeButton");
+			button.AddComponent<Button>();
+			button.AddComponent<ThemeButton>();
+			return ui;
 		}
 
 		static string Csv(int? version, int star1)
@@ -157,6 +178,36 @@ namespace Game.Tests
 			Assert.True(EngineLoop.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex == 5, 3));
 		}
 
+		[Theory]
+		[InlineData(false)]
+		[InlineData(true)]
+		public void E3_Map_TheQueuedPlayDialogOpensAfterThePopups_CloseLeavesTheMap_AMapButtonTappedFirstKeepsItClosed(bool tapThemeFirst)
+		{
+			LevelSelectController.ShowPlayDialog(33);
+			PlaceDialogs();
+			PlaceSound();
+			BubbleThemeManager.Instance.Initialize();
+			var theme = PlaceThemeUI(out var button);
+			ArriveOnMap(33, 0);
+			int lives = ItemManager.Lifes;
+			if (tapThemeFirst) Tap(button.transform);
+			EngineLoop.RunFor(2);
+
+			var dialog = UnityEngine.Object.FindObjectOfType<WelrinorDialogUI>();
+			Assert.Equal(tapThemeFirst, theme.themePlane.gameObject.activeSelf);
+			Assert.Equal(!tapThemeFirst, dialog != null);
+			Assert.False(LevelSelectController.needShowPlayDialog);
+			if (dialog != null)
+			{
+				Assert.Equal("Level 33", dialog.titleText.Get());
+				dialog.ButtonClicked(string.Empty);  // its close button
+				EngineLoop.RunFor(2);
+				Assert.Null(UnityEngine.Object.FindObjectOfType<WelrinorDialogUI>());
+				Assert.Equal(lives, ItemManager.Lifes);
+				Assert.Equal(0, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
+			}
+		}
+
 		[Fact]
 		public void E4_Unlocks_TheGateOfTheWorldBelowOpensAfterItsLastLevelIsWon()
 		{
@@ -208,20 +259,7 @@ namespace Game.Tests
 			WelrinorSingleton<TextStrings>.Instance.Initialize("EN");
 			PlaceSound();
 			Place<SpineLoader>();
-			// The theme panel of the map's canvas with its preview (a tweened Spine character) and the random-character display.
-			var go = Obj("ThemeUI");
-			go.AddComponent<RectTransform>();
-			var preview = Obj("Preview", go);
-			preview.AddComponent<TweenMe>();
-			var random = Obj("Random", go).AddComponent<RandomCharacterThemeDisplay>();
-			Add<CharactersUI>(Obj("CharactersUI", go), "randomChar", random);
-			var ui = Add<ThemeUI>(go, "themePlane", Obj("Plane", go).AddComponent<PlaneTweener>(), "tabText", Label(go.transform, "Tab"),
-				"lockedImg", Obj("Locked", go).AddComponent<Image>(), "nameText", Label(go.transform, "Name"), "lockDesc", Label(go.transform, "LockText"),
-				"lockObj", Obj("Lock", go), "selectObj", Obj("Select", go), "selectedObj", Obj("Selected", go), "unlockImg", Obj("Unlock", go).AddComponent<Image>(),
-				"shadow", Obj("Shadow", go), "skeletonGraphicsAnim", Obj("Anim", preview).AddComponent<Spine.Unity.SkeletonGraphic>(), "randomChar", random);
-			var button = Obj("ThemeButton");
-			button.AddComponent<Button>();
-			button.AddComponent<ThemeButton>();
+			var ui = PlaceThemeUI(out var button);
 			EngineLoop.Frame();
 
 			Tap(button.transform);
