@@ -621,7 +621,7 @@ namespace Game.Tests
 			WelrinorMapAchievementManager.Instance.Initialize();
 			WelrinorSingleton<TextStrings>.Instance.Initialize("EN");
 			PlaceDialogs();
-			var loading = PlaceLoading(out _, out var clip);
+			PlaceLoading(out _, out var clip);
 			var sprites = WelrinorSingletonSafe<SpriteLoader>.Instance;
 			sprites.effects.gateWall = Obj(sprites, "GateWall");
 			EngineLoop.RegisterScene((int)WelrinorSceneEnum.HomeScene, "Map", () =>
