@@ -31,14 +31,18 @@ public class BgMusicManager : WelrinorSingletonSafe<BgMusicManager>
 
 	private bool useEstimatedTime = true;
 
+	private bool muted;
+
 	public void Mute()
 	{
+		muted = true;
 		s1.Stop();
 		s2.Stop();
 	}
 
 	public void UnMute()
 	{
+		muted = false;
 		MusicSettingChanged(WelrinorSetting.Instance.userSetting.musicOn);
 	}
 
@@ -117,6 +121,11 @@ public class BgMusicManager : WelrinorSingletonSafe<BgMusicManager>
 				{
 					toPlay.clip = clip;
 					prevClip = clip;
+					if (muted || !WelrinorSetting.Instance.userSetting.musicOn)
+					{
+						SetAudioVolume(toPlay, maxVol);
+						return;
+					}
 					toPlay.Play();
 					volUpTween = TweenVol(toPlay, 0f, maxVol, 0.8f * time);
 				}).setUseEstimatedTime(useEstimatedTime).id;
