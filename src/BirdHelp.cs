@@ -14,6 +14,7 @@ public class BirdHelp : MonoBehaviour
 
 	public void Set(ImageBlinker blink)
 	{
+		blinker = blink;
 		if (blinker == null)
 		{
 			blinker = GetComponent<ImageBlinker>();
