@@ -106,6 +106,10 @@ public class BombRadii : MonoBehaviour
     private void UpdateBubble()
     {
         List<Bubble> bubbleList = GameplayController.Instance._bubbleBoard.getBubbleList();
+        isOverLappingBubble = false;
+        overLappedBubble = null;
+        spriteRenderer.color = defaultColor;
+        spriteRenderer.sprite = ThinOverlay;
         for (int i = bubbleList.Count - 1; i >= 0; i--)
         {
             if (bubbleList[i] == null)
