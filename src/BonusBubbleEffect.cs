@@ -27,8 +27,9 @@ public class BonusBubbleEffect : MonoBehaviour
 
     public void ShowEffect(Action callback = null)
     {
-        // Each call adds another listener and none are removed, so callbacks from earlier calls
-        // also run on later finishes.
+        // Each call replaces the runtime listener added by the previous call; listeners set in the
+        // inspector are kept.
+        onFinish.RemoveAllListeners();
         onFinish.AddListener(() =>
         {
             callback?.Invoke();
