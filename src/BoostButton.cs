@@ -145,9 +145,10 @@ public class BoostButton : WelrinorButtonInteractable
 			{
 				counterText.gameObject.SetActive(false);
 				infiniteImg.gameObject.SetActive(true);
-				// counterObj is used here without a null check, so it must be assigned when
-				// infiniteImg is.
-				counterObj.SetActive(true);
+				if (counterObj != null)
+				{
+					counterObj.SetActive(true);
+				}
 			}
 			else
 			{
@@ -161,7 +162,10 @@ public class BoostButton : WelrinorButtonInteractable
 			// the counter.
 			bool flag2 = myBoost.IsPreLevelBoost() && WelrinorSingleton<BoostManager>.Instance.IsPreLevelBoostActivated(myBoost);
 			selectedObj.SetActive(flag2 && flag);
-			counterObj.SetActive(!flag2 && flag);
+			if (counterObj != null)
+			{
+				counterObj.SetActive(!flag2 && flag);
+			}
 			if (greenBG != null)
 			{
 				greenBG.enabled = (flag2 && flag);
