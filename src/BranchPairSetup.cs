@@ -34,6 +34,7 @@ public class BranchPairSetup : MonoBehaviour
     /// instantiating.
     /// </summary>
     private Dictionary<int, MapAchievementBox> spawnedBoxes = new Dictionary<int, MapAchievementBox>();
+    private HashSet<int> pendingBoxes = new HashSet<int>();
 
 
 
@@ -57,6 +58,7 @@ public class BranchPairSetup : MonoBehaviour
     private void OnDisable()
     {
         StopAllCoroutines();
+        pendingBoxes.Clear();
     }
 
 
@@ -103,7 +105,7 @@ public class BranchPairSetup : MonoBehaviour
 	// Attempt to spawn gift box
 	public void SpawnAchievmentBox(int level)
 	{
-		if (!spawnedBoxes.ContainsKey(level))
+		if (!spawnedBoxes.ContainsKey(level) && pendingBoxes.Add(level))
 		{
 			StartCoroutine (SpawnGiftBox (level));
 		}
@@ -124,6 +126,7 @@ public class BranchPairSetup : MonoBehaviour
 		MapAchievementBox box = myBox.GetComponentInChildren<MapAchievementBox> ();
 		box.Initialize(level);
 
+		pendingBoxes.Remove (level);
 		spawnedBoxes.Add (level, box);
 	}
 
