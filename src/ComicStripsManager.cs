@@ -85,6 +85,12 @@ public class ComicStripsManager : MonoBehaviour
 
     public void ShowNextFrame()
     {
+        if (waitator != null)
+        {
+            StopCoroutine(waitator);
+        }
+        LeanTween.cancel(comicSprites[currentFrame]);
+        comicSprites[currentFrame].transform.position = finalPos[currentFrame].position;
         if (currentFrame >= comicSprites.Length - 1)
         {
             skipButton.SetActive(false);
@@ -92,10 +98,6 @@ public class ComicStripsManager : MonoBehaviour
         }
         else
         {
-            if (waitator != null)
-            {
-                StopCoroutine(waitator);
-            }
             currentFrame++;
             LeanMoveComicStrip();
         }
