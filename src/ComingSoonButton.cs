@@ -23,7 +23,7 @@ public class ComingSoonButton : WelrinorButtonInteractable
         {
             remainingTime += nextLevelReleaseTime.Subtract(DateTime.UtcNow).ToWelrinorString();
         }
-        WelrinorSingletonSafe<WelrinorDialog>.Instance.Show(TextStrings.Get(rowIds.ID_ALL_LEVELS_COMPLETED), TextStrings.Get(rowIds.ID_THANK_YOU) + "!",null, true, WelrinorSingletonSafe<SpriteLoader>.Instance.others.comingSoon, TweenMe.ShowEffect.Scale0to1);
+        WelrinorSingletonSafe<WelrinorDialog>.Instance.Show(TextStrings.Get(rowIds.ID_ALL_LEVELS_COMPLETED) + remainingTime, TextStrings.Get(rowIds.ID_THANK_YOU) + "!",null, true, WelrinorSingletonSafe<SpriteLoader>.Instance.others.comingSoon, TweenMe.ShowEffect.Scale0to1);
     }
     #endregion
 }
