@@ -102,7 +102,7 @@ public class DalmelixLBFriendUI : MonoBehaviour {
 			               });
 		}
 
-		if(animateMyself)
+		if(animateMyself && photo != null)
 		{
 			var anim = photo.GetComponent<Animator>();
 			if(anim != null)
