@@ -80,6 +80,7 @@ public class DalmelixLBCanvas : WelrinorSingletonSafe<DalmelixLBCanvas> {
 		WelrinorSPFacebook.OnInvitableFriendsLoaded -= ActivateFb;
 		SPFacebook.OnUserDataRequestCompleteAction -= ActivateFbRes;
 		UM_GameServiceManager.OnPlayerConnected -= DownloadMyImage;
+		Dalmelix.OnDataLoaded -= Activate;
 	}
 	
 	void DownloadMyImage()
