@@ -164,6 +164,7 @@ public class DragonItem : MonoBehaviour, IGameplayAnim {
 	void IGameplayAnim.GameStarting ()
 	{
 		gameObject.transform.localPosition = startPosition;
+		totalMoveTime = AnimCtrl.GetAnimationDuration(spineAnimation, enemyAnimation.Entry) - error;
 		// The entry animation, sound and visibility all begin when the delayed tween starts. Idle
 		// is allowed only after arrival.
 		LeanTween.moveLocal(gameObject, endPosition, totalMoveTime).setDelay(1.5f).setOvershoot(0.5f).setEase(LeanTweenType.linear).setOnStart(()=>{
