@@ -52,6 +52,9 @@ public class FbGiftItem : MonoBehaviour
         if (actionImage != null) // Addresses Blossom Crashes -- 5/9/2018
             actionImage.overrideSprite = null;
 
+        if (playerPhoto != null)
+            playerPhoto.overrideSprite = null;
+
         // Items are pooled and reinitialized, so the callback and request are overwritten on each
         // call.
         this.onAccept = onAccept;
