@@ -62,8 +62,7 @@ public class FbGiftsUI : MonoBehaviour
 
     void OnDestroy()
     {
-        // Saved only on destroy, so completions made in this session are lost if the app ends
-        // before then.
+        // Saved again on destroy; each completion is also saved as it happens.
         ObscuredPrefs.SetString(PP_KEY_COMPLETED_REQUESTS, WelrinorJsonConvert.SerializeObject(completedRequests));
         LeanTween.cancel(gameObject);
         SPFacebook.OnAppRequestsLoaded -= OnAppRequestsLoaded;
@@ -227,6 +226,7 @@ public class FbGiftsUI : MonoBehaviour
                     // Only a confirmed send is marked complete, so a cancelled send stays in the
                     // list.
                     CompleteRequest(req);
+                    WelrinorObscuredPrefs.SetDate(GetRequestKey(req), DateTime.UtcNow);
                 }
             });
         }
@@ -237,10 +237,8 @@ public class FbGiftsUI : MonoBehaviour
             if (onComplete != null)
                 onComplete(true);
             CompleteRequest(req);
+            WelrinorObscuredPrefs.SetDate(GetRequestKey(req), DateTime.UtcNow);
         }
-        // The timestamp is written for both branches before the send reply comes back, so a failed
-        // send still starts the gap.
-        WelrinorObscuredPrefs.SetDate(GetRequestKey(req), DateTime.UtcNow);
     }
 
     public void AcceptAwardGifts()
@@ -299,6 +297,7 @@ public class FbGiftsUI : MonoBehaviour
     void CompleteRequest(FB_AppRequest req)
     {
         completedRequests.Add(req.Id);
+        ObscuredPrefs.SetString(PP_KEY_COMPLETED_REQUESTS, WelrinorJsonConvert.SerializeObject(completedRequests));
         req.Delete();
     }
 
