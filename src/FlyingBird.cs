@@ -38,10 +38,11 @@ public class FlyingBird: MonoBehaviour
 
     public void OffScreenPoint()
     {
-        // The object is only disabled here; the pause still runs, but OnDisable cancels its tween.
+        // Once the game is over the object is disabled and no further pause is scheduled.
         if (isGameOver)
         {
             this.gameObject.SetActive(false);
+            return;
         }
         // 5 seconds in test builds, so the return is quick to check.
         PauseAnim(isTest ? 5 : UnityEngine.Random.Range(15f, 25f));
