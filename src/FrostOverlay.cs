@@ -85,6 +85,7 @@ public class FrostOverlay : WelrinorSingleton<FrostOverlay>
 
     public void Show()
     {
+        CancelTween();
         isActive = true;
         gameObject.SetActive(true);
         canvasGroup.alpha = 0;
@@ -164,8 +165,8 @@ public class FrostOverlay : WelrinorSingleton<FrostOverlay>
         if (!isActive)
             return;
         isTimeIndependent = true;
-        DontDestroyOnLoad(this);
         transform.SetParent(null);
+        DontDestroyOnLoad(this);
         popUps = new List<Transform>();
 
         gameObject.SetActive(false);
