@@ -43,8 +43,9 @@ public class GameSceneController : WelrinorSingletonScene<GameSceneController>
     UnityEngine.UI.GridLayoutGroup boosterBar;
     
     /// <summary>
-    /// These mirror whether each tweened panel is currently shown. They are updated only by
-    /// ShowPanel, and ShowPanel uses them to skip redundant Show and Close calls.
+    /// These mirror whether each tweened panel is currently shown. They are updated by
+    /// ShowPanel and the non-tween paths, and ShowPanel uses them to skip redundant Show and Close
+    /// calls.
     /// </summary>
     private bool isBottomPanelActive, isTopPanelActive;
 
@@ -220,9 +221,10 @@ public class GameSceneController : WelrinorSingletonScene<GameSceneController>
         }
         else
         {
-            // The non-tween path toggles the GameObject directly and does not touch the tracked
-            // flags.
+            // The non-tween path toggles the GameObject directly and keeps the tracked flag in
+            // step.
             bottomPanel.gameObject.SetActive(show);
+            isBottomPanelActive = show;
         }
     }
 
@@ -235,6 +237,7 @@ public class GameSceneController : WelrinorSingletonScene<GameSceneController>
         else
         {
             topPanel.gameObject.SetActive(show);
+            isTopPanelActive = show;
         }
     }
 
