@@ -156,7 +156,7 @@ public class LevelCharacterManager : WelrinorSingletonScene<LevelCharacterManage
             {
                 selectedCharacter = chItem.Spawn();
             }
-            else
+            else if (chItem != null)
             {
                 chItem.Free();
             }
@@ -221,14 +221,16 @@ public class LevelCharacterManager : WelrinorSingletonScene<LevelCharacterManage
                 selectedDragon = dragonItem.Spawn();
                 dragonPath = dragonItem.dragonPath;
             }
-            else
+            else if (dragonItem != null)
             {
                 dragonItem.Free();
             }
         }
         if (selectedDragon == null)
         {
-            selectedDragon = WelrinorRandom.pickRandom(dragons).Spawn();
+            DragonItemSpawner fallbackDragon = WelrinorRandom.pickRandom(dragons);
+            selectedDragon = fallbackDragon.Spawn();
+            dragonPath = fallbackDragon.dragonPath;
             WelrinorLog.Error(this.gameObject.name + " : No dragon is unlocked ");
         }
 
