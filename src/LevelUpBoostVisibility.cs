@@ -72,9 +72,10 @@ public class LevelUpBoostVisibility : WelrinorUpdater
         levelUpButtonBase.material = matUnlocked;
         levelUpIconImage.material = matUnlocked;
         levelupUnlocked.enabled = true;
-        LeanTween.delayedCall(1.0f, delegate()
+        LeanTween.delayedCall(this.gameObject, 1.0f, delegate()
         {
-            particlesLevelup.gameObject.SetActive(true);
+            if (content.gameObject.activeSelf)
+                particlesLevelup.gameObject.SetActive(true);
         });
         content.gameObject.SetActive(true);
     }
