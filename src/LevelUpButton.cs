@@ -68,7 +68,7 @@ public class LevelUpButton : WelrinorButtonInteractable
                 int bubbleId = WelrinorRandom.pickRandom(ValidBoosters);
                 WelrinorSingletonScene<GameplayController>.Instance.LoadBoostBubble(GetBoostType(bubbleId), 2.0f);
                 WelrinorSingletonScene<GameplayController>.Instance.BoostBubbleLoaded();
-                controller.ConvertToBoostBubble(WelrinorRandom.pickRandom(ValidBoosters));
+                controller.ConvertToBoostBubble(bubbleId);
             }
         }
 
