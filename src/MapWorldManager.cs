@@ -41,6 +41,7 @@ public class MapWorldManager : WelrinorSingletonScene<MapWorldManager>
         // Loads run as coroutines on this object, so disabling it halts them and their pending
         // callbacks never fire.
         StopAllCoroutines();
+        loadingWorlds.Clear();
     }
 
     #endregion
