@@ -21,7 +21,8 @@ public class MoveChase : MonoBehaviour
 
             yield return null;
 
-            lerpFactor = (Time.unscaledTime - prevTime) / (totalTime + startTime - Time.unscaledTime);
+            var remainingTime = totalTime + startTime - Time.unscaledTime;
+            lerpFactor = remainingTime > 0 ? (Time.unscaledTime - prevTime) / remainingTime : float.PositiveInfinity;
             transform.position = (Vector2.Lerp(prevPos, dest.position, lerpFactor));
         }
         if (onComplete != null)
