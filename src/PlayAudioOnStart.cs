@@ -4,6 +4,7 @@ using UnityEngine;
 public class PlayAudioOnStart : MonoBehaviour
 {
     AudioSource source;
+    float targetVolume = -1f;
     public bool useEstimatedTime = true;
     public float delay;
     public float fadeTime;
@@ -53,10 +54,13 @@ public class PlayAudioOnStart : MonoBehaviour
     public void FadeVol()
     {
         // Fades from 0.2 up to the volume set in the inspector.
-        float targetValue = source.volume;
+        if(targetVolume < 0f)
+        {
+            targetVolume = source.volume;
+        }
         LeanTween.value(gameObject, delegate (float val)
         {
             source.volume = val;
-        }, 0.2f, targetValue, fadeTime);
+        }, 0.2f, targetVolume, fadeTime);
     }
 }
