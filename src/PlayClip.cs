@@ -80,6 +80,9 @@ public class PlayClip : MonoBehaviour
         AlphaAll(birdRed.gameObject, 1, 0.5f, 0.5f, 0);
         AlphaAll(birdRed.gameObject, 0.5f, 1, 0.5f, 0.5f);
 
+        foreach (var s in trappedAnimals.GetComponentsInChildren<SpriteRenderer>(true))
+            s.color = new Color(1, 1, 1, 0);
+        trappedAnimals.SetActive(true);
         AlphaAll(trappedAnimals,0,1, 0.5f,0.95f);
 
     }
