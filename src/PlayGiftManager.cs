@@ -88,6 +88,8 @@ public class PlayGiftManager : WelrinorSingleton<PlayGiftManager>
                     }
                 }
                 sessionHitIndex = i + 1;
+                nextHit = Time.time + timeLeft;
+                return;
             }
         }
         Reset();

@@ -167,6 +167,7 @@ namespace Game.Tests
 			NewRun(9);
 			PlayGiftManager.Instance.Initialize();
 			Assert.False(PlayGiftManager.Instance.IsAvailable());
+			Assert.InRange(PlayGiftManager.Instance.GetRemainingSeconds(), 260, 270); // the 270 s wait goes on
 			PlayGiftManager.Instance.MarkReady(); // as on reaching level 9
 			EngineLoop.RunFor(2);
 			NewRun(9);
