@@ -64,7 +64,7 @@ public class PressedEffectController : MonoBehaviour
     {
         // Pointer down hides the listed objects and pointer up shows them again, so they vanish
         // only while the button is held.
-        disableObjects.ForEach(x => x.SetActive(false));
+        disableObjects.ForEach(x => x.SetActive(true));
     }
 
     private void OnPointerDownDelegate(PointerEventData data)
