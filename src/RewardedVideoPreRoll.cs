@@ -20,7 +20,7 @@ public class RewardedVideoPreRoll : MonoBehaviour {
 		content.Show();
 	}
 
-	private bool tick;
+	private bool tick = true;
 	public void DontShowPreRoll (bool check) {
 		tick = !check;
 	}

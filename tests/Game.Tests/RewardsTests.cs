@@ -326,6 +326,10 @@ namespace Game.Tests
 			EngineLoop.RunFor(1.5f);
 			Assert.Equal(1, Time.timeScale);
 			Assert.Equal(gems, ItemManager.Gems);
+			EngineLoop.RunFor(1); // the next video loads
+			Tap(button);
+			EngineLoop.RunFor(0.5f);
+			Assert.True(Find<RewardedVideoPreRoll>().gameObject.activeSelf); // "don't show" was not ticked
 		}
 
 		[Fact]
