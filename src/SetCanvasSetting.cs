@@ -63,11 +63,11 @@ public class SetCanvasSetting : MonoBehaviour
             var height = (float)Screen.height / (float)Screen.width;
 
             // minimal height
-            if (height >= 1.7778f)
+            if (height >= 1.7777f)
             {
                 scaller.matchWidthOrHeight = 0;
             }
-            else if (height <= 1.3333f)
+            else if (height <= 1.3334f)
             {
                 scaller.matchWidthOrHeight = 1;
             }
