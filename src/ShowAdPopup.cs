@@ -36,7 +36,7 @@ public class ShowAdPopup : WelrinorSingletonScene<ShowAdPopup>
 
     System.Action unlockingFunction;
     bool isUnlockGateOrAchievement;
-    bool adShowIosToggle;
+    static bool adShowIosToggle;
 
     void Start()
     {
