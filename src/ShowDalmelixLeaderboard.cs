@@ -19,6 +19,8 @@ public class ShowDalmelixLeaderboard : MonoBehaviour {
 		{
 			if(addDelay > 0)
 			{
+				if(tweenId.HasValue)
+					LeanTween.cancel(tweenId.Value);
 				tweenId = LeanTween.delayedCall(gameObject, addDelay, ShowNow).id;
 			}
 			else
