@@ -73,8 +73,8 @@ public class TextStrings : WelrinorSingleton<TextStrings> {
 	bool SetLanguage(string systemLanguage) {
 		var languageRow = Localization.Instance.GetRow (Localization.rowIds.HEADER_UNITY_CODE);
 		for (int i = 0; i < languageRow.Length; i++) {
-			// The support check uses the current LanguageCode, not the candidate column.
-			if (String.Equals(systemLanguage, languageRow[i], StringComparison.InvariantCultureIgnoreCase) && IsSupported (LanguageCode)) {
+			// The support check uses the code from the candidate column.
+			if (String.Equals(systemLanguage, languageRow[i], StringComparison.InvariantCultureIgnoreCase) && IsSupported (Localization.Instance.GetRow (Localization.rowIds.HEADER_CODE).GetStringDataByIndex (i))) {
 				LanguageCode = Localization.Instance.GetRow (Localization.rowIds.HEADER_CODE).GetStringDataByIndex (i);
 				PlayerPrefs.SetString (PP_KEY, LanguageCode);
 				return true;
