@@ -23,7 +23,7 @@ public class ToggleObjects : MonoBehaviour {
 		if(toDisable != null) {
 			foreach(GameObject go in toDisable) {
 				if(go != null) {
-					if(go.GetComponent<TweenMe>() != null) {
+					if(value && go.GetComponent<TweenMe>() != null) {
 						go.GetComponent<TweenMe>().Close(delegate() {
 							if(go != null)
 								go.SetActive(false);
