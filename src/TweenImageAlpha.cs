@@ -11,6 +11,7 @@ public class TweenImageAlpha : MonoBehaviour {
 
 	void OnEnable() {
 		img.color = new Color( 0, 0, 0, 255); 
+		img.canvasRenderer.SetAlpha (1f);
 		img.CrossFadeAlpha (0f, 3f, false);
 	}
 

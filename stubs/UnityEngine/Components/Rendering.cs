@@ -100,7 +100,7 @@ namespace UnityEngine
         public bool blocksRaycasts { get; set; } = true;
     }
 
-    // Holds the alpha that Graphic.CrossFadeAlpha fades; read back with GetAlpha.
+    // Holds the alpha that Graphic.CrossFadeAlpha fades (SetAlpha sets it at once); read back with GetAlpha.
     public class CanvasRenderer : Component
     {
         private float from = 1f, to = 1f, start, duration;
@@ -113,6 +113,12 @@ namespace UnityEngine
             if (duration <= 0f) return to;
             float t = Mathf.Clamp01((Now - start) / duration);
             return Mathf.Lerp(from, to, t);
+        }
+
+        public void SetAlpha(float alpha)
+        {
+            to = alpha;
+            duration = 0f;
         }
 
         internal void FadeAlpha(float alpha, float duration, bool ignoreTimeScale)
