@@ -115,7 +115,7 @@ public class TweenMeNonUI : MonoBehaviour {
 		}
 
 		if (descr != null) {
-			// Only Alpha and Scale0to1 get a tween; with None, onComplete is never called.
+			// Only Alpha and Scale0to1 get a tween; with None, onComplete is called at once.
 			descr.setUseEstimatedTime(timeIndependent).setEase(enableTweenType).setOnComplete ( () => {
 
 				if (onComplete != null) {
@@ -123,6 +123,8 @@ public class TweenMeNonUI : MonoBehaviour {
 				}
 
 			});
+		} else if (onComplete != null) {
+			onComplete();
 		}
 	}
 
@@ -181,6 +183,8 @@ public class TweenMeNonUI : MonoBehaviour {
 				}
 
 			});
+		} else if (onClose != null) {
+			onClose();
 		}
 	}
 
