@@ -100,9 +100,9 @@ public class TweenPosition : MonoBehaviour
         startIndex = reverse ? points.Count - 1 : 0;
         endIndex = reverse ? points.Count - 2 : 1;
         direction = reverse ? -1 : 1;
-        // Integer division: 4 points and 2 seconds give 1 second per segment, so 3 segments take 3
-        // seconds. With 3 points, 1 becomes the divisor and each segment lasts the full duration.
-        singlePointDuration = duration / (points.Count / 2);
+        // The duration is split evenly across the segments: 4 points and 3 seconds give 1 second
+        // per segment, so 3 segments take 3 seconds in total.
+        singlePointDuration = duration / (points.Count - 1);
 
         transform.localPosition = points[startIndex];
 
