@@ -36,9 +36,9 @@ public class TweenScale : MonoBehaviour
 
     void Start()
 	{
-		// Start uses timeSinceLevelLoad while Update measures against Time.time, so an
-		// Inspector-set isTweening begins from a differently based start time.
-		startTime = Time.timeSinceLevelLoad;
+		// Start uses Time.time, the same clock Update measures against, so an
+		// Inspector-set isTweening begins from a matching start time.
+		startTime = Time.time;
 	}
 
     private void OnEnable()
