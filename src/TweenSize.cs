@@ -93,7 +93,7 @@ public class TweenSize : MonoBehaviour {
 
 		LeanTween.cancel(this.gameObject);
 
-		// Show can be called before Awake has run; Hide has no such guard.
+		// Show can be called before Awake has run.
 		if (rt == null) {
 			Awake();
 		}
@@ -130,6 +130,10 @@ public class TweenSize : MonoBehaviour {
 	public float Hide(bool animate = false, Action onComplete = null) {
 
 		LeanTween.cancel(this.gameObject);
+
+		if (rt == null) {
+			Awake();
+		}
 
 		if (animate) {
 
