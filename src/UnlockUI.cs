@@ -110,7 +110,7 @@ public class UnlockUI : WelrinorSingletonSafe<UnlockUI>
         var isBoss = (toShow == EnemyTheme.Boss);
         var scale = (isBoss ? bossScale : minionScale) * (-Vector3.right + Vector3.up);
         SetSpineObject(scale, SpineLoader.Instance.GetSkeletonData(toShow), false);
-        Show(null, pivot, false);
+        Show(null, pivot, false, autoHide);
     }
 
     public void UnlockDragonTheme(EnemyTheme toUnlock, WelrinorPivot pivot, bool autoHide = false)
@@ -171,6 +171,7 @@ public class UnlockUI : WelrinorSingletonSafe<UnlockUI>
             myRect.pivot = pivot.ToVector2();
         }
 
+        LeanTween.cancel(gameObject);
         myTweener.Show(() =>
         {
             if (this == null)
