@@ -27,6 +27,7 @@ namespace Welrinor.Dalmelix
 
         List<string> pendingSocialQueue = new List<string>();
         List<SocialKey> pendingCrossQueue = new List<SocialKey>();
+        HashSet<string> loadedFriendIds = new HashSet<string>();
 
         float nextHit = float.MaxValue;
 
@@ -37,6 +38,11 @@ namespace Welrinor.Dalmelix
         {
             WelrinorEventManager.Instance.NowEvent(EVENT_LOAD_MY_DATA);
             WelrinorEventManager.Instance.NowEvent(EVENT_LOAD_FRIEND_SCORE);
+            foreach (var friendId in loadedFriendIds)
+            {
+                WelrinorEventManager.Instance.NowEvent(GetFriendEventKey(friendId));
+            }
+            loadedFriendIds.Clear();
             WelrinorEventManager.Instance.NowEvent(EVENT_LOAD_CROSS_PROMO);
         }
 
@@ -187,6 +193,7 @@ namespace Welrinor.Dalmelix
                 foreach (var item in cloudScores.SocialMaps)
                 {
                     WelrinorEventManager.Instance.ResetRegisterEventHours(GetFriendEventKey(item.SocialId), LOAD_FRIEND_SCORE_HOURS);
+                    loadedFriendIds.Add(item.SocialId);
                 }
                 Dalmelix.Instance.SocialMapManager.SocialMapsLoaded(cloudScores.SocialMaps);
             }
