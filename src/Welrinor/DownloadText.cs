@@ -32,9 +32,10 @@ namespace Welrinor
 			{
 				yield return textDownloaded;
 
-				if (!string.IsNullOrEmpty(textDownloaded.error) && WelrinorReachability.Instance.IsReachable)
+				if (!string.IsNullOrEmpty(textDownloaded.error))
 				{
-					WelrinorLog.Error(WelrinorStringLib.RemoveParams(url) + " Failed to download text: " + textDownloaded.error);
+					if (WelrinorReachability.Instance.IsReachable)
+						WelrinorLog.Error(WelrinorStringLib.RemoveParams(url) + " Failed to download text: " + textDownloaded.error);
 				}
 				else if (textDownloaded.isDone)
 				{
