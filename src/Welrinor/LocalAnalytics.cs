@@ -311,7 +311,7 @@ namespace Welrinor
 		/// <returns>The average session time.</returns>
 		public float GetAverageSessionTime()
 		{
-			return (float)(GetTotalTimePlayed() / GetAppSessionCount());
+			return (float)(GetTotalTimePlayed() / Math.Max(1L, GetAppSessionCount()));
 		}
 
 		/// <summary>
