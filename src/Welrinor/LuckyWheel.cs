@@ -68,6 +68,7 @@ namespace Welrinor
 
         bool isKicking = false;
         int? kickId = null;
+        Coroutine wheelSoundCoroutine = null;
 
         #region public properties we care about
         /// <summary>
@@ -187,7 +188,9 @@ namespace Welrinor
                 isWheelRotating = true;
                 OnSpin();
                 audioSource.Play(WelrinorSingletonSafe<BaseManager>.Instance.sfxUI.spinWheel);
-                StartCoroutine(PlayWheelSoundCoroutine());
+                if (wheelSoundCoroutine != null)
+                    StopCoroutine(wheelSoundCoroutine);
+                wheelSoundCoroutine = StartCoroutine(PlayWheelSoundCoroutine());
             }
 
             initialAngle = wheelImage.localRotation.eulerAngles.z;
@@ -228,7 +231,7 @@ namespace Welrinor
         //time required to cover certain distance in given speed (within allowed error)
         float GetDesiredTime(float distance, float speed)
         {
-            // Tries 0..9 extra laps and keeps the last time within 4 s of SPEED_DOWN_TIME. For
+            // Tries 0..9 extra laps and keeps the closest time within 4 s of SPEED_DOWN_TIME. For
             // example, d=277.5 and v=300 gives 1.85, 4.25, 6.65... so 4.25 s wins. If no lap count
             // fits, the zero-lap time is used.
             int maxRounds = 10;
@@ -240,6 +243,7 @@ namespace Welrinor
                 float timeError = Mathf.Abs(SPEED_DOWN_TIME - time);
                 if (timeError < allowedError || bestTime == 0)
                 {
+                    allowedError = timeError;
                     bestTime = time;
                 }
             }
@@ -274,9 +278,9 @@ namespace Welrinor
         {
             foreach (float hookPos in hookPositions)
             {
-                // The bounds are open and not wrapped, so the 0 hook only catches 0..10 and never
+                // The bounds are open and wrapped, so the 0 hook catches both 0..10 and
                 // 350..360.
-                if (hookPos - hookWidthHalf < angle && angle < hookPos + hookWidthHalf)
+                if (Mathf.Abs(Mathf.DeltaAngle(angle, hookPos)) < hookWidthHalf)
                 {
                     return true;
                 }
@@ -382,7 +386,7 @@ namespace Welrinor
             if (isRotating && isWheelRotating)
             {
                 audioSource.Play(WelrinorSingletonSafe<BaseManager>.Instance.sfxUI.spinWheel);
-                StartCoroutine(PlayWheelSoundCoroutine());
+                wheelSoundCoroutine = StartCoroutine(PlayWheelSoundCoroutine());
             }
         }
         IEnumerator PlayWheelSoundCoroutine()
