@@ -20,12 +20,13 @@ namespace Welrinor {
 
 			Debug.Log("Executing shell script: " + pathWithArgs);
 
-			Process process = Process.Start(processInfo);
-			// Reading all output before WaitForExit keeps the child from stalling on a full output
-			// pipe.
-			Debug.Log(process.StandardOutput.ReadToEnd());
-			process.WaitForExit();
-			Debug.Log(process.StandardOutput.ReadToEnd());
+			using (Process process = Process.Start(processInfo)) {
+				// Reading all output before WaitForExit keeps the child from stalling on a full output
+				// pipe.
+				Debug.Log(process.StandardOutput.ReadToEnd());
+				process.WaitForExit();
+				Debug.Log(process.StandardOutput.ReadToEnd());
+			}
 
 			Debug.Log("Finished shell script: " + pathWithArgs);
 		}
