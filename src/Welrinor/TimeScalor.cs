@@ -12,7 +12,7 @@ namespace Welrinor {
 
 		public bool IsPaused {
 			get {
-				return prevTime.Count == 0;
+				return prevTime.Count > 0;
 			}
 		}
 
