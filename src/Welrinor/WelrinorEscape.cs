@@ -65,7 +65,7 @@ namespace Welrinor
 		}
 		public bool IsEscape()
 		{
-			if (Input.GetKey(KeyCode.Escape) && Time.realtimeSinceStartup > blockTillTime)
+			if (Input.GetKeyDown(KeyCode.Escape) && Time.realtimeSinceStartup > blockTillTime)
 			{
 				RegisterEscape();
 				return true;

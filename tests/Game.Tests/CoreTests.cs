@@ -265,12 +265,20 @@ namespace Game.Tests
 			EngineLoop.RunFor(0.1f);
 			Assert.Equal(1, backs); // the newest handler: the open panel's back button
 			back.gameObject.SetActive(false);
-			EngineLoop.RunFor(1f); // held: once per 0.6 s, now to the home screen's QuitGame
+			EngineLoop.RunFor(1f); // held: one press, one action
+			Assert.Null(Object.FindObjectOfType<WelrinorExitDialogUI>());
+			Input.SetKey(KeyCode.Escape, false);
+			EngineLoop.RunFor(0.1f);
+			Input.SetKey(KeyCode.Escape, true); // pressed again: now to the home screen's QuitGame
+			EngineLoop.RunFor(0.1f);
 			var dialog = Object.FindObjectOfType<WelrinorExitDialogUI>();
 			Assert.NotNull(dialog);
-			EngineLoop.RunFor(1f);
-			Assert.Single(Object.FindObjectsOfType<WelrinorExitDialogUI>()); // the dialog takes the key itself
 			Input.SetKey(KeyCode.Escape, false);
+			EngineLoop.RunFor(1f);
+			Input.SetKey(KeyCode.Escape, true);
+			EngineLoop.RunFor(1f);
+			Input.SetKey(KeyCode.Escape, false);
+			Assert.Single(Object.FindObjectsOfType<WelrinorExitDialogUI>()); // the dialog takes the key itself
 			Tap(dialog.GetComponentsInChildren<WelrinorDialogButton>().First(b => b.myText.text == "Yes"));
 			EngineLoop.RunFor(0.5f);
 			Assert.True(EngineLoop.HasQuit);
