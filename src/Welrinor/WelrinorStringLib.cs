@@ -262,6 +262,8 @@ namespace Welrinor {
 				name = name.Substring(0, maxLength + 1);
 				if (name.Contains(" ")) {
 					name = name.Substring(0, name.LastIndexOf(' '));
+				} else {
+					name = name.Substring(0, maxLength);
 				}
 			}
 			return name;
