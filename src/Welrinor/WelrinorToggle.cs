@@ -21,6 +21,7 @@ namespace Welrinor
             if (myToggle == null)
             {
                 WelrinorLog.Error(gameObject.name + " - please attach toggle");
+                return;
             }
 
             myToggle.onValueChanged.AddListener(SetToggle);
