@@ -71,7 +71,7 @@ namespace Welrinor {
 		public void CrossFadeAlpha(CanvasGroup cg, float target = 0f, float time = 1f) {
 			if (cg != null) {
 				Stop ();
-				StartCoroutine (CrossFadeAlphaCoroutine (cg, target, time));
+				fadeCoroutine = StartCoroutine (CrossFadeAlphaCoroutine (cg, target, time));
 			}
 		}
 
@@ -93,8 +93,13 @@ namespace Welrinor {
 			}
 		}
 
+		private Coroutine fadeCoroutine;
+
 		public void Stop() {
-			StopCoroutine ("CrossFadeAlphaCoroutine");
+			if (fadeCoroutine != null) {
+				StopCoroutine (fadeCoroutine);
+				fadeCoroutine = null;
+			}
 		}
 
 		////////////////////////////////////////////////////////////////////// 
