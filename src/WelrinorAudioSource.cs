@@ -160,7 +160,7 @@ public class WelrinorAudioSource : MonoBehaviour
 			}
 		}
 		
-		return false;
+		return true;
 	}
     #endregion
 }
