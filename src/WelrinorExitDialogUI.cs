@@ -98,4 +98,9 @@ public class WelrinorExitDialogUI : MonoBehaviour, IWelrinorDialog
 
         gameObject.SetActive(false);
     }
+
+    private void OnDestroy()
+    {
+        SceneManager.activeSceneChanged -= CloseExitDialog;
+    }
 }
