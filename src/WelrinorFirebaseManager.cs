@@ -18,6 +18,7 @@ public class WelrinorFirebaseManager : WelrinorSingleton<WelrinorFirebaseManager
     string gameLanguage = string.Empty;
 
     const float FB_CALLBACK_TIMEOUT = 7.0f;
+    Coroutine waitForAdvIdRoutine;
 
     public void Initialize()
     {
@@ -26,7 +27,7 @@ public class WelrinorFirebaseManager : WelrinorSingleton<WelrinorFirebaseManager
         UM_GameServiceManager.OnPlayerConnected += SetFirebaseUserProperties;
         FacebookManager.OnLogin += SetFirebaseUserProperties;
         TextStrings.LanguageChanged += SetFirebaseUserProperties;
-        StartCoroutine(WaitForAdvId());
+        waitForAdvIdRoutine = StartCoroutine(WaitForAdvId());
         SetFirebaseUserProperties();
     }
 
@@ -37,7 +38,11 @@ public class WelrinorFirebaseManager : WelrinorSingleton<WelrinorFirebaseManager
         UM_GameServiceManager.OnPlayerConnected -= SetFirebaseUserProperties;
         FacebookManager.OnLogin -= SetFirebaseUserProperties;
         TextStrings.LanguageChanged -= SetFirebaseUserProperties;
-        StopCoroutine(WaitForAdvId());
+        if (waitForAdvIdRoutine != null)
+        {
+            StopCoroutine(waitForAdvIdRoutine);
+            waitForAdvIdRoutine = null;
+        }
     }
 
     IEnumerator WaitForAdvId()
