@@ -80,8 +80,6 @@ public class WelrinorPackDialogUI : MonoBehaviour, IWelrinorDialog
     public void ClosePressed()
     {
         ButtonClicked(string.Empty);
-
-        tweener.Close(() => { Destroy(this.gameObject); });
     }
 
     public void ButtonClicked(string text)
