@@ -23,7 +23,7 @@ using UnityEngine.UI;
 		}
 
 		/// <summary>
-		/// Only logs. More tasks than rows still overrun the array in OnEnable.
+		/// Only logs. Tasks beyond the configured rows are not shown in OnEnable.
 		/// </summary>
 		void EnsureTaskItems(int size) {
 			if (taskList.Length < size) {
@@ -44,6 +44,7 @@ using UnityEngine.UI;
 				int index = 0;
 				EnsureTaskItems (quest.tasks.Count);
 				foreach (var task in quest.tasks) {
+					if (index >= taskList.Length) break;
 					taskList [index++].Initialize (task);
 				}
 				CheckQuest ();
@@ -99,6 +100,7 @@ using UnityEngine.UI;
 		protected override void WelrinorUpdate ()
 		{
 			base.WelrinorUpdate ();
+			if (quest == null) return;
             // Rebuilt every update so the countdown ticks; it can go negative after the window
             // ends until the quest is reloaded.
             string size = string.Format(WelrinorExtensions.ValidateRTL("<size=50><color=#CE0F0FFF>$</color></size>").Replace("$", quest.GetTimeRemaining().ToWelrinorString()));
