@@ -59,9 +59,10 @@ public class _TweenPosition : MonoBehaviour
         if (isTweening)
         {
 			float timeOnCurrentPoint = Mathf.Min(Time.time - startTime, singlePointDuration);
-            float xFactor = tweenCurves[currentWaypoint - 1].x.Evaluate(timeOnCurrentPoint / singlePointDuration);
-            float yFactor = tweenCurves[currentWaypoint - 1].y.Evaluate(timeOnCurrentPoint / singlePointDuration);
-            float zFactor = tweenCurves[currentWaypoint - 1].z.Evaluate(timeOnCurrentPoint / singlePointDuration);
+            int segment = Mathf.Min(currentWaypoint, currentWaypoint - tweenDirection);
+            float xFactor = tweenCurves[segment].x.Evaluate(timeOnCurrentPoint / singlePointDuration);
+            float yFactor = tweenCurves[segment].y.Evaluate(timeOnCurrentPoint / singlePointDuration);
+            float zFactor = tweenCurves[segment].z.Evaluate(timeOnCurrentPoint / singlePointDuration);
 
 			FinalPosition = GetEvaluatedValue(startPostion, endPosition, xFactor, yFactor, zFactor);
 
@@ -114,6 +115,9 @@ public class _TweenPosition : MonoBehaviour
         , Action onComplete
     )
     {
+        onReachWaypoint.RemoveAllListeners();
+        onTweenComplete.RemoveAllListeners();
+
         if (onReachPoint != null)
         {
             onReachWaypoint.AddListener((point) => {
