@@ -76,7 +76,7 @@ public class LevelUpButton : WelrinorButtonInteractable
 
     BoostType GetBoostType(int bubbleId)
     {
-        return bubbleId == 19 ? BoostType.BlastAll : bubbleId == 20 ? BoostType.Shoppe : bubbleId == 23 ? 
+        return bubbleId == BubbleIds.MAGIC ? BoostType.BlastAll : bubbleId == BubbleIds.BOMB ? BoostType.Shoppe : bubbleId == BubbleIds.FIREBALL ? 
             BoostType.Fireball : BoostType.Snake;
     }
 }
