@@ -97,8 +97,8 @@ public class BoostButton : WelrinorButtonInteractable
 		{
 			return;
 		}
-		bool flag = WelrinorSingleton<UnlockManager>.Instance.IsUnlocked(myBoost);
-		if (!flag)
+		bool isUnlocked = WelrinorSingleton<UnlockManager>.Instance.IsUnlocked(myBoost);
+		if (!isUnlocked)
 		{
 			// Locked state hides the icon, shows the first child and switches the parent image
 			// material.
@@ -130,12 +130,12 @@ public class BoostButton : WelrinorButtonInteractable
 		}
 		if (unlockInfo != null)
 		{
-			unlockInfo.SetActive(!flag);
+			unlockInfo.SetActive(!isUnlocked);
 		}
 		int boostCount = WelrinorSingleton<BoostManager>.Instance.GetBoostCount(myBoost);
 		if (counterObj != null)
 		{
-			counterObj.SetActive(boostCount > 0 && flag);
+			counterObj.SetActive(boostCount > 0 && isUnlocked);
 		}
 		if (counterText != null)
 		{
@@ -153,22 +153,22 @@ public class BoostButton : WelrinorButtonInteractable
 			else
 			{
 				counterText.Set(boostCount.getNumberString(true));
-				counterText.gameObject.SetActive(flag);
+				counterText.gameObject.SetActive(isUnlocked);
 			}
 		}
 		if (selectedObj != null)
 		{
 			// An active pre-level boost shows the selected mark and green background in place of
 			// the counter.
-			bool flag2 = myBoost.IsPreLevelBoost() && WelrinorSingleton<BoostManager>.Instance.IsPreLevelBoostActivated(myBoost);
-			selectedObj.SetActive(flag2 && flag);
+			bool isActivated = myBoost.IsPreLevelBoost() && WelrinorSingleton<BoostManager>.Instance.IsPreLevelBoostActivated(myBoost);
+			selectedObj.SetActive(isActivated && isUnlocked);
 			if (counterObj != null)
 			{
-				counterObj.SetActive(!flag2 && flag);
+				counterObj.SetActive(!isActivated && isUnlocked);
 			}
 			if (greenBG != null)
 			{
-				greenBG.enabled = (flag2 && flag);
+				greenBG.enabled = (isActivated && isUnlocked);
 			}
 		}
 	}
