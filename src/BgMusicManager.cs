@@ -105,15 +105,14 @@ public class BgMusicManager : WelrinorSingletonSafe<BgMusicManager>
 				prevClip = null;
 				Clear();
 				WelrinorAudioSource toPlay = s1;
-				WelrinorAudioSource b = s2;
+				WelrinorAudioSource toFadeOut = s2;
 				if (toggle)
 				{
 					toPlay = s2;
-					b = s1;
+					toFadeOut = s1;
 				}
 				toggle = !toggle;
-				float vol = b.volume;
-				volDownTween = TweenVol(b, vol, 0f, 0.7f * time);
+				volDownTween = TweenVol(toFadeOut, toFadeOut.volume, 0f, 0.7f * time);
 				// The new track starts at a quarter of the fade time, overlapping the old one's
 				// fade-out; with the default 2.5 s, fade-out takes 1.75 s, the new clip starts at
 				// 0.625 s and reaches maxVol 2 s later.
