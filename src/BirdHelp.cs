@@ -80,11 +80,11 @@ public class BirdHelp : MonoBehaviour
 		{
 			// When nothing new unlocks, one of three bird themes is picked at random each time the
 			// panel is enabled.
-			RescueBirdTheme rescueBirdTheme2 = WelrinorRandom.pickRandom<RescueBirdTheme>(RescueBirdTheme.FlyAway_Bird_Pink, RescueBirdTheme.FlyAway_Bird_Green, RescueBirdTheme.FlyAway_Bird_Purple);
-			WelrinorSingletonSafe<CharactersUI>.Instance.Show(rescueBirdTheme2);
+			RescueBirdTheme randomBirdTheme = WelrinorRandom.pickRandom<RescueBirdTheme>(RescueBirdTheme.FlyAway_Bird_Pink, RescueBirdTheme.FlyAway_Bird_Green, RescueBirdTheme.FlyAway_Bird_Purple);
+			WelrinorSingletonSafe<CharactersUI>.Instance.Show(randomBirdTheme);
 			t1.Set(TextStrings.Get(rowIds.ID_HOW_TO_PLAY_HELP_1));
 			t2.Set(TextStrings.Get(rowIds.ID_HOW_TO_PLAY_HELP_2));
-			heading.Set(rescueBirdTheme2.GetName());
+			heading.Set(randomBirdTheme.GetName());
 		}
 	}
 }
