@@ -55,9 +55,9 @@ public class AnimateG2UTexts : WelrinorText
         string text = TextStrings.Get(this.rowIds[Mathf.Clamp(this.selectedIndex, 0, this.rowIds.Length - 1)]);
         // Typing time is 0.5 s plus 0.1 s per character, capped at 2 s; a 12-character line takes
         // 1.7 s.
-        this.TweenLength(text, text.Length, 0.5f + Mathf.Min(1.5f, (float) text.Length / 10f), delegate
+        this.TweenLength(text, text.Length, 0.5f + Mathf.Min(1.5f, text.Length / 10f), delegate
        {
-           LeanTween.delayedCall(base.gameObject, 2.5f, new System.Action(this.Clear));
+           LeanTween.delayedCall(base.gameObject, 2.5f, this.Clear);
        });
     }
 
@@ -75,21 +75,21 @@ public class AnimateG2UTexts : WelrinorText
                return;
            }
 
-           int num = (int) len;
-           if (num > 0)
+           int shownLength = (int) len;
+           if (shownLength > 0)
            {
                // Lengths beyond value leave the label unchanged, which matters while erasing text
                // longer than the new value.
-               if (num <= value.Length)
+               if (shownLength <= value.Length)
                {
-                   this.Set(value.Substring(0, num));
+                   this.Set(value.Substring(0, shownLength));
                }
            }
            else
            {
                this.Set(string.Empty);
            }
-       }, (float) length, (float) to, time).setOnComplete(delegate
+       }, length, to, time).setOnComplete(delegate
        {
            if (this == null)
            {
