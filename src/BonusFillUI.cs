@@ -85,21 +85,21 @@ public class BonusFillUI : MonoBehaviour
 
 	private void Update()
 	{
-		float num = 0f;
+		float secondsLeft = 0f;
 		// Refresh runs every frame so changes to the event's next time show up at once.
 		Refresh();
 		if (bonusEvent != 0)
 		{
-			num = (float)fireTime.Subtract(UnbiasedTime.Instance.UtcNow()).TotalSeconds;
+			secondsLeft = (float)fireTime.Subtract(UnbiasedTime.Instance.UtcNow()).TotalSeconds;
 		}
-		if (num > 0f)
+		if (secondsLeft > 0f)
 		{
 			bonusReady = false;
 			if (image != null)
 			{
 				// Fill climbs from 0 to 1 as the wait ends; with 1800 s left of 7200 the fill is
 				// 0.75.
-				image.fillAmount = 1f - num / totalSeconds;
+				image.fillAmount = 1f - secondsLeft / totalSeconds;
 			}
 			if (animatedObjToActivate != null)
 			{
@@ -120,7 +120,7 @@ public class BonusFillUI : MonoBehaviour
 			}
 			if (text != null)
 			{
-				text.text = new TimeSpan(0, 0, (int)num).ToWelrinorString();
+				text.text = new TimeSpan(0, 0, (int)secondsLeft).ToWelrinorString();
 			}
 		}
 		else if (!bonusReady)
