@@ -119,16 +119,16 @@ public class AppPromoAdButton : CancelAutoPlayButton
 
             // After marking this icon as viewed, the next least viewed icon and interstitial are
             // fetched ahead of time.
-            string lowestViewed = WelrinorSingleton<AppInstallChecker>.Instance.GetLowestViewed(this.myApp.iconUrls);
-            if (!string.IsNullOrEmpty(lowestViewed))
+            string lowestViewedIcon = WelrinorSingleton<AppInstallChecker>.Instance.GetLowestViewed(this.myApp.iconUrls);
+            if (!string.IsNullOrEmpty(lowestViewedIcon))
             {
-                WelrinorSingleton<DownloadImage>.Instance.DownloadValid(lowestViewed, new System.Action<Texture2D>(this.CacheOnFile), false);
+                WelrinorSingleton<DownloadImage>.Instance.DownloadValid(lowestViewedIcon, new System.Action<Texture2D>(this.CacheOnFile), false);
             }
 
-            string lowestViewed2 = WelrinorSingleton<AppInstallChecker>.Instance.GetLowestViewed(this.myApp.interstitialUrls);
-            if (!string.IsNullOrEmpty(lowestViewed2))
+            string lowestViewedInterstitial = WelrinorSingleton<AppInstallChecker>.Instance.GetLowestViewed(this.myApp.interstitialUrls);
+            if (!string.IsNullOrEmpty(lowestViewedInterstitial))
             {
-                WelrinorSingleton<DownloadImage>.Instance.DownloadValid(lowestViewed2, new System.Action<Texture2D>(this.CacheOnFile), false);
+                WelrinorSingleton<DownloadImage>.Instance.DownloadValid(lowestViewedInterstitial, new System.Action<Texture2D>(this.CacheOnFile), false);
             }
         }
     }
