@@ -43,13 +43,13 @@ public class FbGiftItem : MonoBehaviour
     {
         // A request with no object has no gift type, and SetConfiguration would throw on
         // req.Object.Id.
-        if (req.Object == null)              // Addresses Blossom Crashes -- 5/9/2018
+        if (req.Object == null)
         {
             WelrinorLog.Error("FbGiftItem. Initialize Exception Request: " + req, null);
             return;
         }
 
-        if (actionImage != null) // Addresses Blossom Crashes -- 5/9/2018
+        if (actionImage != null)
             actionImage.overrideSprite = null;
 
         if (playerPhoto != null)

@@ -254,7 +254,6 @@ public class FbGiftsUI : MonoBehaviour
                 CompleteRequest(req);
             }
         }
-        //BLOS-1129
         if (rewardList.Count > 0)
         {
             WelrinorSingletonScene<GiftUI>.Instance.GiveGifts(rewardList);

@@ -20,14 +20,12 @@ public class FreeSocialRewardsButton : MonoBehaviour
 
     void OnEnable()
     {
-        //DUA-1049 Sudden crash on start
         if (!isStarted)
             return;
 
         CheckRewardsAvailable();
         if (reward == RewardType.LIFE)
         {
-            //BLOS-1032
             ItemManager.LifeChanged -= CheckRewardsAvailable;
             ItemManager.LifeChanged += CheckRewardsAvailable;
         }
@@ -37,7 +35,6 @@ public class FreeSocialRewardsButton : MonoBehaviour
     {
         if (reward == RewardType.LIFE)
         {
-            //BLOS-1032
             ItemManager.LifeChanged -= CheckRewardsAvailable;
         }
     }
@@ -62,7 +59,6 @@ public class FreeSocialRewardsButton : MonoBehaviour
                 content.SetActive(false);
             }
         }
-        //BLOS-1032
         if (reward == RewardType.LIFE && WelrinorSingleton<ItemManager>.Instance.IsLifeFull())
         {
             content.SetActive(false);
