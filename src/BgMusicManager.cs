@@ -120,7 +120,7 @@ public class BgMusicManager : WelrinorSingletonSafe<BgMusicManager>
 				{
 					toPlay.clip = clip;
 					prevClip = clip;
-					if (muted || !WelrinorSetting.Instance.userSetting.musicOn)
+					if (muted)
 					{
 						SetAudioVolume(toPlay, maxVol);
 						return;
