@@ -135,11 +135,10 @@ public class SpinWheelUI : WelrinorUpdater {
 			WelrinorSingleton<GiftManager>.Instance.GiveGift(gift, spawnPoint.position);
 		}
 
-        Check();
-        // isWheelSpinning is cleared last so WelrinorUpdate keeps the close button disabled through
-        // prize handling.
-        spinNowText.Set(TextStrings.Get(Localization.rowIds.ID_SPIN_NOW));
+        // isWheelSpinning is cleared before Check, so EnableSpin sets up the next owned spin.
         isWheelSpinning     = false;
+        Check();
+        spinNowText.Set(TextStrings.Get(Localization.rowIds.ID_SPIN_NOW));
 	}
 
     GiftManager.GiftReward CheckUnlockedGift() {

@@ -253,6 +253,16 @@ namespace Game.Tests
 			Assert.Equal(1, ItemManager.Spins);
 			spinTo(GiftType.BOMB);
 			Assert.Equal("20", ui.buySpinPrice.Get());
+			Tap(ui.buySpinButton);
+			ui.wheel.TapDown();
+			EngineLoop.RunFor(1);
+			ui.wheel.TapUp();
+			UnbiasedTime.Instance.timeOffset = 2 * (24 * 3600 + 60); // the next day's free spin comes while the wheel turns
+			EngineLoop.RunFor(1.5f);
+			Assert.True(EngineLoop.RunUntil(() => !ui.wheel.isRotating, 20));
+			EngineLoop.RunFor(3);
+			Assert.Equal(1, ItemManager.Spins);
+			Assert.True(ui.wheel.CanSpin); // the wheel is set up for the spin left
 		}
 
 		// The remote config carries a gift for this device.
