@@ -56,13 +56,19 @@ public class MapAchievementBox : MonoBehaviour
         {              
             PlayAnim(myAchievement.LockedAnim);
         }
-        else if (!hasOpened && UnlockManager.Instance.MaxLevelUnlocked == myAchievement.Level + 1
+        else if (UnlockManager.Instance.MaxLevelUnlocked == myAchievement.Level + 1
             && LevelSelectController.NewUnlockedLevel == myAchievement.Level + 1
             && LevelSelectController.NewLevelRewardRecieved == false)
         { // A NEW LEVEL WAS JUST UNLOCKED, SHOW OPENING ANIM
             if (!gameObject.activeSelf)
             { // When level change is called from map view
                 gameObject.SetActive(true);
+            }
+            if (hasOpened)
+            { // After a disable the opening goes on, from its wait again if that was cut off.
+                if (spineAnimator.AnimationName != myAchievement.OpeningAnim)
+                    StartCoroutine(OpenBox());
+                return;
             }
             // The opening is deferred through the ad popup, which decides when to run it.
             onUnlock = ShowAdPopup.Instance.SetUnlockingFunction(()=>{
@@ -143,7 +149,7 @@ public class MapAchievementBox : MonoBehaviour
     }
 
     void OnDisable(){
-        // Disabling within the 1 second wait cancels the opening, but hasOpened stays set.
+        // Disabling within the 1 second wait cancels the opening; OnEnable's Refresh starts it again.
         StopAllCoroutines();
     }
 }

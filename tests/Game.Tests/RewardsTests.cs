@@ -535,6 +535,15 @@ namespace Game.Tests
 			Assert.Equal(0, ItemManager.Gems);
 			// 30, opened long ago, and 50, still ahead; the other levels have no box
 			Assert.Equal("Locked Unlocked", string.Join(" ", Object.FindObjectsOfType<MapAchievementBox>().Select(b => b.spineAnimator.AnimationName).OrderBy(n => n)));
+			Restart(); // a box hidden and shown again in its wait before opening still opens and pays
+			ArriveOnMap(10);
+			var box = Object.FindObjectsOfType<MapAchievementBox>().Single();
+			ShowAdPopup.Instance.CallUnlockingFunction();
+			EngineLoop.RunFor(0.5f);
+			box.gameObject.SetActive(false);
+			box.gameObject.SetActive(true);
+			EngineLoop.RunFor(3);
+			Assert.Contains(ItemManager.Gems, new[] { 5, 10, 15 });
 		}
 
 		// The level flow reports each task's progress until the quest is done.
