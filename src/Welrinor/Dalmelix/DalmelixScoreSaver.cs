@@ -49,11 +49,11 @@ namespace Welrinor.Dalmelix
             
             WelrinorSingleton<DalmelixCloud>.Instance.InvokeCloud("SaveScore", request.ToJson(), (succes, result) =>
             {
+                isUploading = false;
                 if (succes)
                 {
                     ScoresSavedToCloud(request, WelrinorJsonConvert.Deserialize<SaveScoreResponse>(result));
                 }
-                isUploading = false;
             });
         }
 
