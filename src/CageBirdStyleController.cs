@@ -1,8 +1,8 @@
 /*
  * Shows a caged bird's colour animation, choosing the animator state by bubble colour id, or the
  * last entry on a dragon level. The animator runs for 0.05 seconds to pose the first frame and is
- * switched off. It is switched back on after a random 0 to 3 seconds so birds do not animate in
- * step. OnEnable replays the stored colour for birds reused from a pool.
+ * switched off. It is switched back on a random 0 to 3 seconds after that so birds do not animate
+ * in step. OnEnable replays the stored colour for birds reused from a pool.
  */
 using UnityEngine;
 
@@ -47,7 +47,7 @@ public class CageBirdStyleController : MonoBehaviour
         });
 
         float animationStartTiming = UnityEngine.Random.Range(0, 3f);
-        Invoke("StartAnimation", animationStartTiming);
+        Invoke("StartAnimation", 0.05f + animationStartTiming);
 
         isInitialized = true;
     }
