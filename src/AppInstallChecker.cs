@@ -225,6 +225,8 @@ public class AppInstallChecker : WelrinorSingleton<AppInstallChecker> {
 
 			if (!string.IsNullOrEmpty(app.iosUrl)) {
 				app.status = SharedApplication.CheckUrl(app.iosUrl) ? PromoApp.Status.INSTALLED : PromoApp.Status.NOT_INSTALLED;
+			} else {
+				app.status = PromoApp.Status.NOT_INSTALLED;
 			}
         }
         else {
