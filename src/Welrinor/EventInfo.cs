@@ -8,10 +8,13 @@ namespace Welrinor
 		public EventInfo(float initialTime, float lifeTime)
 		{
 			this.lifeTime = lifeTime;
+			this.initialTime = initialTime;
 			this.nextHit = GetNow().AddSeconds(initialTime);
 		}
 
 		public float lifeTime { set; get; }
+
+		public float initialTime { set; get; }
 
 		public DateTime nextHit { set; get; }
 

@@ -117,8 +117,8 @@ namespace Welrinor
             if (Validate(eventName))
             {
                 var diff = eventDict[eventName].nextHit.Subtract(GetNow());
-                // prevent game hang by resentting : sometime phone turned into sleep mode
-                if (diff.TotalSeconds > eventDict[eventName].lifeTime)
+                // prevent game hang by resentting : sometime phone turned into sleep mode (a longer initial delay is kept)
+                if (diff.TotalSeconds > System.Math.Max(eventDict[eventName].lifeTime, eventDict[eventName].initialTime))
                 {
                     ResetEvent(eventName);
                     return GetTimeRemaining(eventName);
