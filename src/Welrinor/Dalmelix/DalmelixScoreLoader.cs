@@ -160,13 +160,13 @@ namespace Welrinor.Dalmelix
 
             WelrinorSingleton<DalmelixCloud>.Instance.InvokeCloud("LoadScore", request.ToJson(), (succes, result) =>
             {
+                // Runs first and on failure as well, so a failed call or an unreadable reply still
+                // unblocks later fetches; the queued ids were already cleared and are not retried.
+                isFetching = false;
                 if (succes)
                 {
                     ScoresLoadedFromCloud(WelrinorJsonConvert.Deserialize<LoadScoreResponse>(result));
                 }
-                // Runs on failure as well, so a failed call still unblocks later fetches; the
-                // queued ids were already cleared and are not retried.
-                isFetching = false;
             });
         }
 
